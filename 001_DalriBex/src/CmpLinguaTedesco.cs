@@ -1,0 +1,9 @@
+namespace DalriBex
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class CmpLinguaTedesco
+    {
+    }
+}
