@@ -6,7 +6,6 @@ using System.IO;
 using System.Net;
 using System.Text;
 using Xamarin.Forms;
-using static DalriBex.Data.Impostazioni;
 
 namespace DalriBex
 {

@@ -1,6 +1,4 @@
 using DalriBex.Data;
-using DalriBex.LocalNotification;
-using DalriBex.Notifiche;
 using DalriBex.Pages;
 using DalriBex.View;
 using DLToolkit.Forms.Controls;

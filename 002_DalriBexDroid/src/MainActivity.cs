@@ -386,7 +386,7 @@ namespace DalriBex.Droid
             }
             else
             {
-                MessagingCenter.Send(this, "PagamentoErrore", resultCode);
+                MessagingCenter.Send(Xamarin.Forms.Application.Current, "PagamentoErrore", resultCode.ToString());
             }
 
 

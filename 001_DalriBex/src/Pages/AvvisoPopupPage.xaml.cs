@@ -17,7 +17,7 @@ namespace DalriBex.Pages
         /// </summary>
         public Task PopupClosedTask => this.taskCompletionSource.Task;
         bool CloseAll;
-        public AvvisoPopupPage(string Titolo, string Messaggio, bool closeAll)
+        public AvvisoPopupPage(string Titolo, string Messaggio, bool closeAll = false)
         {
             InitializeComponent();
             this.CloseWhenBackgroundIsClicked = false;

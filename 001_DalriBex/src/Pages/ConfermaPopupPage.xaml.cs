@@ -31,7 +31,7 @@ namespace DalriBex.Pages
         /// <param name="descrizione">La descrizione che può essere lasciata vuota</param>
         /// <param name="FotoPath">Il percorso della foto</param>
         /// <param name="tempo">Il tempo in cui il messaggio rimane visibile</param>
-        public ConfermaPopupPage(string titolo, string descrizione, string FotoPath,int tempo)
+        public ConfermaPopupPage(string titolo, string descrizione, string FotoPath,int tempo = 3000)
         {
             InitializeComponent();
             //Definisco se si deve chiudere cliccando al di fuori dello schermo del popup

@@ -1,4 +1,3 @@
-using DalriBex.Helpers;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

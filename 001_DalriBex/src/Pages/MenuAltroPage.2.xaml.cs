@@ -1,4 +1,3 @@
-using DalriBex.Language;
 using Xamarin.Forms;
 using static Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
@@ -6,6 +5,14 @@ namespace DalriBex.Pages
 {
     public partial class MenuAltroPage : ContentPage
     {
+        private Image PagametriButton, ContattiButton, NotificheButton, BuoniScontoButton, CondividiButton, LinguaButton,
+            RichiesteCodaButton, GoogleMapsButton, ImpostaPagamentiButton, ElencoPagamentiButton, ElencoAmiciPresentatiButtonImage;
+        private Frame NotificheAbsoluteLayout, BuoniAbsoluteLayout, CondividiAbsoluteLayout, LinguaAbsoluteLayout, RichiesteCodaAbsoluteLayout,
+            GoogleMapsAbsoluteLayout, ImpostaPagamentiAbsoluteLayout, ElencoPagamentiAbsoluteLayout, ElencoAmiciPresentatiAbsoluteLayout,
+            PresentaUnAmicoStackLayout, BuoniBadgeFrame, NotificheBadgeFrame, PagametriBadgeFrame;
+        private Label BuoniBadgeLabel, NotificheBadgeLabel, PagametriBadgeLabel, CodiceAmicoLabel;
+        private StackLayout MenuAltroStackLayout;
+
         /// <summary>
         /// Badges share grid cells with their tiles; added after tiles, they draw on top.
         /// </summary>

@@ -500,7 +500,7 @@ namespace DalriBex.Pages
                     await richiesta.PopupClosedTask;
                     // Only an explicit Yes opens the setup page; cancelling or dismissing does
                     // nothing more.
-                    if (richiesta.Result == TipoRichiesta.Yes)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         ImpostaPagamentiPage impostapagamenti = new ImpostaPagamentiPage();
                         await PopupNavigation.Instance.PushAsync(impostapagamenti, true);

@@ -15,7 +15,6 @@ using Plugin.Geolocator.Abstractions;
 using DalriBex.Interface;
 using Plugin.Geolocator;
 using Newtonsoft.Json;
-using DalriBex.Classi;
 using Acr.UserDialogs;
 
 namespace DalriBex.Pages
@@ -288,7 +287,7 @@ namespace DalriBex.Pages
                         p_1[1] = "";
                     }
 
-                    var a = JsonConvert.DeserializeObject<List<DalriBex.Classi.CmpLicenzeMobile>>(dataReader.LicenzeMobileGet(Tipo_Negozio_, p_1[0], p_1[1], NomeSelezionato));
+                    var a = JsonConvert.DeserializeObject<List<DalriBex.CmpLicenzeMobile>>(dataReader.LicenzeMobileGet(Tipo_Negozio_, p_1[0], p_1[1], NomeSelezionato));
 
                     if (a != null && a.Count == 0)
                     {

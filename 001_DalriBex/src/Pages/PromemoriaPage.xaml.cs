@@ -1,5 +1,4 @@
 using DalriBex.Interface;
-using DalriBex.Pages.Servizi;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -10,7 +9,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static DalriBex.Pages.Servizi.AccessoPiscinaPage;
 
 namespace DalriBex.Pages
 {
@@ -105,7 +103,7 @@ namespace DalriBex.Pages
                         RichiestaConfermaPopupPage richiesta = new RichiestaConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Imposta_un_indirizzo_mail_per_le_ricevute_di_pagamento, CmpLingua.OK, "", CmpLingua.ANNULLA, true, false, false, Xamarin.Forms.Keyboard.Email);
                         await PopupNavigation.Instance.PushAsync(richiesta, true);
                         await richiesta.PopupClosedTask;
-                        if (richiesta.Result == CmpRisultatoDiRichiesta.OK)
+                        if (richiesta.Result == _RES_CONFERMA_.SI)
                         {
                             //controlla che l'indirizzo abbia un formato valido
                             if (richiesta.CampoEntryResult == null || !richiesta.CampoEntryResult.Contains("@") || richiesta.CampoEntryResult.Length < 4)

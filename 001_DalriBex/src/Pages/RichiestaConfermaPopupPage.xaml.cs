@@ -30,8 +30,8 @@ namespace DalriBex.Pages
         public bool CampoInserisciEntry = false;
         private bool CloseAll = true;
         public bool NonAvvisarmi = false;
-        public RichiestaConfermaPopupPage(string titolo, string descrizione, string siButton, string noButton, string annullaButton,
-            bool campoEntry, bool closeAll, bool nonAvvisarmiSwitch, Keyboard keyboard)
+        public RichiestaConfermaPopupPage(string titolo, string descrizione, string siButton, string noButton, string annullaButton = "",
+            bool campoEntry = false, bool closeAll = false, bool nonAvvisarmiSwitch = false, Keyboard keyboard = null)
         {
             InitializeComponent();
             // Tapping outside must not close the popup, so the only answers are the buttons or the

@@ -182,7 +182,7 @@ namespace DalriBex.Shop
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(richiesta, true);
                 await richiesta.PopupClosedTask;
 
-                if (richiesta.Result == Pages.RisultatoRichiestaConferma.Si)
+                if (richiesta.Result == Pages._RES_CONFERMA_.SI)
                 {
 
                     App.mainTabbedPage.shopPage.Carrello.ElencoCarrello.Remove(CarrelloProdotto);
@@ -301,7 +301,7 @@ namespace DalriBex.Shop
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(richiesta, true);
                 await richiesta.PopupClosedTask;
 
-                if (richiesta.Result == Pages.RisultatoRichiestaConferma.Si)
+                if (richiesta.Result == Pages._RES_CONFERMA_.SI)
                 {
                     // The popup stays open after emptying. The badge is updated only when the save
                     // reports "OK".
@@ -348,7 +348,7 @@ namespace DalriBex.Shop
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(richiesta, true);
                 await richiesta.PopupClosedTask;
 
-                if (richiesta.Result == Pages.RisultatoRichiestaConferma.Si)
+                if (richiesta.Result == Pages._RES_CONFERMA_.SI)
                 {
 
                     //Passa il carrello al VPS

@@ -143,7 +143,7 @@ namespace DalriBex.Shop
 				var Richiesta = new DalriBex.Pages.RichiestaConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Eliminare_l_ordine, CmpLingua.SI, "", CmpLingua.ANNULLA);
 				await PopupNavigation.Instance.PushAsync(Richiesta);
 				await Richiesta.PopupClosedTask;
-				if (Richiesta.Result == DalriBex.Pages.RisultatoRichiesta.SI)
+				if (Richiesta.Result == DalriBex.Pages._RES_CONFERMA_.SI)
 				{
 					DataReader _DataReader = new DataReader();
 					// Any reply other than "OK" counts as failure and keeps the popup open.

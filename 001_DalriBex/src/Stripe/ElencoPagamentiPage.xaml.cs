@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
 using DalriBex.Data;
-using DalriBex.Models;
 using DalriBex.Pages;
-using DalriBex.Servizi;
 using Rg.Plugins.Popup.Services;
 using Stripe;
 using System;
@@ -78,6 +76,20 @@ namespace DalriBex.Stripe
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+        }
+
+        /// <summary>
+        /// The rows of the list changed (it grew to its end): the next page of charges, if Stripe
+        /// returned one, is appended. Caricamento keeps it to one load at a time.
+        /// </summary>
+        private void ScrollRows_Changed(object sender, ScrollChangedEventArgs e)
+        {
+            if (Caricamento || string.IsNullOrEmpty(NextPage))
+                return;
+            Caricamento = true;
+            chargeSearchOptions.Page = NextPage;
+            NextPage = "";
+            Task.Run(() => ElencoPagamentiPrimaApertura(true));
         }
 
         private async void ElencoPagamentiPrimaApertura(Boolean next_page)

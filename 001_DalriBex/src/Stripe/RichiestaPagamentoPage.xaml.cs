@@ -46,6 +46,7 @@ namespace DalriBex.Stripe
             SoloSaldo = soloSaldo;
             CloseWhenBackgroundIsClicked = false;
             FrameContainer.BackgroundColor = App.BackgroundColorGet();
+            Main.WarningFrame = BloccoInternoStackLayout;
             Prenotazione = prenotazione;
             Servizio = App.update.ElencoServiziFoto.FindLast(x => x.ID == prenotazione.Ti);
             DaPagare = (long)(Servizio.Prezzo * 100);
@@ -636,7 +637,7 @@ namespace DalriBex.Stripe
                             CaptureMethod="manual",
                             ReceiptEmail = StrReceiptMail
                         };
-                        if (App.LinguaGet() == CmpLingua.idioma_italiano)
+                        if (App.LinguaGet() == Lingua_.Italiano)
                         {
                             options.ReturnUrl = "https://www.booking-returns.example/confermastripe/";
                         }

@@ -305,7 +305,7 @@ namespace DalriBex.View
                 await Page.PopupClosedTask;
                 // Any other popup result skips the upload but still refreshes the image from the
                 // server.
-                if (Page.Result == Pages._TIPO_FOTO.Foto)
+                if (Page.Result == Pages._TIPO_FOTO.Camera)
                 {
                     await FC.FotoCameraAccountGet(AccountEditOld);
                 }

@@ -231,7 +231,7 @@ namespace DalriBex.View
                 // Result is read only after the popup has closed.
                 await pp.PopupClosedTask;
 
-                if (pp.Result == CmpConstant.CONFERMA)
+                if (pp.Result == _RES_CONFERMA_.SI)
                 {
                     InserisciBuono();
                 }
@@ -262,7 +262,7 @@ namespace DalriBex.View
 
                 await pp.PopupClosedTask;
 
-                if (pp.Result == CmpConstant.CONFERMA)
+                if (pp.Result == _RES_CONFERMA_.SI)
                 {
 
                     // The service call and BuoniGet run inside this block, and BuoniGet rebinds

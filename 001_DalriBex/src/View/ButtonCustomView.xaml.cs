@@ -1,7 +1,6 @@
 using System;
 using DalriBex.Interface;
 using DalriBex.Pages;
-using DalriBex.Services;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

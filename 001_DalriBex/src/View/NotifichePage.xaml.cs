@@ -348,7 +348,7 @@ namespace DalriBex.View
                 Pages.RichiestaConfermaPopupPage dialogPrompt = new Pages.RichiestaConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Vuoi_cancellare_tutte_le_notifiche, CmpLingua.SI, CmpLingua.NO, "", false, true, false, Keyboard.Default);
                 await PopupNavigation.Instance.PushAsync(dialogPrompt, true);
                 await dialogPrompt.PopupClosedTask;
-                if (dialogPrompt.Result == Pages.RichiestaConfermaPopupPage.Scelta.SI)
+                if (dialogPrompt.Result == Pages._RES_CONFERMA_.SI)
                 {
                     // Later loads pass this time to the server, so notifications up to now are
                     // excluded. The screen is cleared locally without reloading.

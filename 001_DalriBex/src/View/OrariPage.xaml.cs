@@ -614,7 +614,7 @@ namespace DalriBex.View
                 if (colGiorno == null)
                 {
                     colGiorno = new GiornoView(giorni.Giorno, giorni.NomeOperatore);
-                    string IdOperatore = App.update.OperatoreIdGet(giorni.NomeOperatore);
+                    string IdOperatore = App.update.OperatoreIdGet(giorni.NomeOperatore).ToString();
 
                     // Setta giorno colonna Giorno                                                                        
                     colGiorno.GiornoSet(giorni.Giorno, giorni.NomeOperatore, giorni.CambiaColore);
@@ -782,7 +782,7 @@ namespace DalriBex.View
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(richiesta, true); // attende la chiusura della pagina
                     await richiesta.PopupClosedTask; // attende la chiusura della pagina                    
 
-                    if (richiesta.Result == RichiestaConfermaPopupPage.Risultato.OK)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         await Navigation.PushModalAsync(new AccountEditPage(App.dataStore.ProfiloSelezionato, true));
                     }                   
@@ -954,7 +954,7 @@ namespace DalriBex.View
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(richiesta, true); // attende la chiusura della pagina
                     await richiesta.PopupClosedTask; // attende la chiusura della pagina                    
 
-                    if (richiesta.Result == RichiestaConfermaPopupPage.Risultato.OK)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         Aggiornamento();
                     }

@@ -9,10 +9,8 @@ using System.Timers;
 using Acr.UserDialogs;
 
 using DalriBex.Pages;
-using DalriBex.Resources;
-using DalriBex.Services;
 using DalriBex.Stripe;
-using DalriBex.ViewModels.ErroriModel;
+using static DalriBex.ViewModels.ErroriModel;
 
 using Newtonsoft.Json;
 using Plugin.Media;
@@ -25,7 +23,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
-using static DalriBex.Services.TypeData;
 
 namespace DalriBex.View
 {

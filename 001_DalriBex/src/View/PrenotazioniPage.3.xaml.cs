@@ -20,13 +20,10 @@ using FFImageLoading.Svg.Forms;
 using FFImageLoading.Forms;
 
 using Stripe;
-using DalriBex.Api;
-using static DalriBex.Models.Stripe.StripeModel;
 using FFImageLoading;
 
 namespace DalriBex.View
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PrenotazioniPage : ContentPage
 	{
         /// <summary>
@@ -54,12 +51,12 @@ namespace DalriBex.View
 
                 // StripeAccount sends the request on behalf of the connected account.
                 RequestOptions requestOptions = new RequestOptions() { StripeAccount = App.StripeAccountId };
-                var service = new Stripe.PaymentIntentService();
-                var paymentIntent = service.Get(Pgi, null, requestOptions);
+                var service = new global::Stripe.PaymentIntentService();
+                var paymentIntent = service.Get(Pgi, new PaymentIntentGetOptions { Expand = new System.Collections.Generic.List<string> { "latest_charge" } }, requestOptions);
 
-                card = "Carta **** " + paymentIntent.Charges.Data[0].PaymentMethodDetails.Card.Last4
-                    + " Scadenza " + paymentIntent.Charges.Data[0].PaymentMethodDetails.Card.ExpMonth
-                    + "/" + paymentIntent.Charges.Data[0].PaymentMethodDetails.Card.ExpYear;
+                card = "Carta **** " + paymentIntent.LatestCharge.PaymentMethodDetails.Card.Last4
+                    + " Scadenza " + paymentIntent.LatestCharge.PaymentMethodDetails.Card.ExpMonth
+                    + "/" + paymentIntent.LatestCharge.PaymentMethodDetails.Card.ExpYear;
             }
             catch (Exception e)
             {

@@ -11,10 +11,8 @@ using System.Runtime.CompilerServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-using static DalriBex.CmpCostanti;
 
 namespace DalriBex.View {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class PrenotazioniPage : Xamarin.Forms.ContentPage, INotifyPropertyChanged
     {
         /// <summary>

@@ -1,5 +1,3 @@
-using DalriBex.Utility;
-using DalriBex.ViewModel;
 using Plugin.Badge.Abstractions;
 using Syncfusion.ListView.XForms;
 using System.ComponentModel;
@@ -14,7 +12,6 @@ using Plugin.Badge;
 
 namespace DalriBex.View
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PrenotazioniPage : ContentPage, INotifyPropertyChanged
 	{
 
@@ -82,7 +79,7 @@ namespace DalriBex.View
 
 				// The colour and alignment come from each message through bindings, so the same
 				// template can show different senders' cards on different sides.
-				frame.SetBinding(VisualElement.BackgroundColorProperty, "ColoreChat");
+				frame.SetBinding(Xamarin.Forms.VisualElement.BackgroundColorProperty, "ColoreChat");
 				frame.SetBinding(Xamarin.Forms.View.HorizontalOptionsProperty, "PosizioneChat");
 				frame.Content = stack;
 

@@ -2,8 +2,6 @@
 using System.Collections.Generic;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Extensions;
-using DalriBex.Classi;
-using DalriBex.Model;
 using DalriBex.Pages;
 using DalriBex.Converter;
 using FFImageLoading.Forms;
@@ -99,7 +97,7 @@ namespace DalriBex.View {
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(conferma);
                 // Result is only read once the popup has closed.
                 await conferma.PopupClosedTask;
-                if (conferma.Result == ConfermaResult.Ok) {
+                if (conferma.Result == _RES_CONFERMA_.SI) {
                     DataReader dataReader = new DataReader();
                     // The local list changes only when the delete call returns exactly "OK".
                     if (dataReader.PrenotazioneSospesaDelete(prenotazione.No, prenotazione.Or) == "OK") {
