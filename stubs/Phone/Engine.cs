@@ -92,7 +92,13 @@ namespace Phone
             Directory.CreateDirectory(PhoneDevice.DataDir);
             this.output = output;
             PhoneDevice.LineAdded += Riga;
-            // as the app's hidden server switch does
+            // as the app's hidden server switch does; without --server, a phone that has none stored gets
+            // this machine's server, so the address built into the app is never called
+            if (host == null && Xamarin.Essentials.Preferences.Get("LastServer", "") == "")
+            {
+                host = "127.0.0.1";
+                porta = "2806";
+            }
             if (host != null)
             {
                 Xamarin.Essentials.Preferences.Set("LastServer", host);
