@@ -13,6 +13,9 @@ namespace DalriBex.Tests
                 string schermo = t.Attendi("tabs:");
                 Assert.Contains("tabs: 1 Timetable | 2 Appointments | 3 Shop | *4 Account* | 5 Menu", schermo);
                 Assert.Contains("*5 Menu*", t.Do("tab 5"));
+                // MainActivity asks for its permissions at start (J08)
+                Assert.Contains(t.Phone.Lines, l => l.Contains("grants CAMERA"));
+                Assert.Contains(t.Phone.Lines, l => l.Contains("grants WRITE_CALENDAR"));
             }
         }
 
@@ -34,6 +37,16 @@ namespace DalriBex.Tests
                     giorno = giorno.AddDays(1);
                 Assert.Equal("OK", t.Server.AggiungiPrenotazione("luigi", "Marco", giorno.AddHours(9), 0));
                 t.AttendiChe(s => !ColonnaMarco(s).Contains("] 09:00"));
+
+                // a push shown while asleep is cleared on resume (J06); the accounts' Firebase topics,
+                // armed at each start and resume, are subscribed (J07)
+                t.Do("sleep");
+                t.Do("push title=Salone Demo;body=Ciao;code=1");
+                Assert.Contains(t.Phone.Lines, l => l.Contains("notification: "));
+                t.Do("resume");
+                t.Do("wait 2.5");
+                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase subscribes 1234567890_mario"));
+                Assert.Contains(t.Phone.Lines, l => l.Contains("clears 1 notification(s)"));
             }
         }
 
