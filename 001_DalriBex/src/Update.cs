@@ -601,6 +601,8 @@ namespace DalriBex
                     // Counts every non-OK reply, not only connection errors. It is cleared only by
                     // a success or by the server switch below.
                     TentativiInit++;
+                    // The shop's phone stored at an earlier sign-in, for the call button below.
+                    NumeroTelefono = DataStore.ValoreGet("NumeroTelefono_" + App.dataStore.ProfiloSelezionato.Key, "");
 
                     if (ArrayRes[0] == "ATTESA ATTIVAZIONE")
                     {

@@ -172,7 +172,9 @@ namespace BookingServer
             {
                 return "ACCOUNT NON TROVATO";
             }
-            if (c.Cliente != null && c.Cliente.Stato != "ATTIVO")
+            // InitTestGet (no version) only checks the credentials: a customer waiting for
+            // activation may add the account and then sees the state at the sign-in
+            if (c.Cliente != null && c.Cliente.Stato != "ATTIVO" && c.A(0) != "")
             {
                 return c.Cliente.Stato;
             }
@@ -181,7 +183,7 @@ namespace BookingServer
             string[] f = Enumerable.Repeat("", 39).ToArray();
             f[0] = "OK";
             f[1] = n.Telefono;
-            f[2] = n.MessaggioApertura == null ? "" : n.MessaggioApertura.ToString(Formatting.None);
+            f[2] = n.MessaggioApertura == null ? "" : n.MessaggioApertura.Type == JTokenType.String ? (string)n.MessaggioApertura : n.MessaggioApertura.ToString(Formatting.None);
             f[4] = n.VersioneApp.ToString(CultureInfo.InvariantCulture);
             f[6] = n.TipoLicenza.ToString(CultureInfo.InvariantCulture);
             f[7] = n.Prefisso;
@@ -470,7 +472,7 @@ namespace BookingServer
                 Descrizione = Enumerable.Range(0, 50).Select(i => n.ServizioIn(i) == null ? "" : n.ServizioIn(i).Descrizione).ToArray(),
                 Pos = Enumerable.Range(0, 50).Select(i => n.ServizioIn(i) == null ? 0 : usati.IndexOf(n.ServizioIn(i)) + 1).ToArray(),
                 Prezzo = Enumerable.Range(0, 50).Select(i => n.ServizioIn(i) == null ? 0 : n.ServizioIn(i).Prezzo).ToArray(),
-                StellineMsg = "",
+                StellineMsg = n.StellineMsg,
                 NumeroBuoni = n.Buoni.Count(x => x.Username == u && x.Attivato && x.DataScadenza >= DateTime.Today),
                 NotificheCount = n.Notifiche.Count(x => x.Username == u),
                 Gruppi = c.Cliente == null ? "" : c.Cliente.Gruppi,

@@ -57,7 +57,11 @@ namespace BookingServer
         public string StripeChiavePrivata { get; set; } = "";
         public string StripeChiavePubblica { get; set; } = "";
         public string StripeAccountId { get; set; } = "";
-        public JObject MessaggioApertura { get; set; }
+        /// <summary>
+        /// InitGet field 2: the opening message (CmpLinkSito object) or a service text with MANUTENZIONE.
+        /// </summary>
+        public JToken MessaggioApertura { get; set; }
+        public string StellineMsg { get; set; } = "";
         public string AvvisoAccesso { get; set; } = "";
         public int VersioneApp { get; set; }
         public bool PresentaAmiciAbilitata { get; set; }

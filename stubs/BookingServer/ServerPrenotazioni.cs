@@ -396,6 +396,20 @@ namespace BookingServer
             }
         }
 
+        /// <summary>
+        /// The shop changes its settings or a customer's (state, opening message, minimum app
+        /// version...), as its own management program would.
+        /// </summary>
+        public void Modifica(Action<Negozio> modifica, string key = null)
+        {
+            lock (blocco)
+            {
+                Negozio n = NegozioDi(key);
+                modifica(n);
+                Aggiorna(n);
+            }
+        }
+
         #endregion
     }
 }

@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DalriBex.Tests
+{
+    // Area 4: the sign-in to the shop's server and what it brings (J17-J24)
+    public class Sessione
+    {
+        static void AlServizio(Telefono t)
+        {
+            t.Attendi("CHOOSE A SERVICE");
+            t.Tocca("Taglio uomo");
+            t.Attendi("Marco");
+        }
+
+        [Fact]
+        public void LuigiWaitsForActivationAndReachesTheGridOnceTheShopActivatesHim()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi("luigi", "luigi123");
+                string schermo = t.Attendi("will be activated as soon as possible");
+                Assert.DoesNotContain("CALL", schermo);
+                Assert.True(t.Server.AttivaCliente("luigi"));
+                AlServizio(t);
+            }
+        }
+
+        [Fact]
+        public void AMessageReplyAnUnknownAccountAndAStoppedServerEachShowTheirText()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+
+                t.Server.Modifica(n => n.ClienteDi("mario").Stato = "MSGThe salon is closed until Monday");
+                t.Riavvia();
+                t.Attendi("The salon is closed until Monday");
+                t.Tocca("CALL THE BUSINESS");
+                Assert.Contains("[phone] dials 0323 401234", t.Phone.Lines);
+
+                t.Server.Modifica(n => n.Clienti.RemoveAll(c => c.Username == "mario"));
+                t.Riavvia();
+                Assert.Contains("CALL THE BUSINESS", t.Attendi("Account not found!"));
+
+                t.Server.Ferma();
+                t.Riavvia();
+                t.Attendi("Access problems: please check your connection", 30);
+            }
+        }
+
+        [Fact]
+        public void AMinimumVersionAboveTheAppsAsksToUpdateAndYesOpensTheStore()
+        {
+            using (var t = new Telefono())
+            {
+                // the app is version 1: the same minimum asks nothing
+                t.Server.Modifica(n => n.VersioneApp = 1);
+                t.Accedi();
+                AlServizio(t);
+                Assert.DoesNotContain("Updated version", t.Do("wait 1"));
+
+                t.Server.Modifica(n => n.VersioneApp = 2);
+                t.Riavvia();
+                t.Attendi("Updated version of the app available");
+                t.Tocca("YES");
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens market://details?id=com.zenrevio.dalribex"), 10);
+            }
+        }
+
+        [Fact]
+        public void TheOpeningMessageWaitsForTheSecondLaunchAndOpensItsLinks()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.Modifica(n => n.MessaggioApertura = JObject.FromObject(new
+                {
+                    Titolo = "Summer hours",
+                    Messaggio = "From June we open at 8, see https://salonedemo.example/orari for the details",
+                    NomeLogo = "logo.png",
+                    Gallery = new[] { "estate1.jpg", "estate2.jpg" }
+                }));
+                t.Accedi();
+                AlServizio(t);
+                Assert.DoesNotContain("Summer hours", t.Do("wait 1"));
+
+                t.Riavvia();
+                string schermo = t.Attendi("Summer hours");
+                Assert.Contains("From June we open at 8, see", schermo);
+                Assert.Contains("carousel 1/2", schermo);
+                t.AttendiChe(s => s.Contains("estate2.jpg"), 6);
+                t.Tocca("Link");
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens https://salonedemo.example/orari"), 10);
+                // tapping the box hides the text and leaves the gallery
+                schermo = t.Tocca("logo.png");
+                Assert.DoesNotContain("Summer hours", schermo);
+                t.Tocca("FORWARD");
+                Assert.DoesNotContain("carousel", t.Do("wait 1"));
+            }
+        }
+
+        [Fact]
+        public void TheServiceMessageTheStarsNoticeAndTheSignInNoticeShowInTurn()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.Modifica(n =>
+                {
+                    n.MessaggioApertura = new JValue("MANUTENZIONE: app offline sunday night");
+                    n.StellineMsg = "Leave us five stars";
+                    n.AvvisoAccesso = "Bring your card";
+                });
+                t.Accedi();
+                t.Attendi("app offline sunday night");
+                t.Tocca("OK");
+                t.Attendi("Leave us five stars");
+                t.Tocca("OK");
+                t.Attendi("Bring your card");
+                t.Tocca("OK");
+                AlServizio(t);
+
+                // on resume the sign-in runs again: the stars notice waits 6 hours, the others come back
+                t.Do("sleep");
+                t.Do("resume");
+                t.Attendi("app offline sunday night");
+                t.Tocca("OK");
+                t.Attendi("Bring your card");
+                t.Tocca("OK");
+            }
+        }
+    }
+}
