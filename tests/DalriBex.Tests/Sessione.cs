@@ -131,5 +131,84 @@ namespace DalriBex.Tests
                 t.Tocca("OK");
             }
         }
+
+        [Fact]
+        public void ACustomerWithoutBirthDateIsAskedAtEachSignInUntilTheFormSetsIt()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.Modifica(n => n.ClienteDi("mario").DataNascita = null);
+                // the first service choice closes every popup, the question with it
+                t.Accedi();
+                AlServizio(t);
+                t.Riavvia();
+                t.Attendi("Set your date of birth");
+                t.Tocca("NOT NOW");
+                t.Riavvia();
+                t.Attendi("Set your date of birth");
+                t.Tocca("YES");
+                t.Tocca("date 01/01/2000", "date", "12/05/1990");
+                t.Tocca("SAVE");
+                t.AttendiChe(s => t.Server.Clienti().Single(c => c.Username == "mario").DataNascita == new DateTime(1990, 5, 12), 10);
+
+                t.Riavvia();
+                t.Attendi("Marco");
+                Assert.DoesNotContain("Set your date of birth", t.Do("wait 3"));
+            }
+        }
+
+        [Fact]
+        public void APushOpensTheNotificationsTheReviewOrTheAppointmentsWhenTheAppComesBack()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                // tapping the push brings the app back: the sign-in runs again and acts on it once
+                t.Do("sleep");
+                t.Do("push code=1;title=Salone Demo;body=New offers at http://salonedemo.example/offerte today");
+                t.Do("resume");
+                t.Attendi("(NotifichePage)");
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens http://salonedemo.example/offerte"), 10);
+                t.Do("back");
+
+                t.Do("sleep");
+                t.Do("push code=2;body=How was it?;extra1=Voucher;extra2=5 euro on your next cut;extra3=0;extra4=salonedemo;extra5=mario");
+                t.Do("resume");
+                t.Attendi("Give us your feedback!");
+                t.Tocca("CANCEL");
+
+                // a code the app does not know opens nothing; Chat on a cold start opens the appointments
+                t.Do("push code=x;body=?");
+                t.Riavvia();
+                Assert.Contains("*1 Timetable*", t.Attendi("Marco"));
+                t.Do("push code=3;body=New message");
+                t.Riavvia();
+                t.Attendi("*2 Appointments*");
+            }
+        }
+
+        [Fact]
+        public void PickingTheAssociatedShopInTheHeaderSignsInThereAndShowsItsOperators()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                Assert.Contains("Corso Garibaldi 10", t.Tocca("Salone Demo"));
+                t.Tocca("CANCEL");
+                Assert.Contains("Marco", t.Do("wait 1"));
+
+                t.Tocca("Salone Demo");
+                t.Tocca("Salone Demo Pallanza");
+                string schermo = t.Attendi("Sara");
+                Assert.Contains("Via Vittorio Veneto 5", schermo);
+                Assert.DoesNotContain("Marco", schermo);
+
+                // the account now belongs to the other shop
+                t.Riavvia();
+                Assert.Contains("Salone Demo Pallanza", t.Attendi("Sara"));
+            }
+        }
     }
 }
