@@ -210,5 +210,31 @@ namespace DalriBex.Tests
                 Assert.Contains("Salone Demo Pallanza", t.Attendi("Sara"));
             }
         }
+
+        [Fact]
+        public void TheHiddenCodeInTheSettingsMovesTheAppToTheTestServerAndAWrongCodeChangesNothing()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                foreach (string codice in new[] { "333", "222" })
+                {
+                    t.Do("tab 5");
+                    t.Tocca("parametri.png");
+                    // six taps on the page itself ([1], around the switches)
+                    for (int i = 0; i < 6; i++)
+                        t.Do("tap 1");
+                    t.Tocca("entry", "type", codice);
+                    t.Tocca("OK");
+                    t.Do("back");
+                    t.Do("tab 1");
+                    if (codice == "333")
+                        Assert.DoesNotContain("Connecting", t.Do("wait 8"));
+                }
+                // the test server (test-server.example:2807) is not there: the sign-in fails
+                t.Attendi("Access problems: please check your connection", 30);
+            }
+        }
     }
 }
