@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace DalriBex.Tests
+{
+    // Area 4: the sign-in to the shop's server and what it brings (J17-J24)
+    public class Sessione
+    {
+        static void AlServizio(Telefono t)
+        {
+            t.Attendi("CHOOSE A SERVICE");
+            t.Tocca("Taglio uomo");
+            t.Attendi("Marco");
+        }
+
+        [Fact]
+        public void LuigiWaitsForActivationAndReachesTheGridOnceTheShopActivatesHim()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi("luigi", "luigi123");
+                string schermo = t.Attendi("will be activated as soon as possible");
+                Assert.DoesNotContain("CALL", schermo);
+                Assert.True(t.Server.AttivaCliente("luigi"));
+                AlServizio(t);
+            }
+        }
+
+        [Fact]
+        public void AMessageReplyAnUnknownAccountAndAStoppedServerEachShowTheirText()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+
+                t.Server.Modifica(n => n.ClienteDi("mario").Stato = "MSGThe salon is closed until Monday");
+                t.Riavvia();
+                t.Attendi("The salon is closed until Monday");
+                t.Tocca("CALL THE BUSINESS");
+                Assert.Contains("[phone] dials 0323 401234", t.Phone.Lines);
+
+                t.Server.Modifica(n => n.Clienti.RemoveAll(c => c.Username == "mario"));
+                t.Riavvia();
+                Assert.Contains("CALL THE BUSINESS", t.Attendi("Account not found!"));
+
+                t.Server.Ferma();
+                t.Riavvia();
+                t.Attendi("Access problems: please check your connection", 30);
+            }
+        }
+
+        [Fact]
+        public void AMinimumVersionAboveTheAppsAsksToUpdateAndYesOpensTheStore()
+        {
+            using (var t = new Telefono())
+            {
+                // the app is version 1: the same minimum asks nothing
+                t.Server.Modifica(n => n.VersioneApp = 1);
+                t.Accedi();
+                AlServizio(t);
+                Assert.DoesNotContain("Updated version", t.Do("wait 1"));
+
+                t.Server.Modifica(n => n.VersioneApp = 2);
+                t.Riavvia();
+                t.Attendi("Updated version of the app available");
+                t.Tocca("YES");
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens market://details?id=com.zenrevio.dalribex"), 10);
+            }
+        }
+
+        [Fact]
+        public void TheOpeningMessageWaitsForTheSecondLaunchAndOpensItsLinks()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.Modifica(n => n.MessaggioApertura = JObject.FromObject(new
+                {
+                    Titolo = "Summer hours",
+                    Messaggio = "From June we open at 8, see https://salonedemo.example/orari for the details",
+                    NomeLogo = "logo.png",
+                    Gallery = new[] { "estate1.jpg", "estate2.jpg" }
+                }));
+                t.Accedi();
+                AlServizio(t);
+                Assert.DoesNotContain("Summer hours", t.Do("wait 1"));
+
+                t.Riavvia();
+                string schermo = t.Attendi("Summer hours");
+                Assert.Contains("From June we open at 8, see", schermo);
+                Assert.Contains("carousel 1/2", schermo);
+                t.AttendiChe(s => s.Contains("estate2.jpg"), 6);
+                t.Tocca("Link");
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens https://salonedemo.example/orari"), 10);
+                // tapping the box hides the text and leaves the gallery
+                schermo = t.Tocca("logo.png");
+                Assert.DoesNotContain("Summer hours", schermo);
+                t.Tocca("FORWARD");
+                Assert.DoesNotContain("carousel", t.Do("wait 1"));
+            }
+        }
+
+        [Fact]
+        public void TheServiceMessageTheStarsNoticeAndTheSignInNoticeShowInTurn()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.Modifica(n =>
+                {
+                    n.MessaggioApertura = new JValue("MANUTENZIONE: app offline sunday night");
+                    n.StellineMsg = "Leave us five stars";
+                    n.AvvisoAccesso = "Bring your card";
+                });
+                t.Accedi();
+                t.Attendi("app offline sunday night");
+                t.Tocca("OK");
+                t.Attendi("Leave us five stars");
+                t.Tocca("OK");
+                t.Attendi("Bring your card");
+                t.Tocca("OK");
+                AlServizio(t);
+
+                // on resume the sign-in runs again: the stars notice waits 6 hours, the others come back
+                t.Do("sleep");
+                t.Do("resume");
+                t.Attendi("app offline sunday night");
+                t.Tocca("OK");
+                t.Attendi("Bring your card");
+                t.Tocca("OK");
+            }
+        }
+
+        [Fact]
+        public void ACustomerWithoutBirthDateIsAskedAtEachSignInUntilTheFormSetsIt()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.Modifica(n => n.ClienteDi("mario").DataNascita = null);
+                // the first service choice closes every popup, the question with it
+                t.Accedi();
+                AlServizio(t);
+                t.Riavvia();
+                t.Attendi("Set your date of birth");
+                t.Tocca("NOT NOW");
+                t.Riavvia();
+                t.Attendi("Set your date of birth");
+                t.Tocca("YES");
+                t.Tocca("date 01/01/2000", "date", "12/05/1990");
+                t.Tocca("SAVE");
+                t.AttendiChe(s => t.Server.Clienti().Single(c => c.Username == "mario").DataNascita == new DateTime(1990, 5, 12), 10);
+
+                t.Riavvia();
+                t.Attendi("Marco");
+                Assert.DoesNotContain("Set your date of birth", t.Do("wait 3"));
+            }
+        }
+
+        [Fact]
+        public void APushOpensTheNotificationsTheReviewOrTheAppointmentsWhenTheAppComesBack()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                // tapping the push brings the app back: the sign-in runs again and acts on it once
+                t.Do("sleep");
+                t.Do("push code=1;title=Salone Demo;body=New offers at http://salonedemo.example/offerte today");
+                t.Do("resume");
+                t.Attendi("(NotifichePage)");
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens http://salonedemo.example/offerte"), 10);
+                t.Do("back");
+
+                t.Do("sleep");
+                t.Do("push code=2;body=How was it?;extra1=Voucher;extra2=5 euro on your next cut;extra3=0;extra4=salonedemo;extra5=mario");
+                t.Do("resume");
+                t.Attendi("Give us your feedback!");
+                t.Tocca("CANCEL");
+
+                // a code the app does not know opens nothing; Chat on a cold start opens the appointments
+                t.Do("push code=x;body=?");
+                t.Riavvia();
+                Assert.Contains("*1 Timetable*", t.Attendi("Marco"));
+                t.Do("push code=3;body=New message");
+                t.Riavvia();
+                t.Attendi("*2 Appointments*");
+            }
+        }
+
+        [Fact]
+        public void PickingTheAssociatedShopInTheHeaderSignsInThereAndShowsItsOperators()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                Assert.Contains("Corso Garibaldi 10", t.Tocca("Salone Demo"));
+                t.Tocca("CANCEL");
+                Assert.Contains("Marco", t.Do("wait 1"));
+
+                t.Tocca("Salone Demo");
+                t.Tocca("Salone Demo Pallanza");
+                string schermo = t.Attendi("Sara");
+                Assert.Contains("Via Vittorio Veneto 5", schermo);
+                Assert.DoesNotContain("Marco", schermo);
+
+                // the account now belongs to the other shop
+                t.Riavvia();
+                Assert.Contains("Salone Demo Pallanza", t.Attendi("Sara"));
+            }
+        }
+
+        [Fact]
+        public void TheHiddenCodeInTheSettingsMovesTheAppToTheTestServerAndAWrongCodeChangesNothing()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                foreach (string codice in new[] { "333", "222" })
+                {
+                    t.Do("tab 5");
+                    t.Tocca("parametri.png");
+                    // six taps on the page itself ([1], around the switches)
+                    for (int i = 0; i < 6; i++)
+                        t.Do("tap 1");
+                    t.Tocca("entry", "type", codice);
+                    t.Tocca("OK");
+                    t.Do("back");
+                    t.Do("tab 1");
+                    if (codice == "333")
+                        Assert.DoesNotContain("Connecting", t.Do("wait 8"));
+                }
+                // the test server (test-server.example:2807) is not there: the sign-in fails
+                t.Attendi("Access problems: please check your connection", 30);
+            }
+        }
+    }
+}
