@@ -331,7 +331,8 @@ namespace BookingServer
         {
             Negozio n = c.Negozio;
             Cliente cl = n.Clienti.FirstOrDefault(x => x.Username == c.A(0) && x.Password == c.A(1));
-            if (cl == null)
+            // the app tells a customer with no answer that the account has not been approved yet
+            if (cl == null || cl.Stato != "ATTIVO")
             {
                 return "";
             }
@@ -422,10 +423,14 @@ namespace BookingServer
 
         string AccountImgSet(Chiamata c)
         {
-            string e = Verifica(c);
-            if (e != null)
+            // the photo is offered right after ClienteAdd, while the account still waits for activation
+            if (c.Demo)
             {
-                return e;
+                return SoloDemo;
+            }
+            if (c.Cliente == null)
+            {
+                return NonTrovato;
             }
             c.Negozio.Foto[c.A(0) + "_" + Intero(c.A(1))] = c.Immagine ?? new byte[0];
             Aggiorna(c.Negozio);

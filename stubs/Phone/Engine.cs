@@ -452,6 +452,10 @@ namespace Phone
                 case Schermo.Riga riga:
                     riga.Lista.NotifyRowTapped(riga.Indice, riga.Cella);
                     break;
+                case InputView campo:
+                    // a finger on a field gives it the focus (its Focused event)
+                    campo.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                    break;
                 case View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
                     foreach (TapGestureRecognizer tap in v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                         tap.SendTapped(v);

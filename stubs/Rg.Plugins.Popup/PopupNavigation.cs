@@ -1,5 +1,6 @@
 // Stand-in for Rg.Plugins.Popup's PopupNavigation: keeps the popup stack.
-// Every change runs on the UI thread (inline when already there); the returned task completes once it is done.
+// Every change runs on the UI thread (inline when already there); the returned task completes once it is done
+// (a push only after the work already queued on the UI thread).
 // A pushed page gets the main page as Parent (so app styles and resources resolve) and is sent Appearing;
 // a removed page is sent Disappearing once and loses its Parent. No animation is run.
 using System;
@@ -41,9 +42,9 @@ namespace Rg.Plugins.Popup.Services
             }
         }
 
-        public Task PushAsync(PopupPage page, bool animate = true)
+        public async Task PushAsync(PopupPage page, bool animate = true)
         {
-            return OnUiThread(() =>
+            await OnUiThread(() =>
             {
                 lock (locker)
                 {
@@ -54,6 +55,9 @@ namespace Rg.Plugins.Popup.Services
                 page.Parent = Application.Current?.MainPage;
                 page.SendAppearing();
             });
+            // like the real push, which ends after the platform has shown the page, the caller
+            // goes on only after the work already queued on the UI thread
+            await Task.Yield();
         }
 
         public Task PopAsync(bool animate = true)

@@ -1,0 +1,318 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace DalriBex.Tests
+{
+    public class Account
+    {
+        [Fact]
+        public void TheAccountTabListsTheAccountsMarksTheActiveOneAndTappingAnotherSwitchesTheGrid()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Attendi("Marco");
+                Registra(t, "anna.b");
+                string schermo = t.Do("tab 4");
+                Assert.Equal("anna.b", Attivo(schermo));
+                Assert.Equal(2, schermo.Split('\n').Count(r => r.Contains("Acconciature Altetix")));
+                t.Tocca("mario");
+                t.Attendi("Marco");
+                Assert.Equal("mario", Attivo(t.Do("tab 4")));
+                t.Tocca("anna.b");
+                t.Attendi("activated as soon as possible");
+            }
+        }
+
+        [Fact]
+        public void AddingOpensTheNewOrExistingChoiceAndIsRefusedOfflineOrAtFiveAccounts()
+        {
+            using (var t = new Telefono(conServer: false))
+            {
+                t.Attendi("tabs:");
+                t.Do("wait 2");
+                t.Tocca("Add.png");
+                t.Attendi("connection not available");
+            }
+            using (var t = new Telefono())
+            {
+                for (int i = 1; i <= 5; i++)
+                    Registra(t, "cliente" + i);
+                Assert.Contains("cliente5", t.Do("tab 4"));
+                t.Tocca("Add.png");
+                t.Attendi("up to 5 accounts");
+            }
+        }
+
+        [Fact]
+        public void RegisteringSendsClienteAddStoresThePhotoAndWaitsForActivation()
+        {
+            using (var t = new Telefono())
+            {
+                Nuovo(t);
+                Compila(t, "anna.b", amico: "4711");
+                t.Attendi("Il codice amico 4711 non è valido");
+                t.Tocca("(OK)");
+                t.Tocca("(Friend code", "type", "");
+                t.Tocca("(SAVE)");
+                t.Attendi("registration is complete");
+                t.Tocca("(OK)");
+                t.Attendi("profile picture");
+                t.Tocca("(YES)");
+                t.Tocca("camera.png");
+                t.Attendi("activated as soon as possible");
+                Assert.Contains(t.Phone.Lines, l => l.Contains("camera takes anna.b_1.jpg"));
+
+                var anna = t.Server.Clienti("1234567890").Single(c => c.Username == "anna.b");
+                Assert.Equal("ATTESA ATTIVAZIONE", anna.Stato);
+                Assert.Equal(new DateTime(1990, 3, 15), anna.DataNascita);
+                Assert.Equal("3331234567", anna.Cellulare);
+                Assert.NotEmpty(t.Server.Foto("anna.b"));
+                // a waiting account cannot load its data for editing yet
+                t.Do("tab 4");
+                t.Tocca("edit2.png");
+                t.Attendi("has not been approved yet");
+                t.Tocca("(OK)");
+                t.Attendi("anna.b");
+            }
+        }
+
+        [Fact]
+        public void TheRegistrationFormRefusesEachBadFieldBeforeAskingTheServer()
+        {
+            using (var t = new Telefono())
+            {
+                Nuovo(t);
+                Assert.Contains("Enter your cellphone number", Compila(t, "anna.b", cellulare: "33312345"));
+                string[,] casi =
+                {
+                    { "(Cellphone number)", "333123456", "(Username)", "anna_b", "special characters" },
+                    { "(Username)", "anna.", "(Username)", "anna.", "end with a period" },
+                    { "(Username)", "anna.b", "(Password)", "ab/cdef", "this character '/'" },
+                    { "(Password)", "abc12", "(Password)", "abc12", "at least 6" },
+                    { "(Password)", "segreta1", "(Confirm password)", "segreta2", "must match" },
+                    { "(Confirm password)", "segreta1", "(Password)", "anna.b", "" },
+                };
+                for (int i = 0; i < casi.GetLength(0); i++)
+                {
+                    t.Tocca("(OK)");
+                    t.Tocca(casi[i, 0], "type", casi[i, 1]);
+                    t.Tocca(casi[i, 2], "type", casi[i, 3]);
+                    if (casi[i, 4] != "")
+                        Assert.Contains(casi[i, 4], t.Tocca("(SAVE)"));
+                }
+                t.Tocca("(Confirm password)", "type", "anna.b");
+                t.Tocca("switch on", "toggle");
+                Assert.Contains("processing of personal data", t.Tocca("(SAVE)"));
+                t.Tocca("(OK)");
+                t.Tocca("switch off", "toggle");
+                Assert.Contains("different from your username", t.Tocca("(SAVE)"));
+                // without a birth date the app asks for it; YES goes back to the form
+                t.Tocca("(OK)");
+                t.Tocca("(Password)", "type", "segreta1");
+                t.Tocca("(Confirm password)", "type", "segreta1");
+                t.Tocca("DATE OF BIRTH");
+                t.Do("date " + t.Numero("date 01/01/2000") + " 01/01/1900");
+                Assert.Contains("Set your date of birth", t.Tocca("(SAVE)"));
+                Assert.Contains("(SAVE)", t.Tocca("(YES)"));
+                Assert.Empty(t.Server.Clienti().Where(c => c.Username == "anna.b"));
+            }
+        }
+
+        [Fact]
+        public void FindingTheShopByListsSortedByThePhonesPositionOrByTheActivityCode()
+        {
+            using (var t = new Telefono(true, "--package", "com.zenrevio.beautyapp", "--position", "45.9230,8.5500"))
+            {
+                Nuovo(t);
+                t.Attendi("business code");
+                t.Tocca("Italia");
+                Assert.Contains("[1] <", t.Tocca("Piemonte"));
+                t.Tocca("Verbania");
+                // Estetica Intra is the nearer one, though it comes second by name
+                string schermo = t.Attendi("Beauty Stresa");
+                Assert.True(schermo.IndexOf("Estetica Intra") < schermo.IndexOf("Beauty Stresa"));
+                t.Tocca("<");
+                t.Tocca("Verbania");
+                t.Tocca("Beauty Stresa");
+                t.Attendi("(Beauty Stresa)");
+
+                foreach (string codice in new[] { "BEAU0", "ZZZ999", "BEAU01" })
+                {
+                    t.Tocca("(Beauty Stresa)");
+                    t.Tocca("] entry");
+                    t.Tocca("] entry", "type", codice);
+                    schermo = t.Tocca("(CONFIRM)");
+                    if (codice == "BEAU01")
+                        break;
+                    Assert.Contains("Business code not valid", schermo);
+                    t.Tocca("(OK)");
+                }
+                t.Attendi("(Estetica Intra)");
+            }
+        }
+
+        [Fact]
+        public void SigningInWithAWrongPasswordIsRefusedThenTheRightOneLoadsTheGrid()
+        {
+            using (var t = new Telefono())
+            {
+                Assert.Contains("Please enter your password", t.Accedi("mario", "ab"));
+                t.Tocca("(OK)");
+                string schermo = t.Tocca("(Password)", "type", "mario999") + t.Tocca("(LOGIN)");
+                Assert.Contains("username", schermo);
+                Assert.Contains("password", schermo);
+                t.Tocca("(OK)");
+                t.Tocca("(Password)", "type", "mario123");
+                t.Tocca("(LOGIN)");
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Attendi("Marco");
+            }
+        }
+
+        [Fact]
+        public void PasswordRecoverySendsTheMailOnlyForAMailTheShopKnows()
+        {
+            using (var t = new Telefono())
+            {
+                Scelta(t);
+                t.Tocca("EXISTING ACCOUNT");
+                t.Tocca("HAIR SALON");
+                t.Tocca("forgot your username");
+                t.Tocca("(OK)");
+                t.Tocca("(mail)", "type", "nessuno@example.it");
+                Assert.Contains("non risulta registrata presso Salone Demo", t.Tocca("(SEND)"));
+                t.Tocca("(OK)");
+                t.Tocca("(mail)", "type", "mario.rossi@example.it");
+                Assert.Contains("Confirmed", t.Tocca("(SEND)"));
+            }
+        }
+
+        [Fact]
+        public void TheDemoProfileBrowsesTheGridButASlotAsksToCreateAnAccountFirst()
+        {
+            using (var t = new Telefono())
+            {
+                // the app may open the account choice by itself on a first launch
+                try { t.Attendi("EXISTING ACCOUNT", 3); t.Tocca("close_circle_button.png"); }
+                catch (TimeoutException) { }
+                t.Do("tab 1");
+                t.Attendi("] 09:00");
+                Assert.Contains("create an account to book", t.Tocca("] 09:00"));
+                t.Tocca("(CREATE)");
+                t.Attendi("CREATE NEW ACCOUNT");
+            }
+        }
+
+        [Fact]
+        public void EditingTheAccountLoadsTheServersDataChecksItAndSavesItWithClienteUpdate()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Attendi("Marco");
+                t.Do("tab 4");
+                t.Tocca("edit2.png");
+                t.Attendi("\"3331234567\"");
+                t.Tocca("(Cellphone number)", "type", "3339");
+                Assert.Contains("Enter your cellphone number", t.Tocca("(SAVE)"));
+                t.Tocca("(OK)");
+                t.Tocca("(Cellphone number)", "type", "3339876543");
+                t.Tocca("(Name)", "type", "Mariolino");
+                t.Tocca("(Change password)", "type", "nuova12");
+                Assert.Contains("must match", t.Tocca("(SAVE)"));
+                t.Tocca("(OK)");
+                t.Tocca("(Confirm password)", "type", "nuova12");
+                t.Tocca("(SAVE)");
+                t.Attendi("Marco");
+
+                var mario = t.Server.Clienti().Single(c => c.Username == "mario");
+                Assert.Equal(("Mariolino", "3339876543", "nuova12"), (mario.Nome, mario.Cellulare, mario.Password));
+                // the phone keeps the new password: the form loads again from the server
+                t.Do("tab 4");
+                t.Tocca("edit2.png");
+                t.Attendi("\"Mariolino\"");
+            }
+        }
+
+        [Fact]
+        public void TheAccountPhotoFromTheGalleryIsSentWithAccountImgSetAndStored()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Do("tab 4");
+                t.Tocca("edit2.png");
+                t.Attendi("\"Mario\"");
+                t.Tocca("matita.png");
+                t.Tocca("close_circle_button.png");
+                Assert.Null(t.Server.Foto("mario"));
+                t.Tocca("matita.png");
+                t.Tocca("gallery.png");
+                t.AttendiChe(s => t.Server.Foto("mario") != null);
+                Assert.Contains(t.Phone.Lines, l => l.Contains("gallery picks"));
+                Assert.NotEmpty(t.Server.Foto("mario"));
+            }
+        }
+
+        /// <summary>The NEW/EXISTING choice: opened by itself on a first launch, else by the Account tab's +.</summary>
+        static void Scelta(Telefono t)
+        {
+            try { t.Attendi("CREATE NEW ACCOUNT", 3); }
+            catch (TimeoutException) { t.Do("tab 4"); t.Tocca("image Add"); }
+        }
+
+        static void Nuovo(Telefono t)
+        {
+            Scelta(t);
+            t.Tocca("CREATE NEW ACCOUNT");
+        }
+
+        /// <summary>Fills the registration form (the dalribex package fixes its shop) and taps SAVE.</summary>
+        static string Compila(Telefono t, string utente, string cellulare = "3331234567", string amico = "")
+        {
+            // the dalribex package fixes its shop; an account with associated shops shows them instead
+            t.AttendiChe(s => s.Contains("(Acconciature Altetix)") || s.Contains("Corso Garibaldi"));
+            t.Tocca("(Name)", "type", "Anna");
+            t.Tocca("(Surname)", "type", "Bianchi");
+            t.Tocca("(Cellphone number)", "type", cellulare);
+            t.Tocca("(Email address)", "type", utente + "@example.it");
+            t.Tocca("(Username)", "type", utente);
+            t.Tocca("(Password)", "type", "segreta1");
+            t.Tocca("(Confirm password)", "type", "segreta1");
+            t.Tocca("(Friend code", "type", amico);
+            t.Tocca("DATE OF BIRTH");
+            t.Tocca("date 01/01/2000", "date", "15/03/1990");
+            t.Tocca("switch off", "toggle");
+            t.Tocca("switch off", "toggle");
+            return t.Tocca("(SAVE)");
+        }
+
+        static void Registra(Telefono t, string utente)
+        {
+            Nuovo(t);
+            Compila(t, utente);
+            t.Attendi("registration is complete");
+            t.Tocca("(OK)");
+            t.Attendi("profile picture");
+            t.Tocca("(NO)");
+            t.Attendi("activated as soon as possible");
+        }
+
+        /// <summary>The username the Account tab marks as the active one.</summary>
+        static string Attivo(string schermo)
+        {
+            string[] righe = schermo.Split('\n');
+            int i = Array.FindIndex(righe, r => r.Contains("pagato.png"));
+            return i < 0 ? null : righe[i + 1].Trim();
+        }
+    }
+}
