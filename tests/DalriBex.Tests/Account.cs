@@ -11,10 +11,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                t.Accedi();
-                t.Attendi("CHOOSE A SERVICE");
-                t.Tocca("Taglio uomo");
-                t.Attendi("Marco");
+                Mario(t);
                 Registra(t, "anna.b");
                 string schermo = t.Do("tab 4");
                 Assert.Equal("anna.b", Attivo(schermo));
@@ -87,35 +84,33 @@ namespace DalriBex.Tests
             {
                 Nuovo(t);
                 Assert.Contains("Enter your cellphone number", Compila(t, "anna.b", cellulare: "33312345"));
-                string[,] casi =
-                {
-                    { "(Cellphone number)", "333123456", "(Username)", "anna_b", "special characters" },
-                    { "(Username)", "anna.", "(Username)", "anna.", "end with a period" },
-                    { "(Username)", "anna.b", "(Password)", "ab/cdef", "this character '/'" },
-                    { "(Password)", "abc12", "(Password)", "abc12", "at least 6" },
-                    { "(Password)", "segreta1", "(Confirm password)", "segreta2", "must match" },
-                    { "(Confirm password)", "segreta1", "(Password)", "anna.b", "" },
-                };
-                for (int i = 0; i < casi.GetLength(0); i++)
-                {
-                    t.Tocca("(OK)");
-                    t.Tocca(casi[i, 0], "type", casi[i, 1]);
-                    t.Tocca(casi[i, 2], "type", casi[i, 3]);
-                    if (casi[i, 4] != "")
-                        Assert.Contains(casi[i, 4], t.Tocca("(SAVE)"));
-                }
-                t.Tocca("(Confirm password)", "type", "anna.b");
+                t.Tocca("(OK)");
+                t.Tocca("(Cellphone number)", "type", "333123456");
                 t.Tocca("switch on", "toggle");
                 Assert.Contains("processing of personal data", t.Tocca("(SAVE)"));
                 t.Tocca("(OK)");
                 t.Tocca("switch off", "toggle");
-                Assert.Contains("different from your username", t.Tocca("(SAVE)"));
+                string[,] casi =
+                {
+                    { "(Username)", "anna_b", "special characters" }, { "(Username)", "anna.", "end with a period" },
+                    { "(Username)", "anna.b", "" }, { "(Confirm password)", "anna.b", "" },
+                    { "(Password)", "ab/cdef", "this character '/'" }, { "(Password)", "abc12", "at least 6" },
+                    { "(Password)", "segreta1", "must match" }, { "(Password)", "anna.b", "different from your username" },
+                };
+                for (int i = 0; i < casi.GetLength(0); i++)
+                {
+                    t.Tocca(casi[i, 0], "type", casi[i, 1]);
+                    if (casi[i, 2] != "")
+                    {
+                        Assert.Contains(casi[i, 2], t.Tocca("(SAVE)"));
+                        t.Tocca("(OK)");
+                    }
+                }
                 // without a birth date the app asks for it; YES goes back to the form
-                t.Tocca("(OK)");
                 t.Tocca("(Password)", "type", "segreta1");
                 t.Tocca("(Confirm password)", "type", "segreta1");
                 t.Tocca("DATE OF BIRTH");
-                t.Do("date " + t.Numero("date 01/01/2000") + " 01/01/1900");
+                t.Tocca("date 01/01/2000", "date", "01/01/1900");
                 Assert.Contains("Set your date of birth", t.Tocca("(SAVE)"));
                 Assert.Contains("(SAVE)", t.Tocca("(YES)"));
                 Assert.Empty(t.Server.Clienti().Where(c => c.Username == "anna.b"));
@@ -162,7 +157,8 @@ namespace DalriBex.Tests
             {
                 Assert.Contains("Please enter your password", t.Accedi("mario", "ab"));
                 t.Tocca("(OK)");
-                string schermo = t.Tocca("(Password)", "type", "mario999") + t.Tocca("(LOGIN)");
+                t.Tocca("(Password)", "type", "mario999");
+                string schermo = t.Tocca("(LOGIN)");
                 Assert.Contains("username", schermo);
                 Assert.Contains("password", schermo);
                 t.Tocca("(OK)");
@@ -171,6 +167,8 @@ namespace DalriBex.Tests
                 t.Attendi("CHOOSE A SERVICE");
                 t.Tocca("Taglio uomo");
                 t.Attendi("Marco");
+                // the refused attempt stored nothing
+                Assert.Single(t.Do("tab 4").Split('\n'), r => r.Contains("edit2.png"));
             }
         }
 
@@ -213,10 +211,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                t.Accedi();
-                t.Attendi("CHOOSE A SERVICE");
-                t.Tocca("Taglio uomo");
-                t.Attendi("Marco");
+                Mario(t);
                 t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"3331234567\"");
@@ -246,9 +241,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                t.Accedi();
-                t.Attendi("CHOOSE A SERVICE");
-                t.Tocca("Taglio uomo");
+                Mario(t);
                 t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mario\"");
@@ -261,6 +254,14 @@ namespace DalriBex.Tests
                 Assert.Contains(t.Phone.Lines, l => l.Contains("gallery picks"));
                 Assert.NotEmpty(t.Server.Foto("mario"));
             }
+        }
+
+        static void Mario(Telefono t)
+        {
+            t.Accedi();
+            t.Attendi("CHOOSE A SERVICE");
+            t.Tocca("Taglio uomo");
+            t.Attendi("Marco");
         }
 
         /// <summary>The NEW/EXISTING choice: opened by itself on a first launch, else by the Account tab's +.</summary>
