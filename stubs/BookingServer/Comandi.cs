@@ -521,7 +521,7 @@ namespace BookingServer
                         Fe = false,
                         Dt = ferie == null ? "" : ferie.Fine.ToString("ddMMyy", CultureInfo.InvariantCulture) + "2359",
                         Pr = liberi,
-                        Su = 0
+                        Su = op.ServizioUnicoDel(giorno)
                     });
                 }
             }

@@ -265,6 +265,16 @@ namespace BookingServer
         /// </summary>
         public Dictionary<int, int> Durate { get; set; } = new Dictionary<int, int>();
         public List<Periodo> Ferie { get; set; } = new List<Periodo>();
+        /// <summary>
+        /// Single-service days: weekday name to the service's start in minutes after midnight (OrariGet Su).
+        /// </summary>
+        public Dictionary<string, int> ServizioUnico { get; set; } = new Dictionary<string, int>();
+
+        public int ServizioUnicoDel(DateTime giorno)
+        {
+            int minuti;
+            return ServizioUnico.TryGetValue(Giorni[(int)giorno.DayOfWeek], out minuti) ? minuti : 0;
+        }
 
         public int DurataDi(int posizione)
         {

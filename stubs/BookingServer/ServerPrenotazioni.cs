@@ -377,6 +377,19 @@ namespace BookingServer
         }
 
         /// <summary>
+        /// The shop changes its settings, operators or services (as its management system would).
+        /// </summary>
+        public void ImpostaNegozio(Action<Negozio> cambia, string key = null)
+        {
+            lock (blocco)
+            {
+                Negozio n = NegozioDi(key);
+                cambia(n);
+                Aggiorna(n);
+            }
+        }
+
+        /// <summary>
         /// The shop changes the stock of a product.
         /// </summary>
         public bool ImpostaGiacenza(int prodottoId, int quantita, string key = null)

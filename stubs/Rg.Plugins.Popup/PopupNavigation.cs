@@ -1,7 +1,8 @@
 // Stand-in for Rg.Plugins.Popup's PopupNavigation: keeps the popup stack.
 // Every change runs on the UI thread (inline when already there); the returned task completes once it is done.
 // A pushed page gets the main page as Parent (so app styles and resources resolve) and is sent Appearing;
-// a removed page is sent Disappearing once and loses its Parent. No animation is run.
+// a removed page is sent Disappearing once and loses its Parent. No animation is run, but an animated push
+// calls the page's appearing hooks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,6 +54,8 @@ namespace Rg.Plugins.Popup.Services
                 }
                 page.Parent = Application.Current?.MainPage;
                 page.SendAppearing();
+                if (animate)
+                    _ = page.AppearingAnimation();
             });
         }
 

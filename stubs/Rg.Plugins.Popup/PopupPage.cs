@@ -1,5 +1,5 @@
 // Stand-in for Rg.Plugins.Popup's PopupPage: a ContentPage shown over the app by PopupNavigation.
-// The animation hooks exist for the app's overrides; the stand-in never animates, so it never calls them.
+// The stand-in runs no animation of its own; an animated push calls the appearing hooks as the real one does.
 // SendBackgroundClick is the stand-in's own entry for the phone: a tap outside the popup.
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Animations;
@@ -57,6 +57,13 @@ namespace Rg.Plugins.Popup.Pages
         protected virtual bool OnBackgroundClicked()
         {
             return CloseWhenBackgroundIsClicked;
+        }
+
+        // What the real page does on an animated push, minus the animation itself.
+        internal async Task AppearingAnimation()
+        {
+            OnAppearingAnimationBegin();
+            await OnAppearingAnimationEndAsync();
         }
 
         protected virtual void OnAppearingAnimationBegin()

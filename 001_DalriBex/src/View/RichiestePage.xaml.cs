@@ -105,11 +105,12 @@ namespace DalriBex.View {
                         await System.Threading.Tasks.Task.Delay(100);
                         VerificaLayout();
                         // After the last request is removed, wait about 1 s off the UI thread,
-                        // then switch tabs on the main thread.
+                        // then leave this pushed page and switch tabs on the main thread.
                         if (App.update.ElencoPrenotazioniSospese.Count == 0) {
                             await System.Threading.Tasks.Task.Run(() => {
                                 System.Threading.Tasks.Task.Delay(1000).Wait();
                                 Device.BeginInvokeOnMainThread(() => {
+                                    Navigation.PopAsync();
                                     App.mainTabbedPage.SwitchToTabOrari();
                                 });
                             });
