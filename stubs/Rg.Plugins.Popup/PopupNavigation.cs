@@ -2,7 +2,8 @@
 // Every change runs on the UI thread (inline when already there); the returned task completes once it is done
 // (a push only after the work already queued on the UI thread).
 // A pushed page gets the main page as Parent (so app styles and resources resolve) and is sent Appearing;
-// a removed page is sent Disappearing once and loses its Parent. No animation is run.
+// a removed page is sent Disappearing once and loses its Parent. No animation is run, but an animated push
+// calls the page's appearing hooks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,6 +55,8 @@ namespace Rg.Plugins.Popup.Services
                 }
                 page.Parent = Application.Current?.MainPage;
                 page.SendAppearing();
+                if (animate)
+                    _ = page.AppearingAnimation();
             });
             // like the real push, which ends after the platform has shown the page, the caller
             // goes on only after the work already queued on the UI thread
