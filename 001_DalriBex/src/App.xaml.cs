@@ -769,7 +769,7 @@ namespace DalriBex
                     CmpLingua.Non_è_permesso_l_accesso_alla_galleria_immagini = CmpLinguaInglese.Non_è_permesso_l_accesso_alla_galleria_immagini;
                     CmpLingua.SVUOTA_CARRELLO = CmpLinguaInglese.SVUOTA_CARRELLO;
                     CmpLingua.Il_carrello_è_stato_svuotato = CmpLinguaInglese.Il_carrello_è_stato_svuotato;
-                    CmpLingua.Eliminare_i_prodotti_dal_carrello = CmpLinguaInglese.Eliminare_i_prodotti_dal_carrello;
+                    CmpLingua.Eliminare_i_prodotti_dal_carrello = CmpLinguaInglese.Elimina_il_prodotti_dal_carrello;
                     CmpLingua.Non_ci_sono_prodotti_in_cassa = CmpLinguaInglese.Non_ci_sono_prodotti_in_cassa;
                     CmpLingua.PRODOTTI = CmpLinguaInglese.PRODOTTI;
                     CmpLingua.PRODOTTO = CmpLinguaInglese.PRODOTTO;
@@ -945,6 +945,16 @@ namespace DalriBex
                     CmpLingua.L_amico_verrà_confermato_il_giorno_seguente_al_servizio = CmpLinguaInglese.L_amico_verrà_confermato_il_giorno_seguente_al_servizio;
                     CmpLingua.L_amico_è_confermato = CmpLinguaInglese.L_amico_è_confermato;
                     CmpLingua.Caricamento = CmpLinguaInglese.Caricamento;
+                    CmpLingua.AVVISO = CmpLinguaInglese.AVVISO;
+                    CmpLingua.I_tuoi_ordini = CmpLinguaInglese.I_tuoi_ordini;
+                    CmpLingua.Prezzo = CmpLinguaInglese.Prezzo;
+                    CmpLingua.Non_avvisarmi_più = CmpLinguaInglese.Non_avvisarmi_più;
+                    CmpLingua.PROBLEMI_DI_ACCESSO = CmpLinguaInglese.PROBLEMI_DI_ACCESSO;
+                    CmpLingua.Problemi_di_accesso_riprova_più_tardi_grazie = CmpLinguaInglese.Problemi_di_accesso_riprova_più_tardi_grazie;
+                    CmpLingua.Problemi_di_accesso_verifica_username_e_password = CmpLinguaInglese.Problemi_di_accesso_verifica_username_e_password;
+                    CmpLingua.Recupero_password = CmpLinguaInglese.Recupero_password;
+                    CmpLingua.Inserisci_la_tua_mail_per_ricevere = CmpLinguaInglese.Inserisci_la_tua_mail_per_ricevere;
+                    CmpLingua.Ti_abbiamo_inviato_una_mail_con_un_link = CmpLinguaInglese.Ti_abbiamo_inviato_una_mail_con_un_link;
                 }
             }
 

@@ -170,11 +170,11 @@ namespace Android.StandIn
 
         // ---- the other apps
 
-        /// <summary>Whether an app on the phone answers the intent (browser, dialer, maps, store; no social apps).</summary>
+        /// <summary>Whether an app on the phone answers the intent (browser, dialer, maps, store, the Facebook, Twitter and Instagram apps).</summary>
         internal static bool CanHandle(Intent intent)
         {
             string schema = intent.Data?.Scheme;
-            return intent.Action != Intent.ActionView || new[] { "http", "https", "geo", "tel", "market", "mailto" }.Contains(schema);
+            return intent.Action != Intent.ActionView || new[] { "http", "https", "geo", "tel", "market", "mailto", "fb", "twitter", "instagram" }.Contains(schema);
         }
 
         internal static void StartActivity(Context da, Intent intent, int requestCode)

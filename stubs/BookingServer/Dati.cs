@@ -119,6 +119,10 @@ namespace BookingServer
                 b.DataBuono = oggi.AddDays(b.DataBuonoTraGiorni);
                 b.DataScadenza = oggi.AddDays(b.ScadenzaTraGiorni);
             }
+            foreach (Ordine o in Ordini)
+            {
+                o.Data = adesso.AddTicks(-(adesso.Ticks % TimeSpan.TicksPerSecond)).AddMinutes(-o.MinutiFa);
+            }
             foreach (NotificaCliente no in Notifiche)
             {
                 no.Data = oggi.AddDays(-no.GiorniFa) + TimeSpan.ParseExact(no.Ora, "hh\\:mm", CultureInfo.InvariantCulture);
@@ -503,6 +507,11 @@ namespace BookingServer
         public bool Pagato { get; set; }
         public string ElencoOrdiniJsn { get; set; } = "";
         public double Totale { get; set; }
+        /// <summary>
+        /// Seed only: the order was placed this many minutes before the start.
+        /// </summary>
+        public int MinutiFa { get; set; }
+        public bool ShouldSerializeMinutiFa() => false;
 
         public Ordine Copia()
         {

@@ -32,6 +32,10 @@ namespace BookingServer
         /// When true, every command is written to the console.
         /// </summary>
         public bool Registro { get; set; }
+        /// <summary>
+        /// The language ({L} of /$1/{L}) of the last request that carried one.
+        /// </summary>
+        public string Lingua { get; private set; }
 
         ServerPrenotazioni(Dati dati)
         {
@@ -119,6 +123,10 @@ namespace BookingServer
                 else
                 {
                     string resto = percorso.Length > 3 ? percorso.Substring(4) : "";
+                    if (resto.Length > 0 && char.IsDigit(resto[0]) && (resto.Length == 1 || resto[1] == '/'))
+                    {
+                        Lingua = resto.Substring(0, 1);
+                    }
                     string testo;
                     string carico = null;
                     byte[] immagine = null;
