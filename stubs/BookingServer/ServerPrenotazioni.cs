@@ -377,6 +377,20 @@ namespace BookingServer
         }
 
         /// <summary>
+        /// The shop changes its settings or a customer's data (payment methods per weekday,
+        /// discount, fidelity dates...), as from its own management program.
+        /// </summary>
+        public void ImpostaNegozio(Action<Negozio> cambia, string key = null)
+        {
+            lock (blocco)
+            {
+                Negozio n = NegozioDi(key);
+                cambia(n);
+                Aggiorna(n);
+            }
+        }
+
+        /// <summary>
         /// The shop changes the stock of a product.
         /// </summary>
         public bool ImpostaGiacenza(int prodottoId, int quantita, string key = null)

@@ -279,7 +279,7 @@ namespace Phone
             return errore == null ? testo : errore + "\n" + testo;
         }
 
-        /// <summary>Waits until the UI thread has run all it had and stayed quiet a moment (and no loading shows).</summary>
+        /// <summary>Waits until the UI thread has run all it had and stayed quiet a moment (and no loading shows, no popup is still appearing).</summary>
         void Assesta()
         {
             DateTime fine = DateTime.UtcNow.AddSeconds(5);
@@ -288,7 +288,7 @@ namespace Phone
                 int prima = Volatile.Read(ref messaggi);
                 SuUi(() => { });
                 Thread.Sleep(150);
-                if (Volatile.Read(ref messaggi) == prima + 1 && Acr.UserDialogs.UserDialogs.LoadingTitle == null)
+                if (Volatile.Read(ref messaggi) == prima + 1 && Acr.UserDialogs.UserDialogs.LoadingTitle == null && !PopupNavigation.Animando)
                     return;
             }
         }

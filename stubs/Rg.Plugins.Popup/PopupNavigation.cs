@@ -1,7 +1,8 @@
 // Stand-in for Rg.Plugins.Popup's PopupNavigation: keeps the popup stack.
 // Every change runs on the UI thread (inline when already there); the returned task completes once it is done.
 // A pushed page gets the main page as Parent (so app styles and resources resolve) and is sent Appearing;
-// a removed page is sent Disappearing once and loses its Parent. No animation is run.
+// a removed page is sent Disappearing once and loses its Parent. A push ends after the appearing
+// animation time, between the page's animation hooks; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,12 +26,19 @@ namespace Rg.Plugins.Popup.Services
         {
             get { return implementation; }
         }
+
+        // The stand-in's own entry for the phone: true while a pushed page's appearing animation runs.
+        public static bool Animando
+        {
+            get { return System.Threading.Volatile.Read(ref implementation.animazioni) > 0; }
+        }
     }
 
     internal class PopupStackNavigation : IPopupNavigation
     {
         readonly List<PopupPage> stack = new List<PopupPage>();
         readonly object locker = new object();
+        internal int animazioni;
 
         public IReadOnlyList<PopupPage> PopupStack
         {
@@ -41,9 +49,9 @@ namespace Rg.Plugins.Popup.Services
             }
         }
 
-        public Task PushAsync(PopupPage page, bool animate = true)
+        public async Task PushAsync(PopupPage page, bool animate = true)
         {
-            return OnUiThread(() =>
+            await OnUiThread(() =>
             {
                 lock (locker)
                 {
@@ -54,6 +62,26 @@ namespace Rg.Plugins.Popup.Services
                 page.Parent = Application.Current?.MainPage;
                 page.SendAppearing();
             });
+            // as the real one, the push ends after the page's appearing animation and its hooks
+            var fatto = new TaskCompletionSource<bool>();
+            System.Threading.Interlocked.Increment(ref animazioni);
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                try
+                {
+                    await page.Apparizione(animate);
+                    fatto.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    fatto.SetException(e);
+                }
+                finally
+                {
+                    System.Threading.Interlocked.Decrement(ref animazioni);
+                }
+            });
+            await fatto.Task;
         }
 
         public Task PopAsync(bool animate = true)

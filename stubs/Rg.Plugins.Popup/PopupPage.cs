@@ -1,5 +1,5 @@
 // Stand-in for Rg.Plugins.Popup's PopupPage: a ContentPage shown over the app by PopupNavigation.
-// The animation hooks exist for the app's overrides; the stand-in never animates, so it never calls them.
+// PopupNavigation.PushAsync calls the appearing animation hooks around the animation's time (nothing is drawn).
 // SendBackgroundClick is the stand-in's own entry for the phone: a tap outside the popup.
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Animations;
@@ -57,6 +57,15 @@ namespace Rg.Plugins.Popup.Pages
         protected virtual bool OnBackgroundClicked()
         {
             return CloseWhenBackgroundIsClicked;
+        }
+
+        // The appearing animation as the real PushAsync runs it: begin hook, the animation's time, end hook.
+        internal async Task Apparizione(bool animate)
+        {
+            OnAppearingAnimationBegin();
+            if (animate && IsAnimationEnabled)
+                await Task.Delay(200);
+            await OnAppearingAnimationEndAsync();
         }
 
         protected virtual void OnAppearingAnimationBegin()
