@@ -69,11 +69,12 @@ namespace DalriBex.Tests
                 Assert.Equal(new[] { 30, 15 }, t.Server.Prenotazioni().Select(p => p.Punti));
                 t.Attendi("tabs:");
 
-                // Colore with Giulia: 40 points more reach the 200
+                // Colore with Giulia: 40 points more reach the 200, so the day headers show the prize
                 t.Do("tab 1");
                 t.Tocca("select2.png");
                 t.Attendi("CHOOSE A SERVICE");
                 t.Tocca("Colore");
+                t.Attendi("fidelityriscuotipremio.png");
                 Pagamenti.Prenota(t, Martedi(), "Giulia", "10:00");
                 t.AttendiChe(x => t.Server.Prenotazioni().Count == 3);
                 var f = t.Server.Punti("mario");
