@@ -385,7 +385,8 @@ namespace BookingServer
         }
 
         /// <summary>
-        /// The shop changes its settings, operators or services (as its management system would).
+        /// The shop changes its settings or a customer's data (payment methods per weekday,
+        /// discount, fidelity dates...), as from its own management program.
         /// </summary>
         public void ImpostaNegozio(Action<Negozio> cambia, string key = null)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Rg.Plugins.Popup's PopupPage: a ContentPage shown over the app by PopupNavigation.
-// The stand-in runs no animation of its own; an animated push calls the appearing hooks as the real one does.
+// PopupNavigation.PushAsync calls the appearing animation hooks around the animation's time (nothing is drawn).
 // SendBackgroundClick is the stand-in's own entry for the phone: a tap outside the popup.
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Animations;
@@ -59,10 +59,12 @@ namespace Rg.Plugins.Popup.Pages
             return CloseWhenBackgroundIsClicked;
         }
 
-        // What the real page does on an animated push, minus the animation itself.
-        internal async Task AppearingAnimation()
+        // The appearing animation as the real PushAsync runs it: begin hook, the animation's time, end hook.
+        internal async Task Apparizione(bool animate)
         {
             OnAppearingAnimationBegin();
+            if (animate && IsAnimationEnabled)
+                await Task.Delay(200);
             await OnAppearingAnimationEndAsync();
         }
 
