@@ -28,7 +28,7 @@ namespace DalriBex.Tests
             t.Accedi();
             t.Attendi("CHOOSE A SERVICE");
             t.Tocca("Taglio uomo");
-            return t.Attendi("FULL");
+            return t.Attendi("image Marco.jpg");
         }
 
         [Fact]
@@ -38,6 +38,7 @@ namespace DalriBex.Tests
             {
                 RiempiSabatoDiGiulia(t);
                 Griglia(t);
+                t.Attendi("FULL");
                 t.Tocca("FULL");
                 t.Tocca("MORNING");
                 var r = t.Server.ListaAttesa().Single();
@@ -51,6 +52,138 @@ namespace DalriBex.Tests
                 t.Tocca("YES");
                 t.AttendiChe(s => s.Contains("*1 Timetable*") && !s.Contains("Account:"));
                 Assert.Empty(t.Server.ListaAttesa());
+            }
+        }
+
+        [Fact]
+        public void TheFitnessAppQueuesAWholeDayRequestAtOnce()
+        {
+            using (var t = new Telefono(true, "--package", "com.zenrevio.fitnesstime"))
+            {
+                RiempiSabatoDiGiulia(t);
+                // a gym: the shop is picked by country, region and province
+                t.Server.ImpostaNegozio(n => n.Tipo = 4);
+                try { t.Attendi("EXISTING ACCOUNT", 5); }
+                catch (TimeoutException) { t.Tocca("Add_fitnesstime.png"); }
+                t.Tocca("EXISTING ACCOUNT");
+                foreach (string voce in new[] { "Italia", "Piemonte", "Verbania", "Salone Demo" })
+                {
+                    t.Attendi(voce);
+                    t.Do("wait 1");
+                    t.Tocca(voce);
+                }
+                t.Tocca("(Username)", "type", "mario");
+                t.Tocca("(Password)", "type", "mario123");
+                t.Tocca("(LOGIN)");
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Attendi("FULL");
+                t.Tocca("FULL");
+                t.Attendi("Account:");
+                Assert.Equal(0, t.Server.ListaAttesa().Single().Periodo);
+            }
+        }
+
+        static string Prenotazioni(Telefono t)
+        {
+            t.Accedi();
+            t.Attendi("CHOOSE A SERVICE");
+            t.Tocca("Taglio uomo");
+            // with bookings the app turns to the Appointments tab by itself
+            t.Attendi("*2 Appointments");
+            return t.Attendi("Account:");
+        }
+
+        [Fact]
+        public void TheAppointmentsTabListsTheBookingsOfEveryLocalAccountAndRefreshesFromTheEmptyState()
+        {
+            using (var t = new Telefono())
+            {
+                DateTime martedi = Prossimo(DayOfWeek.Tuesday);
+                t.Server.AttivaCliente("luigi");
+                t.Accedi();
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Attendi("image Marco.jpg");
+                t.Do("tab 2");
+                t.Attendi("No appointments available");
+                t.Do("tab 4");
+                t.Accedi("luigi", "luigi123");
+                t.Attendi("Set your date of birth");
+                t.Tocca("(NOT NOW)");
+                Assert.Equal("OK", t.Server.AggiungiPrenotazione("mario", "Marco", martedi.AddHours(9), 0));
+                Assert.Equal("OK", t.Server.AggiungiPrenotazione("luigi", "Giulia", martedi.AddHours(10), 1));
+                t.Do("tab 2");
+                t.Tocca("(REFRESH)");
+                string schermo = t.AttendiChe(s => s.Contains("luigi") && s.Contains("mario") && s.Contains("Taglio donna"));
+                Assert.Contains("Points 30", schermo);
+            }
+        }
+
+        [Fact]
+        public void CancellingAFutureBookingRemovesItsRowAndReminderAndFreesTheSlot()
+        {
+            using (var t = new Telefono())
+            {
+                // booked through the app, so that it has a calendar reminder
+                Griglia(t);
+                t.Tocca("] 09:00");
+                t.Tocca("(BOOK)");
+                t.Attendi("HOUR EARLIER");
+                t.Tocca("1 HOUR EARLIER");
+                t.Attendi("Account:");
+                DateTime martedi = t.Server.Prenotazioni().Single().Inizio;
+                t.Tocca("(DELETE)");
+                t.Tocca("(YES)");
+                // the emptied list turns back to the grid, where the slot is free again
+                t.AttendiChe(s => s.Contains("*1 Timetable*") && DalriBex.Tests.Prenotazioni.Colonna(s, martedi, "Marco").Contains("] 09:00"));
+                Assert.Empty(t.Server.Prenotazioni());
+                Assert.Contains(t.Phone.Lines, l => l.Contains("calendar deletes") && l.Contains(martedi.ToString("dd/MM/yyyy HH:mm")));
+            }
+        }
+
+        [Fact]
+        public void APastBookingIsRefusedAndAPaidWeekdayShowsTheRefundNoticeBeforeCancelling()
+        {
+            using (var t = new Telefono())
+            {
+                DateTime martedi = Prossimo(DayOfWeek.Tuesday).AddDays(7).AddHours(9);
+                t.Server.ImpostaNegozio(n =>
+                {
+                    n.MetodoPag = new[] { 7, 7, 7, 7, 7, 7, 7 };
+                    n.Prenotazioni.Add(new BookingServer.Prenotazione { Username = "mario", Inizio = DateTime.Today, Operatore = "Marco", Durata = 30 });
+                });
+                Assert.Equal("OK", t.Server.AggiungiPrenotazione("mario", "Marco", martedi, 0));
+                Prenotazioni(t);
+                Assert.Contains("You cannot delete a past booking", t.Tocca("(DELETE)"));
+                t.Tocca("(OK)");
+                string seconda = t.Phone.Screen().Split('\n').Where(r => r.Contains("(DELETE)")).ElementAt(1);
+                t.Do("tap " + seconda.Substring(seconda.IndexOf('[') + 1, seconda.IndexOf(']') - seconda.IndexOf('[') - 1));
+                t.Tocca("(YES)");
+                t.Attendi("no amount will be charged");
+                t.Tocca("(YES)");
+                t.AttendiChe(s => s.Split('\n').Count(r => r.Contains("(DELETE)")) == 1);
+                Assert.Equal(DateTime.Today, t.Server.Prenotazioni().Single().Inizio);
+            }
+        }
+
+        [Fact]
+        public void AChatLineOnABookingGoesToTheShopAndTheThreadShowsBothSides()
+        {
+            using (var t = new Telefono())
+            {
+                DateTime martedi = Prossimo(DayOfWeek.Tuesday).AddHours(9);
+                t.Server.AggiungiPrenotazione("mario", "Marco", martedi, 0);
+                t.Server.NotaNegozio("Marco", martedi, "Ciao Mario, a domani");
+                Assert.Contains("Ciao Mario, a domani", Prenotazioni(t));
+                // an empty message is not sent
+                Assert.Contains("Please type a message!", t.Tocca("send.png"));
+                t.Tocca("(OK)");
+                t.Tocca("(Send a message)", "type", "Can I come earlier?");
+                t.Tocca("send.png");
+                t.Attendi("] Can I come earlier?");
+                string nota = t.Server.Prenotazioni().Single().Nota;
+                Assert.Matches("\"Cliente\":0,\"NotaChat\":\"Ciao Mario, a domani\".*\"Cliente\":1,\"NotaChat\":\"Can I come earlier\\?\"", nota);
             }
         }
     }

@@ -61,8 +61,8 @@ namespace DalriBex.Tests
             using (var t = new Telefono())
             {
                 Griglia(t, "Taglio e barba");
-                // 12:15 on a Marco morning leaves 15 free minutes: too short for his 45 of Taglio e barba
-                Assert.Contains("Time slot not available to make", t.Tocca("] 12:15"));
+                // 12:00 on a Marco morning leaves 30 free minutes: greyed, too short for his 45 of Taglio e barba
+                Assert.Contains("Time slot not available to make", t.Tocca("] 12:00"));
                 t.Tocca("(OK)");
 
                 DateTime giorno = DateTime.Today;
@@ -98,6 +98,132 @@ namespace DalriBex.Tests
                 Assert.Equal(DateTime.Today, t.Server.Prenotazioni().Single().Inizio.Date);
                 Assert.DoesNotContain(t.Phone.Lines, l => l.Contains("calendar adds"));
             }
+        }
+
+        [Fact]
+        public void TheGridShowsHolidayFullNotPerformedAndNoTimeTilesAndFreeSlotsOnASingleServiceDay()
+        {
+            using (var t = new Telefono())
+            {
+                // Giulia: Tuesday cut into half hours, Saturday (09:00-13:00) fully booked
+                DateTime martedi = Prossimo(DayOfWeek.Tuesday), sabato = Prossimo(DayOfWeek.Saturday);
+                for (int i = 0; i < 8; i++)
+                {
+                    t.Server.AggiungiPrenotazione("luigi", "Giulia", martedi.AddHours(i < 4 ? 9.5 + i : 10.5 + i), 0);
+                    t.Server.AggiungiPrenotazione("luigi", "Giulia", sabato.AddHours(9).AddMinutes(30 * i), 0);
+                }
+                // Marco's Tuesday becomes a single-service day
+                t.Server.ImpostaNegozio(n => n.Operatori[0].ServizioUnico["martedi"] = 600);
+                string schermo = Griglia(t);
+                Assert.Contains("ON VACATION", schermo);
+                Assert.Contains("FULL", schermo);
+                Assert.Contains("] Free", schermo);
+                Assert.Contains("] 10:00", Colonna(schermo, martedi, "Giulia"));
+
+                schermo = CambiaServizio(t, "Colore");
+                Assert.Contains("THIS SERVICE", Colonna(schermo, martedi, "Marco"));
+                Assert.Contains("No time slots available for this service", Colonna(schermo, martedi, "Giulia"));
+            }
+        }
+
+        [Fact]
+        public void ATabletLoadsAWiderWindowOfColumnsThanAPhone()
+        {
+            int colonne(string schermo) => schermo.Split('\n').Count(r => r.Contains("image Marco.jpg") || r.Contains("image Giulia.jpg"));
+            using (var t = new Telefono())
+            {
+                Griglia(t);
+                t.AttendiChe(s => colonne(s) >= 11);
+                Assert.Equal(11, colonne(t.Do("wait 2")));
+            }
+            using (var t = new Telefono(true, "--tablet"))
+            {
+                Griglia(t);
+                t.AttendiChe(s => colonne(s) > 11);
+            }
+        }
+
+        [Fact]
+        public void TappingAnOperatorsPhotoOpensTheShopsContacts()
+        {
+            using (var t = new Telefono())
+            {
+                Griglia(t);
+                Assert.Contains("Parrucchiere e barbiere a Verbania Intra", t.Tocca("image Giulia.jpg"));
+                t.Tocca("telefono.png");
+                Assert.Contains(t.Phone.Lines, l => l.Contains("0323 401234"));
+            }
+        }
+
+        [Fact]
+        public void TheServiceListShowsPricesWhereTheShopSaysAndAStarredDescriptionOpensTheDetailsFirst()
+        {
+            using (var t = new Telefono())
+            {
+                t.Server.ImpostaNegozio(n => { n.Servizi[2].PrezzoEsposto = false; n.Servizi[3].Descrizione = "*Colore completo con shampoo e piega"; });
+                t.Accedi();
+                string schermo = t.Attendi("CHOOSE A SERVICE");
+                Assert.Contains("25.00", schermo);
+                Assert.DoesNotContain("18.00", schermo);
+                Assert.Contains("*Colore completo", t.Tocca("Colore"));
+                t.Tocca("(OK)");
+                schermo = t.Attendi("image Marco.jpg");
+                // only slots long enough for Giulia's 60 minutes are shown; 12:30 is greyed, 12:45 gone
+                string giulia = Colonna(schermo, Prossimo(DayOfWeek.Tuesday), "Giulia");
+                Assert.Contains("] 12:30", giulia);
+                Assert.DoesNotContain("] 12:45", giulia);
+
+                // the next day the app asks to confirm or change the service, unless the setting is off
+                Riavvia(t, "LastGiornoSceltaServizio", "");
+                t.Attendi("LAST CHOSEN SERVICE");
+                t.Tocca("(CHANGE)");
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Barba");
+                t.Attendi("Barba\n");
+                Riavvia(t, "LastGiornoSceltaServizio", "", "AvvioSceltaServizio", "False");
+                Assert.DoesNotContain("LAST CHOSEN SERVICE", t.Attendi("image Marco.jpg"));
+            }
+        }
+
+        [Fact]
+        public void TheShopsDiscountLowersThePriceAsAPercentageOrAFixedAmount()
+        {
+            // Tuesday points are the discounted price of Taglio uomo (15), doubled
+            foreach (var (sconto, punti) in new[] { ("20 %", "24"), ("5,00 €", "20") })
+                using (var t = new Telefono())
+                {
+                    t.Server.ImpostaNegozio(n => n.Sconto = sconto);
+                    Griglia(t);
+                    string schermo = t.Tocca("] 09:00");
+                    Assert.Equal(punti, schermo.Split('\n')[schermo.Split('\n').ToList().FindIndex(r => r.Trim() == "Points") - 1].Trim());
+                }
+        }
+
+        // restarts the app after changing its stored settings (the phone's shared preferences)
+        static void Riavvia(Telefono t, params string[] valori)
+        {
+            t.Phone.Stop();
+            string file = System.IO.Path.Combine(t.Dati, "shared_prefs", "com.zenrevio.dalribex_preferences.xml");
+            var xml = System.Xml.Linq.XDocument.Load(file);
+            for (int i = 0; i < valori.Length; i += 2)
+            {
+                xml.Root.Elements().Where(e => (string)e.Attribute("name") == valori[i]).ToList().ForEach(e => e.Remove());
+                xml.Root.Add(new System.Xml.Linq.XElement("string", new System.Xml.Linq.XAttribute("name", valori[i]), valori[i + 1]));
+            }
+            xml.Save(file);
+            t.Avvia();
+        }
+
+        // the lines from the header of the operator's column on that day to the next column's
+        internal static string Colonna(string schermo, DateTime giorno, string operatore)
+        {
+            string[] righe = schermo.Split('\n');
+            int i = 0, fine = 1;
+            while (!(righe[i].Contains(giorno.ToString("ddd dd MMM").ToUpper()) && righe[i + 1].Contains(operatore + ".jpg")))
+                i++;
+            while (i + fine < righe.Length && !righe[i + fine].Contains("Giulia.jpg") && !righe[i + fine].Contains("Marco.jpg") || fine == 1)
+                fine++;
+            return string.Join("\n", righe, i, fine - 1);
         }
     }
 }

@@ -8,7 +8,8 @@ namespace DalriBex.Render
     /// <summary>
     /// Slot column of the Android schedule: its rows are built from Items, each an OrarioViewCell
     /// showing the slot's time (or Libero for a single-service day, or morning/afternoon under the
-    /// ExpiredTime licence). ServizioUnico must be set before Items.
+    /// ExpiredTime licence). A slot too short for the selected service (Nascosto) gets no row;
+    /// one that is only not bookable is drawn greyed. ServizioUnico must be set before Items.
     /// </summary>
     public class NativeListView : ListView
     {
@@ -54,7 +55,7 @@ namespace DalriBex.Render
                 {
                     return new OrarioViewCell(0, servizioUnico);
                 });
-                ItemsSource = items;
+                ItemsSource = items?.FindAll(x => !x.Nascosto);
             }
         }
     }
