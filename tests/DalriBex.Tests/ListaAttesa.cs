@@ -186,5 +186,31 @@ namespace DalriBex.Tests
                 Assert.Matches("\"Cliente\":0,\"NotaChat\":\"Ciao Mario, a domani\".*\"Cliente\":1,\"NotaChat\":\"Can I come earlier\\?\"", nota);
             }
         }
+
+        [Fact]
+        public void TheFuneralDetailsOfAnExpiredTimeBookingAreEditedAndSaved()
+        {
+            // the dormevia build carries its own shop key and honours the ExpiredTime licence
+            using (var t = new Telefono(true, "--package", "com.dormevia.services"))
+            {
+                t.Server.ImpostaNegozio(n => { n.Key = "SHOP_KEY_PLACEHOLDER_5"; n.TipoLicenza = 1; });
+                t.Server.AggiungiPrenotazione("mario", "Marco", Prossimo(DayOfWeek.Tuesday).AddHours(9), 0, "{\"LuogoRitrovo\":\"Piazza Ranzoni\",\"NomeDefunto\":\"Aldo Bianchi\"}");
+                try { t.Attendi("EXISTING ACCOUNT", 5); }
+                catch (TimeoutException) { t.Tocca("Add"); }
+                t.Tocca("EXISTING ACCOUNT");
+                t.Attendi("(Dormevia)");
+                t.Tocca("(Username)", "type", "mario");
+                t.Tocca("(Password)", "type", "mario123");
+                t.Tocca("(LOGIN)");
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                t.Attendi("Piazza Ranzoni");
+                t.Tocca("Piazza Ranzoni", "type", "Sagrato/Duomo");
+                t.Tocca("(SAVE NOTE)");
+                t.Attendi("Note modified");
+                Assert.Contains("\"LuogoRitrovo\":\"Sagrato-Duomo\"", t.Server.Prenotazioni().Single().Nota);
+                Assert.Contains("Aldo Bianchi", t.Server.Prenotazioni().Single().Nota);
+            }
+        }
     }
 }
