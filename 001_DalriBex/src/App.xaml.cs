@@ -129,6 +129,8 @@ namespace DalriBex
         /// </summary>
         public static void ReInit_Main()
         {
+            // The new Update waits for the new page, as at start-up, instead of signing in on the old one.
+            mainTabbedPage = null;
             Init();
             mainTabbedPage = new MainTabbedPage();
             NavigationPage.SetHasBackButton(mainTabbedPage, false);

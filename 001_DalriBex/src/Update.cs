@@ -108,7 +108,8 @@ namespace DalriBex
         public async void Update_Thread()
         {
             App.InitEseguito = false;
-            while (!App._stopAll)
+            // The Update that App.Init made next (resume, ReInit_Main) takes over: this loop ends.
+            while (!App._stopAll && (App.update == null || App.update == this))
             {
                 try
                 {
@@ -260,6 +261,8 @@ namespace DalriBex
             // When _stopAll ends the loop, the page is reset and RichiestaInit is set.
             Device.BeginInvokeOnMainThread(() =>
             {
+                if (App.update != this)
+                    return;
                 App.mainTabbedPage.orariPage.ResetUpdateOrari();
                 App.RichiestaInit = true;
                 App.mainTabbedPage.orariPage.ResetTutto();

@@ -199,14 +199,21 @@ namespace DalriBex.Tests
                 t.Tocca("CANCEL");
                 Assert.Contains("Marco", t.Do("wait 1"));
 
+                // one sign-in runs there: its notice comes once
+                t.Server.Modifica(n => n.AvvisoAccesso = "Welcome to Pallanza", "1234567891");
                 t.Tocca("Salone Demo");
                 t.Tocca("Salone Demo Pallanza");
+                t.Attendi("Welcome to Pallanza");
+                t.Tocca("OK");
                 string schermo = t.Attendi("Sara");
+                Assert.DoesNotContain("Welcome to Pallanza", t.Do("wait 6"));
                 Assert.Contains("Via Vittorio Veneto 5", schermo);
                 Assert.DoesNotContain("Marco", schermo);
 
                 // the account now belongs to the other shop
                 t.Riavvia();
+                t.Attendi("Welcome to Pallanza");
+                t.Tocca("OK");
                 Assert.Contains("Salone Demo Pallanza", t.Attendi("Sara"));
             }
         }
