@@ -21,6 +21,7 @@ namespace DalriBex.Tests
             using (var t = new Telefono())
             {
                 t.Accedi("luigi", "luigi123");
+                // the waiting message comes without a call button (the code asks for none)
                 string schermo = t.Attendi("will be activated as soon as possible");
                 Assert.DoesNotContain("CALL", schermo);
                 Assert.True(t.Server.AttivaCliente("luigi"));
