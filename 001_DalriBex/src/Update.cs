@@ -96,11 +96,11 @@ namespace DalriBex
             //Thread start
             Thread th1 = new Thread(Update_Thread);
             // A new Thread is foreground by default, so this loop keeps the process alive until
-            // App._stopAll is set.
+            // App._stopAll is set or a newer Update replaces this one.
             th1.Start();
         }
         /// <summary>
-        /// Runs on its own thread for the life of the app. Each pass waits 100 ms, so polling every
+        /// Runs on its own thread until the app sleeps or App.Init makes a new Update. Each pass waits 100 ms, so polling every
         /// 50 passes comes roughly every 5 seconds plus the time spent in the calls. Because
         /// StartService awaits, later passes can continue on a thread-pool thread instead of th1,
         /// and the blocking Sleep and Wait calls then hold that thread.
