@@ -385,8 +385,9 @@ namespace BookingServer
         }
 
         /// <summary>
-        /// The shop changes its settings or a customer's data (payment methods per weekday,
-        /// discount, fidelity dates...), as from its own management program.
+        /// The shop changes its settings or a customer's data (payment methods per weekday, discount,
+        /// fidelity dates, customer state, opening message, minimum app version...), as from its own
+        /// management program.
         /// </summary>
         public void ImpostaNegozio(Action<Negozio> cambia, string key = null)
         {
@@ -415,20 +416,6 @@ namespace BookingServer
                 n.VersioneMagazzino++;
                 Aggiorna(n);
                 return true;
-            }
-        }
-
-        /// <summary>
-        /// The shop changes its settings or a customer's (state, opening message, minimum app
-        /// version...), as its own management program would.
-        /// </summary>
-        public void Modifica(Action<Negozio> modifica, string key = null)
-        {
-            lock (blocco)
-            {
-                Negozio n = NegozioDi(key);
-                modifica(n);
-                Aggiorna(n);
             }
         }
 

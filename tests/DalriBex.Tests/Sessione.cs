@@ -37,13 +37,13 @@ namespace DalriBex.Tests
                 t.Accedi();
                 AlServizio(t);
 
-                t.Server.Modifica(n => n.ClienteDi("mario").Stato = "MSGThe salon is closed until Monday");
+                t.Server.ImpostaNegozio(n => n.ClienteDi("mario").Stato = "MSGThe salon is closed until Monday");
                 t.Riavvia();
                 t.Attendi("The salon is closed until Monday");
                 t.Tocca("CALL THE BUSINESS");
                 Assert.Contains("[phone] dials 0323 401234", t.Phone.Lines);
 
-                t.Server.Modifica(n => n.Clienti.RemoveAll(c => c.Username == "mario"));
+                t.Server.ImpostaNegozio(n => n.Clienti.RemoveAll(c => c.Username == "mario"));
                 t.Riavvia();
                 Assert.Contains("CALL THE BUSINESS", t.Attendi("Account not found!"));
 
@@ -59,12 +59,12 @@ namespace DalriBex.Tests
             using (var t = new Telefono())
             {
                 // the app is version 1: the same minimum asks nothing
-                t.Server.Modifica(n => n.VersioneApp = 1);
+                t.Server.ImpostaNegozio(n => n.VersioneApp = 1);
                 t.Accedi();
                 AlServizio(t);
                 Assert.DoesNotContain("Updated version", t.Do("wait 1"));
 
-                t.Server.Modifica(n => n.VersioneApp = 2);
+                t.Server.ImpostaNegozio(n => n.VersioneApp = 2);
                 t.Riavvia();
                 t.Attendi("Updated version of the app available");
                 t.Tocca("YES");
@@ -77,7 +77,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                t.Server.Modifica(n => n.MessaggioApertura = JObject.FromObject(new
+                t.Server.ImpostaNegozio(n => n.MessaggioApertura = JObject.FromObject(new
                 {
                     Titolo = "Summer hours",
                     Messaggio = "From June we open at 8, see https://salonedemo.example/orari for the details",
@@ -108,7 +108,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                t.Server.Modifica(n =>
+                t.Server.ImpostaNegozio(n =>
                 {
                     n.MessaggioApertura = new JValue("MANUTENZIONE: app offline sunday night");
                     n.StellineMsg = "Leave us five stars";
@@ -138,7 +138,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                t.Server.Modifica(n => n.ClienteDi("mario").DataNascita = null);
+                t.Server.ImpostaNegozio(n => n.ClienteDi("mario").DataNascita = null);
                 // the first service choice closes every popup, the question with it
                 t.Accedi();
                 AlServizio(t);
@@ -201,7 +201,7 @@ namespace DalriBex.Tests
                 Assert.Contains("Marco", t.Do("wait 1"));
 
                 // one sign-in runs there: its notice comes once
-                t.Server.Modifica(n => n.AvvisoAccesso = "Welcome to Pallanza", "1234567891");
+                t.Server.ImpostaNegozio(n => n.AvvisoAccesso = "Welcome to Pallanza", "1234567891");
                 t.Tocca("Salone Demo");
                 t.Tocca("Salone Demo Pallanza");
                 t.Attendi("Welcome to Pallanza");
