@@ -256,6 +256,43 @@ namespace DalriBex.Tests
             }
         }
 
+        [Fact]
+        public void LogoutRemovesTheAccountFromThePhoneOnlyAndDeleteAlsoFromTheServerWithItsTopic()
+        {
+            using (var t = new Telefono())
+            {
+                Mario(t);
+                // the topics are armed again on resume
+                t.Do("sleep");
+                t.Do("resume");
+                t.Do("wait 2.5");
+                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase subscribes 1234567890_mario"));
+                t.Do("tab 4");
+                t.Tocca("edit2.png");
+                t.Attendi("\"Mario\"");
+                // CANCEL keeps the account and the form
+                t.Tocca("(DELETE)");
+                t.Tocca("(CANCEL)");
+                t.Attendi("EDIT YOUR ACCOUNT");
+                t.Tocca("(DELETE)");
+                t.Tocca("(LOGOUT)");
+                Assert.DoesNotContain("edit2.png", t.Attendi("Add.png"));
+                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase unsubscribes 1234567890_mario"));
+                Assert.Contains(t.Server.Clienti(), c => c.Username == "mario");
+
+                t.Accedi();
+                t.Attendi("Fidelity");
+                t.Do("tab 4");
+                t.Tocca("edit2.png");
+                t.Attendi("\"Mario\"");
+                t.Tocca("(DELETE)");
+                t.Tocca("(DELETE)");
+                Assert.DoesNotContain("edit2.png", t.Attendi("Add.png"));
+                Assert.Equal(2, t.Phone.Lines.Count(l => l.EndsWith("firebase unsubscribes 1234567890_mario")));
+                Assert.DoesNotContain(t.Server.Clienti(), c => c.Username == "mario");
+            }
+        }
+
         static void Mario(Telefono t)
         {
             t.Accedi();

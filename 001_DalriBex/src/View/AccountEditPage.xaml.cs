@@ -258,7 +258,7 @@ namespace DalriBex.View
                     }
 
                     //Notifica
-                    string TopicNotifica = "Topic_" + Key + "_" + Username;
+                    string TopicNotifica = Key + "_" + System.Text.RegularExpressions.Regex.Replace(Username, "[^A-Za-z0-9]", "0");
                     DependencyService.Get<Interface.IFirebase>().NotificaDeleteTopic(TopicNotifica);
                     
                     App.dataStore.DeleteItem(AccountEditOld.Username);
@@ -267,7 +267,7 @@ namespace DalriBex.View
                 else if (Page.Result == Pages._RES_CONFERMA_.NO) //Logout
                 {
                     //Cancello Notifiche
-                    string TopicNotifica = "Topic_" + Key + "_" + Username;
+                    string TopicNotifica = Key + "_" + System.Text.RegularExpressions.Regex.Replace(Username, "[^A-Za-z0-9]", "0");
                     DependencyService.Get<Interface.IFirebase>().NotificaDeleteTopic(TopicNotifica);
 
                     //Logout
