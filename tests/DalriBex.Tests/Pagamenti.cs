@@ -1,5 +1,5 @@
 // Payments (area 11): the payment page of a Saturday booking (in the seed Saturday's method is 4,
-// deposit or total, 30 % deposit), Google Pay, the card setup page, and the paid path over a fake
+// deposit or total, 30 % deposit), Google Pay, the card setup page, the payment history, and the paid path over a fake
 // Stripe HTTP handler that only the test installs (Stripe itself cannot be reached from here).
 using System;
 using System.Collections.Generic;
@@ -262,18 +262,79 @@ namespace DalriBex.Tests
                 string conto = r.Headers.TryGetValues("Stripe-Account", out var v) ? v.First() : "";
                 string via = r.RequestUri.AbsolutePath;
                 lock (Richieste)
-                    Richieste.Add(r.Method + " " + via + " " + conto + " " + corpo);
+                    Richieste.Add(r.Method + " " + WebUtility.UrlDecode(r.RequestUri.PathAndQuery) + " " + conto + " " + corpo);
                 Match numero = Regex.Match(corpo, @"card\[number\]=(\d+)");
                 if (numero.Success)
                     last4 = numero.Groups[1].Value.Substring(numero.Groups[1].Value.Length - 4);
                 string json = via == "/v1/customers" ? "{\"id\":\"cus_finto\",\"object\":\"customer\"}"
                     : via.StartsWith("/v1/payment_methods") ? Metodo.Replace("LAST4", last4)
+                    : via == "/v1/charges/search" ? Addebiti(r.RequestUri.Query.Contains("page=") ? 11 : 1)
+                    : via.StartsWith("/v1/balance_transactions/") ? "{\"id\":\"txn_finto\",\"object\":\"balance_transaction\",\"fee\":54,\"net\":2146}"
                     : via == "/v1/payment_intents" ? "{\"id\":\"pi_finto\",\"object\":\"payment_intent\",\"status\":\"requires_capture\",\"amount\":" + Regex.Match(corpo, @"amount=(\d+)").Groups[1].Value + "}"
                     : null;
                 return new HttpResponseMessage(json == null ? HttpStatusCode.NotFound : HttpStatusCode.OK)
                 {
                     Content = new StringContent(json ?? "{\"error\":{\"type\":\"invalid_request_error\",\"message\":\"Unrecognized request URL\"}}", Encoding.UTF8, "application/json")
                 };
+            }
+
+            /// <summary>A page of mario's charges from the n-th: ten, and then the last two, the last of them refunded by 5.00.</summary>
+            static string Addebiti(int n)
+            {
+                var righe = Enumerable.Range(n, n == 1 ? 10 : 2).Select(i => "{\"id\":\"ch_" + i + "\",\"object\":\"charge\",\"amount\":" + (1000 + i * 100) + ",\"amount_captured\":" + (1000 + i * 100)
+                    + ",\"amount_refunded\":" + (i == 12 ? 500 : 0) + ",\"captured\":true,\"created\":" + (1750000000 + i * 86400) + ",\"currency\":\"eur\",\"status\":\"succeeded\",\"payment_method\":\"pm_finto\",\"balance_transaction\":\"txn_finto\","
+                    + "\"payment_method_details\":{\"type\":\"card\",\"card\":{\"brand\":\"visa\",\"last4\":\"4242\",\"exp_month\":12,\"exp_year\":2030}},"
+                    + "\"metadata\":{\"Ver\":\"1\",\"Account\":\"mario\",\"Tipo\":\"Saldo\",\"Operatore\":\"Marco\",\"Servizio\":\"Taglio uomo\",\"Orario\":\"" + i + "/06 09:00\",\"Sconto\":\"Nessuno\",\"Prezzo\":\"" + (10 + i) + ".00\"}}");
+                return "{\"object\":\"search_result\",\"url\":\"/v1/charges/search\",\"has_more\":" + (n == 1 ? "true,\"next_page\":\"pagina2\"" : "false") + ",\"data\":[" + string.Join(",", righe) + "]}";
+            }
+        }
+
+        [Fact]
+        public void J51_ThePaymentListOffersTheSetupFirstIsEmptyWithoutStripeAndPagesOnToADetailsPage()
+        {
+            var stripe = new FintoStripe();
+            using (var t = new Telefono())
+            {
+                try
+                {
+                    Griglia(t);
+                    t.Do("tab 5");
+                    t.Tocca("image pagamenti.png");
+                    t.Attendi("You have not set up your payment method yet");
+                    t.Tocca("(CANCEL)");
+
+                    // with a Stripe customer (read at the next sign-in) the list opens; Stripe cannot be reached
+                    t.Server.ImpostaNegozio(n => n.ClienteDi("mario").StripeClienteId = "cus_finto");
+                    t.Do("sleep");
+                    t.Do("resume");
+                    t.Do("wait 5");
+                    t.Tocca("image pagamenti.png");
+                    t.Attendi("PAYMENT LIST");
+                    string s = t.Do("wait 3");
+                    Assert.DoesNotContain("Balance", s);
+                    t.Tocca("(OK)");
+
+                    // ten charges a page: the grown list scrolls on to the second page
+                    StripeConfiguration.StripeClient = new StripeClient("pk_test_salonedemo", httpClient: new SystemNetHttpClient(new HttpClient(stripe)));
+                    t.Tocca("image pagamenti.png");
+                    s = t.Attendi("12/06 09:00");
+                    Assert.Equal(12, Regex.Matches(s, @"\[\d+\] Balance").Count);
+                    foreach (string x in new[] { "Marco", "Taglio uomo", "eur 11.00", "Refunded eur 5.00", "eur 22.00" })
+                        Assert.Contains(x, s);
+                    Assert.Equal(new[] { "GET /v1/charges/search?limit=10&query=metadata['Account']:\"mario\" acct_salonedemo ",
+                        "GET /v1/charges/search?limit=10&page=pagina2&query=metadata['Account']:\"mario\" acct_salonedemo " }, stripe.Richieste);
+
+                    t.Do("tap " + Regex.Matches(s, @"\[(\d+)\] Balance")[11].Groups[1].Value);
+                    s = t.Attendi("EUR 0.54");
+                    foreach (string x in new[] { "EUR 22.00  Refunded", "mario", "visa **** 4242", "EUR 21.46", "succeeded", "pm_finto", "12/2030" })
+                        Assert.Contains(x, s);
+                    t.Tocca("(OK)");
+                    t.Attendi("Refunded eur 5.00");
+                }
+                finally
+                {
+                    StripeConfiguration.StripeClient = null;
+                }
             }
         }
     }
