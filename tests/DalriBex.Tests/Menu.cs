@@ -22,7 +22,7 @@ namespace DalriBex.Tests
         /// <summary>Taps the view whose text is the line below its number (a Menu tile, a notification).</summary>
         internal static string Riquadro(Telefono t, string nome)
         {
-            string[] righe = t.Phone.Screen().Split('\n');
+            string[] righe = t.Attendi(nome).Split('\n');
             int i = Array.FindIndex(righe, r => r.Contains(nome));
             return t.Do("tap " + Regex.Match(righe[i - 1], @"\[(\d+)\][^\[]*$").Groups[1].Value);
         }

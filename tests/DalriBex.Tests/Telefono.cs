@@ -69,9 +69,11 @@ namespace DalriBex.Tests
 
         public string Numero(string testo)
         {
-            string riga = Phone.Screen().Split('\n').FirstOrDefault(r => r.Contains(testo) && r.Contains("["));
-            if (riga == null)
-                throw new InvalidOperationException("no action with \"" + testo + "\" on the screen:\n" + Phone.Screen());
+            // the app may still be on its way to the screen that holds the action
+            Func<string, string> trova = s => s.Split('\n').FirstOrDefault(r => r.Contains(testo) && r.Contains("["));
+            string riga;
+            try { riga = trova(AttendiChe(s => trova(s) != null, 20)); }
+            catch (TimeoutException) { throw new InvalidOperationException("no action with \"" + testo + "\" on the screen:\n" + Phone.Screen()); }
             // the last number on the line is the view itself, the ones before it its row or container
             int i = riga.Substring(0, riga.IndexOf(testo)).LastIndexOf('[');
             return riga.Substring(i + 1, riga.IndexOf(']', i) - i - 1);
