@@ -62,6 +62,7 @@ namespace BookingServer
             c.Username = parti[1].Trim();
             c.Password = parti[2].Trim();
             c.Comando = parti[3].Trim();
+            chiamate[c.Comando] = chiamate.TryGetValue(c.Comando, out int volte) ? volte + 1 : 1;
             c.Grezzi = parti.Skip(4).ToArray();
             c.Arg = c.Grezzi.Select(x => x.Trim()).ToArray();
             c.Carico = carico;

@@ -25,6 +25,7 @@ namespace BookingServer
 
         readonly object blocco = new object();
         readonly Dati dati;
+        readonly Dictionary<string, int> chiamate = new Dictionary<string, int>();
         HttpListener listener;
 
         public int Porta { get; private set; }
@@ -239,6 +240,14 @@ namespace BookingServer
         public string UltimoAggiornamento(string key = null)
         {
             lock (blocco) { return NegozioDi(key).UltimoAggiornamento.ToString("ddMMyyHHmmss", CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>
+        /// How many requests of the command (e.g. LastUpdateGet) have come so far.
+        /// </summary>
+        public int Chiamate(string comando)
+        {
+            lock (blocco) { return chiamate.TryGetValue(comando, out int n) ? n : 0; }
         }
 
         public int VersioneMagazzino(string key = null)

@@ -44,7 +44,7 @@ namespace Phone
 
         public void Start(string[] options, Action<string> output)
         {
-            string server = null, dati = null, attivita = "DalriBex.Droid.MainActivity, DalriBex.Droid", pacchetto = "com.zenrevio.dalribex";
+            string server = null, dati = null, lingua = null, attivita = "DalriBex.Droid.MainActivity, DalriBex.Droid", pacchetto = "com.zenrevio.dalribex";
             bool tablet = false;
             double? lat = null, lon = null;
             for (int i = 0; i < options.Length; i++)
@@ -58,6 +58,7 @@ namespace Phone
                     case "--data": dati = valore(); break;
                     case "--activity": attivita = valore(); break;
                     case "--tablet": tablet = true; break;
+                    case "--lang": lingua = valore(); break;
                     case "--position":
                         string[] p = valore().Split(',');
                         if (p.Length != 2 || !double.TryParse(p[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double la)
@@ -78,6 +79,8 @@ namespace Phone
                 host = server.Substring(0, due);
                 porta = n.ToString(CultureInfo.InvariantCulture);
             }
+            // the phone's language: the culture of the UI thread, where the app starts
+            CultureInfo cultura = lingua != null ? new CultureInfo(lingua) : null;
             if (string.IsNullOrWhiteSpace(pacchetto))
                 throw new ArgumentException("--package wants a name");
             Type tipo = TipoAttivita(attivita);
@@ -108,6 +111,8 @@ namespace Phone
             var pronto = new ManualResetEventSlim();
             uiThread = new Thread(() =>
             {
+                if (cultura != null)
+                    Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = cultura;
                 Looper.PrepareMainLooper();
                 pronto.Set();
                 Looper.Loop();

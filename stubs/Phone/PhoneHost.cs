@@ -21,7 +21,7 @@ namespace Phone
             tipo = engine.GetType();
         }
 
-        /// <summary>Starts the app with the options of the command line (--server HOST:PORT, --package, --data, --tablet, --position LAT,LON); output gets each [phone] line as it happens.</summary>
+        /// <summary>Starts the app with the options of the command line (--server HOST:PORT, --package, --data, --tablet, --lang CODE, --position LAT,LON); output gets each [phone] line as it happens.</summary>
         public static PhoneHost Start(string[] options, Action<string> output = null)
         {
             var contesto = new AppLoadContext(options);

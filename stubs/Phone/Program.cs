@@ -16,7 +16,7 @@ namespace Phone
             catch (ArgumentException ex)
             {
                 Console.Error.WriteLine(ex.Message);
-                Console.Error.WriteLine("usage: Phone [--server HOST:PORT] [--package NAME] [--data DIR] [--tablet] [--position LAT,LON] [--activity \"Type, Assembly\"]");
+                Console.Error.WriteLine("usage: Phone [--server HOST:PORT] [--package NAME] [--data DIR] [--tablet] [--lang CODE] [--position LAT,LON] [--activity \"Type, Assembly\"]");
                 return 2;
             }
             Console.WriteLine(phone.Screen());

@@ -244,5 +244,129 @@ namespace DalriBex.Tests
                 t.Attendi("Access problems: please check your connection", 30);
             }
         }
+
+        // J11-J12, J02-J04: language, brand, licence variant, sleep and resume
+
+        /// <summary>The account choice, which a first launch may open by itself, else the Account tab's + (its image is per package).</summary>
+        static void Scegli(Telefono t, string voce)
+        {
+            try { t.Attendi(voce, 3); }
+            catch (TimeoutException) { t.Tocca("image Add"); }
+            t.Tocca(voce);
+        }
+
+        /// <summary>Signs in as mario where the package has no shop of its own: the shop comes from its code.</summary>
+        static void AccediConCodice(Telefono t)
+        {
+            Scegli(t, "EXISTING ACCOUNT");
+            // a finger on the code field (the phone does not act on the app's Focus())
+            t.Attendi("business code");
+            t.Tocca("entry");
+            t.Tocca("entry", "type", "DEMO01");
+            t.Tocca("CONFIRM");
+            t.Tocca("(Username)", "type", "mario");
+            t.Tocca("(Password)", "type", "mario123");
+            t.Tocca("(LOGIN)");
+            AlServizio(t);
+        }
+
+        [Fact]
+        public void TheFirstLaunchTakesItalianFromThePhoneAndKeepsIt()
+        {
+            using (var t = new Telefono(true, "--lang", "it"))
+            {
+                Scegli(t, "ACCOUNT ESISTENTE");
+                t.Attendi("Acconciature Altetix");
+                t.Tocca("(Username)", "type", "mario");
+                t.Tocca("(Password)", "type", "mario123");
+                t.Tocca("(ACCEDI)");
+                t.Attendi("SCEGLI IL SERVIZIO");
+                t.Tocca("Taglio uomo");
+                Assert.Contains("*1 Orari*", t.Attendi("Marco"));
+                Assert.Equal("0", t.Server.Lingua);
+                // chosen once: the phone now in German keeps Italian
+                t.Phone.Stop();
+                using (var p = Phone.PhoneHost.Start(new[] { "--server", "127.0.0.1:" + t.Server.Porta, "--data", t.Dati, "--lang", "de" }))
+                    Assert.Contains("*1 Orari*", p.WaitFor("Marco"));
+            }
+            // a first launch in any language but Italian gives English
+            using (var t = new Telefono(true, "--lang", "de"))
+            {
+                t.Accedi();
+                AlServizio(t);
+                Assert.Equal("1", t.Server.Lingua);
+            }
+        }
+
+        [Fact]
+        public void ABrandedPackageShowsItsImagesAndIgnoresTheExpiredTimeLicence()
+        {
+            using (var t = new Telefono(true, "--package", "com.zenrevio.beautyapp"))
+            {
+                t.Server.ImpostaNegozio(n => n.TipoLicenza = 1);
+                Assert.Contains("close_circle_button_timebeauty.png", t.Attendi("EXISTING ACCOUNT"));
+                AccediConCodice(t);
+                string schermo = t.Attendi("fasciabottom_timebeauty.png");
+                Assert.Contains("] 09:00", schermo);
+            }
+        }
+
+        [Fact]
+        public void TheExpiredTimeLicenceShowsMorningOrAfternoonAndHidesVouchersAndNotifications()
+        {
+            using (var t = new Telefono(true, "--package", "com.zenrevio.servicetime"))
+            {
+                t.Server.ImpostaNegozio(n => n.TipoLicenza = 1);
+                AccediConCodice(t);
+                string schermo = t.Attendi("fasciabottom_bookapp.png");
+                Assert.Matches(@"\] AM\n", schermo);
+                Assert.Matches(@"\] PM\n", schermo);
+                Assert.DoesNotContain("] 09:00", schermo);
+                schermo = t.Do("tab 5");
+                Assert.DoesNotContain("VOUCHERS", schermo);
+                Assert.DoesNotContain("NOTIFICATIONS", schermo);
+
+                // a licence number outside 0-6 gives the ordinary app
+                t.Server.ImpostaNegozio(n => n.TipoLicenza = 7);
+                t.Riavvia();
+                t.Attendi("] 09:00");
+                t.Do("tab 5");
+                t.Attendi("VOUCHERS");
+            }
+        }
+
+        /// <summary>The requests of the command the server gets while the phone waits the seconds.</summary>
+        static int Richieste(Telefono t, string comando, int secondi)
+        {
+            int prima = t.Server.Chiamate(comando);
+            t.Do("wait " + secondi);
+            return t.Server.Chiamate(comando) - prima;
+        }
+
+        [Fact]
+        public void SleepStopsThePollingAndEachResumeLeavesOneLoopPolling()
+        {
+            using (var t = new Telefono())
+            {
+                t.Accedi();
+                AlServizio(t);
+                t.Do("sleep");
+                t.Do("wait 1");
+                Assert.Equal(0, Richieste(t, "LastUpdateGet", 8));
+                // one poll about every 5 s
+                t.Do("resume");
+                Assert.InRange(Richieste(t, "LastUpdateGet", 16), 2, 4);
+            }
+            // luigi's sign-in is retried every 5 s; a resume while the loop sleeps between tries
+            // must not leave that loop running beside the new one
+            using (var t = new Telefono())
+            {
+                t.Accedi("luigi", "luigi123");
+                t.Attendi("will be activated as soon as possible");
+                t.Do("sleep");
+                t.Do("resume");
+                Assert.InRange(Richieste(t, "InitGet", 16), 2, 4);
+            }
+        }
     }
 }
