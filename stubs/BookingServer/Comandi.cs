@@ -132,6 +132,7 @@ namespace BookingServer
                 case "StripeAccountSet": return ImpostaCliente(c, x => x.StripeClienteId = c.A(0));
                 case "StripeCartaSet": return ImpostaCliente(c, x => { x.StripeClienteId = c.A(0); x.Carta = c.A(1); x.PaymentMethodId = c.A(2); });
                 case "PagamentoSaldoCompleto": return PagamentoSaldoCompleto(c);
+                case "SaldaPagamento": return SaldaPagamento(c);
                 case "SocialGet": return Json(n.Social);
                 case "PosizioneGet": return Json(n.Posizione);
                 case "ConfermaRecensione2": return ConfermaRecensione2(c);
@@ -665,8 +666,10 @@ namespace BookingServer
             DateTime? inizio = Data(c.A(1), "ddMMyyHHmm");
             int durata = op == null ? 0 : op.DurataDi(Intero(c.A(2)));
             DateTime adesso = DateTime.Now;
-            if (op == null || inizio == null || durata <= 0 || inizio < adesso
-                || !n.Liberi(op, inizio.Value.Date, c.Cliente.Username, adesso).Any(x => x.Da <= inizio && inizio.Value.AddMinutes(durata) <= x.A))
+            // paying the balance of one's own booking (J48) holds the slot that booking already has
+            bool propria = op != null && n.Prenotazioni.Any(x => x.Username == c.Cliente.Username && x.Operatore == op.Nome && x.Inizio == inizio);
+            if (!propria && (op == null || inizio == null || durata <= 0 || inizio < adesso
+                || !n.Liberi(op, inizio.Value.Date, c.Cliente.Username, adesso).Any(x => x.Da <= inizio && inizio.Value.AddMinutes(durata) <= x.A)))
             {
                 return "Orario non più disponibile.";
             }
@@ -835,6 +838,35 @@ namespace BookingServer
             p.Ptr = "txn_" + Guid.NewGuid().ToString("N").Substring(0, 24);
             Aggiorna(c.Negozio);
             return p.Ptr;
+        }
+
+        /// <summary>
+        /// The shop charges the balance to the customer's saved card (Or and Pa find the booking).
+        /// </summary>
+        string SaldaPagamento(Chiamata c)
+        {
+            string e = Verifica(c);
+            if (e != null)
+            {
+                return e;
+            }
+            Prenotazione p = c.Negozio.Prenotazioni.FirstOrDefault(x => x.Or == c.A(3) && x.Operatore == c.A(4));
+            if (p == null)
+            {
+                return "Prenotazione non trovata.";
+            }
+            if (c.Cliente.StripeClienteId == "" || c.A(0) != c.Cliente.StripeClienteId)
+            {
+                return "Nessuna carta salvata: imposta un metodo di pagamento.";
+            }
+            if ((p.Pge ?? 0) >= (p.Pgt ?? 0))
+            {
+                return "La prenotazione è già pagata.";
+            }
+            p.Pge = p.Pgt;
+            p.Pgs = 4;
+            Aggiorna(c.Negozio);
+            return "OK";
         }
 
         #endregion

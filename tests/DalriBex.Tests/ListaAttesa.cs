@@ -1,10 +1,15 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace DalriBex.Tests
 {
-    // Issue 9: the waiting list (J42, J43) and my bookings (J44-J47)
+    // Issue 9: the waiting list (J42, J43) and my bookings (J44-J48)
     public class ListaAttesa
     {
         static DateTime Prossimo(DayOfWeek giorno)
@@ -210,6 +215,87 @@ namespace DalriBex.Tests
                 t.Attendi("Note modified");
                 Assert.Contains("\"LuogoRitrovo\":\"Sagrato-Duomo\"", t.Server.Prenotazioni().Single().Nota);
                 Assert.Contains("Aldo Bianchi", t.Server.Prenotazioni().Single().Nota);
+            }
+        }
+
+        // J48: two Saturday bookings of 15.00 (Saturday takes payments in the seed): Marco's unpaid, Giulia's with a 4.50 deposit
+        static void Saldi(Telefono t, string clienteStripe)
+        {
+            DateTime sabato = Prossimo(DayOfWeek.Saturday).AddHours(9);
+            t.Server.AggiungiPrenotazione("mario", "Marco", sabato, 0);
+            t.Server.AggiungiPrenotazione("mario", "Giulia", sabato, 0);
+            t.Server.ImpostaNegozio(n =>
+            {
+                foreach (var p in n.Prenotazioni)
+                    (p.Pgt, p.Pge, p.Pgi) = (1500, p.Operatore == "Marco" ? 0 : 450, "pi_acconto");
+                var mario = n.ClienteDi("mario");
+                (mario.StripeClienteId, mario.PaymentMethodId, mario.EmailRicevute) = (clienteStripe, "pm_finto", "mario@example.it");
+            });
+            Prenotazioni(t);
+        }
+
+        /// <summary>Stripe as the balance uses it: the deposit's payment intent with its card, and a new authorised one.</summary>
+        sealed class StripeSaldo : HttpMessageHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage r, CancellationToken c)
+            {
+                string json = r.RequestUri.AbsolutePath.EndsWith("/pi_acconto")
+                    ? "{\"id\":\"pi_acconto\",\"latest_charge\":{\"id\":\"ch_1\",\"payment_method_details\":{\"card\":{\"last4\":\"4242\",\"exp_month\":12,\"exp_year\":2030}}}}"
+                    : "{\"id\":\"pi_saldo\",\"status\":\"requires_capture\"}";
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(json, Encoding.UTF8, "application/json") });
+            }
+        }
+
+        [Fact]
+        public void TheBalanceIsPaidOnThePaymentPageWhenNothingIsPaidAndWithTheDepositsCardOtherwise()
+        {
+            using (var t = new Telefono())
+            {
+                Saldi(t, "cus_finto");
+                try
+                {
+                    global::Stripe.StripeConfiguration.StripeClient = new global::Stripe.StripeClient("pk_test_salonedemo", httpClient: new global::Stripe.SystemNetHttpClient(new HttpClient(new StripeSaldo())));
+                    // nothing paid on Marco's: the payment page for the whole balance
+                    t.Tocca("(COMPLETE THE PAYMENT €.15.00)");
+                    t.Attendi("(PAY TOTAL)");
+                    t.Tocca("(PAY TOTAL)");
+                    t.Attendi("Proceed with the payment");
+                    t.Tocca("(PAY)");
+                    t.Attendi("Payment method");
+                    t.Tocca("carta_eng.png");
+                    t.Attendi("Payment made");
+                    t.Tocca("(OK)");
+                    // Giulia's deposit was paid by card: the server charges the rest to it
+                    t.Tocca("(COMPLETE THE PAYMENT €.10.50)");
+                    Assert.Contains("€.10.50", t.Attendi("using Carta **** 4242 Scadenza 12/2030 ?"));
+                    t.Tocca("(YES)");
+                    t.Attendi("Payment made");
+                }
+                finally
+                {
+                    global::Stripe.StripeConfiguration.StripeClient = null;
+                }
+                var p = t.Server.Prenotazioni().OrderBy(x => x.Operatore).ToList();
+                Assert.Equal((1500.0, 1500.0, "pi_acconto", null), (p[0].Pgt, p[0].Pge, p[0].Pgi, p[0].Ptr));
+                Assert.Equal((1500.0, 1500.0, "pi_saldo"), (p[1].Pgt, p[1].Pge, p[1].Pgi));
+                Assert.StartsWith("txn_", p[1].Ptr);
+            }
+        }
+
+        [Fact]
+        public void WithoutAStripeCustomerTheServerRefusesTheBalanceOnTheDepositsCard()
+        {
+            using (var t = new Telefono())
+            {
+                Saldi(t, "");
+                // Stripe cannot be reached, so the card stays unnamed
+                t.Tocca("(COMPLETE THE PAYMENT €.10.50)");
+                t.Attendi("Proceed with the settlement of the payment using  ?");
+                t.Tocca("(YES)");
+                t.Attendi("Nessuna carta salvata");
+                t.Tocca("(OK)");
+                Assert.Equal(new double?[] { 450, 0 }, t.Server.Prenotazioni().OrderBy(x => x.Operatore).Select(x => x.Pge));
+                Assert.Contains("(COMPLETE THE PAYMENT €.10.50)", t.Phone.Screen());
             }
         }
     }

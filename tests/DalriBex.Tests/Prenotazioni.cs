@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DalriBex.Tests
 {
-    // Issue 8: the slot grid (J36, J37), choosing the service (J38, J39) and booking a slot (J40)
+    // Issue 8: the slot grid (J36, J37), choosing the service (J38, J39) and booking a slot (J40, J41)
     public class Prenotazioni
     {
         static DateTime Prossimo(DayOfWeek giorno, int settimane = 0)
@@ -224,6 +224,56 @@ namespace DalriBex.Tests
             while (i + fine < righe.Length && !righe[i + fine].Contains("Giulia.jpg") && !righe[i + fine].Contains("Marco.jpg") || fine == 1)
                 fine++;
             return string.Join("\n", righe, i, fine - 1);
+        }
+
+        [Fact]
+        public void TheExpiredTimeFormIsSentAsTheBookingNoteAndASlotTakenMeanwhileIsRefused()
+        {
+            // the dormevia build carries its own shop key and honours the ExpiredTime licence
+            using (var t = new Telefono(true, "--package", "com.dormevia.services"))
+            {
+                t.Server.ImpostaNegozio(n => { n.Key = "SHOP_KEY_PLACEHOLDER_5"; n.TipoLicenza = 1; });
+                try { t.Attendi("EXISTING ACCOUNT", 5); }
+                catch (TimeoutException) { t.Tocca("Add"); }
+                t.Tocca("EXISTING ACCOUNT");
+                t.Attendi("(Dormevia)");
+                t.Tocca("(Username)", "type", "mario");
+                t.Tocca("(Password)", "type", "mario123");
+                t.Tocca("(LOGIN)");
+                t.Attendi("CHOOSE A SERVICE");
+                t.Tocca("Taglio uomo");
+                // the grid shows the half of the day instead of times; Marco's first morning slot is 09:00
+                DateTime martedi = Prossimo(DayOfWeek.Tuesday).AddHours(9), mercoledi = martedi.AddDays(1);
+                string colonna = Colonna(t.Attendi("] AM"), martedi, "Marco");
+                t.Do("tap " + System.Text.RegularExpressions.Regex.Match(colonna, @"\[(\d+)\] AM").Groups[1].Value);
+                t.Attendi("(Luogo ritrovo)");
+                Assert.Equal("OK", t.Server.AggiungiPrenotazione("luigi", "Marco", martedi, 0));
+                t.Tocca("(BOOK)");
+                Assert.Contains("09:00 del " + martedi.ToString("dd/MM/yyyy") + " con Marco non è più disponibile", t.Attendi("(OK)"));
+                t.Tocca("(OK)");
+                // the next poll shows luigi's booking in the grid
+                t.AttendiChe(s => !s.Contains("(Luogo ritrovo)") && Colonna(s, martedi, "Marco") != colonna);
+                colonna = Colonna(t.Phone.Screen(), mercoledi, "Marco");
+                Assert.Contains("In the morning", t.Do("tap " + System.Text.RegularExpressions.Regex.Match(colonna, @"\[(\d+)\] AM").Groups[1].Value));
+                t.Do("time 1 10:30");
+                t.Tocca("(Luogo ritrovo)", "type", "Piazza/Ranzoni");
+                t.Do("time 3 11:00");
+                t.Tocca("(Nome chiesa)", "type", "San Vittore");
+                t.Do("time 5 12:15");
+                t.Tocca("(Nome cimitero)", "type", "Pallanza");
+                t.Tocca("(Nome defunto)", "type", "Aldo Bianchi");
+                t.Do("date 8 02/03/1940");
+                t.Do("date 9 10/12/2026");
+                t.Tocca("(BOOK)");
+                t.Attendi("Your booking has been accepted");
+                var p = t.Server.Prenotazioni().Single(x => x.Username == "mario");
+                Assert.Equal(mercoledi, p.Inizio);
+                Assert.Equal("{\"OraRitrovo\":\"10:30:00\",\"LuogoRitrovo\":\"Piazza-Ranzoni\",\"OraFunzione\":\"11:00:00\",\"NomeChiesa\":\"San Vittore\",\"OraCimitero\":\"12:15:00\",\"NomeCimitero\":\"Pallanza\",\"NomeDefunto\":\"Aldo Bianchi\",\"DataNascita\":\"1940-03-02T00:00:00\",\"DataMorte\":\"2026-12-10T00:00:00\",\"Nota\":\"\"}", p.Nota);
+                // the Appointments tab shows the details back in the booking's form
+                string schermo = t.Attendi("(SAVE NOTE)");
+                Assert.Contains("entry \"Piazza-Ranzoni\"", schermo);
+                Assert.Contains("date 02/03/1940", schermo);
+            }
         }
     }
 }

@@ -719,9 +719,7 @@ namespace DalriBex.View
 
                     if ((int)richiesta.Result == 0)
                     {
-                        await Task.Run(async () =>
-                        {
-                        });
+                        SaldaPendenza(prenotazione);
                     }
                 }
             }
