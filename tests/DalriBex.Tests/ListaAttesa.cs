@@ -28,21 +28,13 @@ namespace DalriBex.Tests
                 Assert.Equal("OK", t.Server.AggiungiPrenotazione("luigi", "Giulia", sabato.AddHours(9).AddMinutes(30 * i), 0));
         }
 
-        static string Griglia(Telefono t)
-        {
-            t.Accedi();
-            t.Attendi("CHOOSE A SERVICE");
-            t.Tocca("Taglio uomo");
-            return t.Attendi("image Marco.jpg");
-        }
-
         [Fact]
         public void AFullDaysTileQueuesAMorningRequestAndTheRequestsPageListsAndDeletesIt()
         {
             using (var t = new Telefono())
             {
                 RiempiSabatoDiGiulia(t);
-                Griglia(t);
+                t.Griglia();
                 t.Attendi("FULL");
                 t.Tocca("FULL");
                 t.Tocca("MORNING");
@@ -68,9 +60,7 @@ namespace DalriBex.Tests
                 RiempiSabatoDiGiulia(t);
                 // a gym: the shop is picked by country, region and province
                 t.Server.ImpostaNegozio(n => n.Tipo = 4);
-                try { t.Attendi("EXISTING ACCOUNT", 5); }
-                catch (TimeoutException) { t.Tocca("Add_fitnesstime.png"); }
-                t.Tocca("EXISTING ACCOUNT");
+                t.ScegliAccount("EXISTING ACCOUNT", 5);
                 foreach (string voce in new[] { "Italia", "Piemonte", "Verbania", "Salone Demo" })
                 {
                     t.Attendi(voce);
@@ -131,7 +121,7 @@ namespace DalriBex.Tests
             using (var t = new Telefono())
             {
                 // booked through the app, so that it has a calendar reminder
-                Griglia(t);
+                t.Griglia();
                 t.Tocca("] 09:00");
                 t.Tocca("(BOOK)");
                 t.Attendi("HOUR EARLIER");
@@ -200,15 +190,7 @@ namespace DalriBex.Tests
             {
                 t.Server.ImpostaNegozio(n => { n.Key = "SHOP_KEY_PLACEHOLDER_5"; n.TipoLicenza = 1; });
                 t.Server.AggiungiPrenotazione("mario", "Marco", Prossimo(DayOfWeek.Tuesday).AddHours(9), 0, "{\"LuogoRitrovo\":\"Piazza Ranzoni\",\"NomeDefunto\":\"Aldo Bianchi\"}");
-                try { t.Attendi("EXISTING ACCOUNT", 5); }
-                catch (TimeoutException) { t.Tocca("Add"); }
-                t.Tocca("EXISTING ACCOUNT");
-                t.Attendi("(Dormevia)");
-                t.Tocca("(Username)", "type", "mario");
-                t.Tocca("(Password)", "type", "mario123");
-                t.Tocca("(LOGIN)");
-                t.Attendi("CHOOSE A SERVICE");
-                t.Tocca("Taglio uomo");
+                DalriBex.Tests.Prenotazioni.AccediDormevia(t);
                 t.Attendi("Piazza Ranzoni");
                 t.Tocca("Piazza Ranzoni", "type", "Sagrato/Duomo");
                 t.Tocca("(SAVE NOTE)");

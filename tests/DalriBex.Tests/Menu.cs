@@ -11,10 +11,7 @@ namespace DalriBex.Tests
         /// <summary>Signs in as mario, picks a service and opens the Menu tab.</summary>
         internal static void Entra(Telefono t)
         {
-            t.Accedi();
-            t.Attendi("CHOOSE A SERVICE");
-            t.Tocca("Taglio uomo");
-            t.Attendi("Marco");
+            t.Griglia();
             t.Do("tab 5");
             t.Attendi("VOUCHERS");
         }

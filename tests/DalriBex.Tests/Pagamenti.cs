@@ -208,10 +208,7 @@ namespace DalriBex.Tests
             // on a first start the app opens the account choice by itself once it has asked the server
             try { t.Attendi("EXISTING ACCOUNT", 15); }
             catch (TimeoutException) { }
-            t.Accedi();
-            t.Attendi("CHOOSE A SERVICE");
-            t.Tocca("Taglio uomo");
-            t.Attendi("Marco");
+            t.Griglia();
         }
 
         internal static DateTime Sabato()

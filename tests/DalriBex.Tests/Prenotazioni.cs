@@ -15,12 +15,16 @@ namespace DalriBex.Tests
             return d.AddDays(7 * settimane);
         }
 
-        static string Griglia(Telefono t, string servizio = "Taglio uomo")
+        /// <summary>Signs in as mario on the dormevia build, whose shop is its own, and picks Taglio uomo.</summary>
+        internal static void AccediDormevia(Telefono t)
         {
-            t.Accedi();
+            t.ScegliAccount("EXISTING ACCOUNT", 5);
+            t.Attendi("(Dormevia)");
+            t.Tocca("(Username)", "type", "mario");
+            t.Tocca("(Password)", "type", "mario123");
+            t.Tocca("(LOGIN)");
             t.Attendi("CHOOSE A SERVICE");
-            t.Tocca(servizio);
-            return t.Attendi("image Marco.jpg");
+            t.Tocca("Taglio uomo");
         }
 
         static string CambiaServizio(Telefono t, string servizio)
@@ -35,7 +39,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                Griglia(t);
+                t.Griglia();
                 string schermo = t.Tocca("] 09:00");
                 Assert.Contains("09:00", schermo);
                 Assert.Contains("Taglio uomo", schermo);
@@ -60,7 +64,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                Griglia(t, "Taglio e barba");
+                t.Griglia("Taglio e barba");
                 // 12:00 on a Marco morning leaves 30 free minutes: greyed, too short for his 45 of Taglio e barba
                 Assert.Contains("Time slot not available to make", t.Tocca("] 12:00"));
                 t.Tocca("(OK)");
@@ -87,7 +91,7 @@ namespace DalriBex.Tests
                 // Marco works all day today, so his first free slot starts within a quarter of an hour
                 string oggi = new[] { "domenica", "lunedi", "martedi", "mercoledi", "giovedi", "venerdi", "sabato" }[(int)DateTime.Today.DayOfWeek];
                 t.Server.ImpostaNegozio(n => n.Operatori[0].Orari[oggi] = new System.Collections.Generic.List<string> { "00:00-23:59" });
-                string schermo = Griglia(t);
+                string schermo = t.Griglia();
                 string primo = schermo.Split('\n').First(r => System.Text.RegularExpressions.Regex.IsMatch(r, @"\] \d\d:\d\d$"));
                 t.Tocca(primo.Substring(primo.Length - 7));
                 // no points today: the popup first suggests a day with double points; NO keeps this one
@@ -114,7 +118,7 @@ namespace DalriBex.Tests
                 }
                 // Marco's Tuesday becomes a single-service day
                 t.Server.ImpostaNegozio(n => n.Operatori[0].ServizioUnico["martedi"] = 600);
-                string schermo = Griglia(t);
+                string schermo = t.Griglia();
                 Assert.Contains("ON VACATION", schermo);
                 Assert.Contains("FULL", schermo);
                 Assert.Contains("] Free", schermo);
@@ -132,13 +136,13 @@ namespace DalriBex.Tests
             int colonne(string schermo) => schermo.Split('\n').Count(r => r.Contains("image Marco.jpg") || r.Contains("image Giulia.jpg"));
             using (var t = new Telefono())
             {
-                Griglia(t);
+                t.Griglia();
                 t.AttendiChe(s => colonne(s) >= 11);
                 Assert.Equal(11, colonne(t.Do("wait 2")));
             }
             using (var t = new Telefono(true, "--tablet"))
             {
-                Griglia(t);
+                t.Griglia();
                 t.AttendiChe(s => colonne(s) > 11);
             }
         }
@@ -148,7 +152,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                Griglia(t);
+                t.Griglia();
                 Assert.Contains("Parrucchiere e barbiere a Verbania Intra", t.Tocca("image Giulia.jpg"));
                 t.Tocca("telefono.png");
                 Assert.Contains(t.Phone.Lines, l => l.Contains("0323 401234"));
@@ -193,7 +197,7 @@ namespace DalriBex.Tests
                 using (var t = new Telefono())
                 {
                     t.Server.ImpostaNegozio(n => n.Sconto = sconto);
-                    Griglia(t);
+                    t.Griglia();
                     string schermo = t.Tocca("] 09:00");
                     Assert.Equal(punti, schermo.Split('\n')[schermo.Split('\n').ToList().FindIndex(r => r.Trim() == "Points") - 1].Trim());
                 }
@@ -233,15 +237,7 @@ namespace DalriBex.Tests
             using (var t = new Telefono(true, "--package", "com.dormevia.services"))
             {
                 t.Server.ImpostaNegozio(n => { n.Key = "SHOP_KEY_PLACEHOLDER_5"; n.TipoLicenza = 1; });
-                try { t.Attendi("EXISTING ACCOUNT", 5); }
-                catch (TimeoutException) { t.Tocca("Add"); }
-                t.Tocca("EXISTING ACCOUNT");
-                t.Attendi("(Dormevia)");
-                t.Tocca("(Username)", "type", "mario");
-                t.Tocca("(Password)", "type", "mario123");
-                t.Tocca("(LOGIN)");
-                t.Attendi("CHOOSE A SERVICE");
-                t.Tocca("Taglio uomo");
+                AccediDormevia(t);
                 // the grid shows the half of the day instead of times; Marco's first morning slot is 09:00
                 DateTime martedi = Prossimo(DayOfWeek.Tuesday).AddHours(9), mercoledi = martedi.AddDays(1);
                 string colonna = Colonna(t.Attendi("] AM"), martedi, "Marco");

@@ -247,18 +247,10 @@ namespace DalriBex.Tests
 
         // J11-J12, J02-J04: language, brand, licence variant, sleep and resume
 
-        /// <summary>The account choice, which a first launch may open by itself, else the Account tab's + (its image is per package).</summary>
-        static void Scegli(Telefono t, string voce)
-        {
-            try { t.Attendi(voce, 3); }
-            catch (TimeoutException) { t.Tocca("image Add"); }
-            t.Tocca(voce);
-        }
-
         /// <summary>Signs in as mario where the package has no shop of its own: the shop comes from its code.</summary>
         static void AccediConCodice(Telefono t)
         {
-            Scegli(t, "EXISTING ACCOUNT");
+            t.ScegliAccount("EXISTING ACCOUNT");
             // a finger on the code field (the phone does not act on the app's Focus())
             t.Attendi("business code");
             t.Tocca("entry");
@@ -275,7 +267,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono(true, "--lang", "it"))
             {
-                Scegli(t, "ACCOUNT ESISTENTE");
+                t.ScegliAccount("ACCOUNT ESISTENTE");
                 t.Attendi("Acconciature Altetix");
                 t.Tocca("(Username)", "type", "mario");
                 t.Tocca("(Password)", "type", "mario123");

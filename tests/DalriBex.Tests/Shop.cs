@@ -9,10 +9,7 @@ namespace DalriBex.Tests
         /// <summary>Signs in as mario, picks a service and opens the Shop tab's categories.</summary>
         static void Entra(Telefono t)
         {
-            t.Accedi();
-            t.Attendi("CHOOSE A SERVICE");
-            t.Tocca("Taglio uomo");
-            t.Attendi("Marco");
+            t.Griglia();
             t.Do("tab 3");
             t.Attendi("Accessori");
         }

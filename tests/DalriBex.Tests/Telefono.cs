@@ -79,17 +79,31 @@ namespace DalriBex.Tests
             return riga.Substring(i + 1, riga.IndexOf(']', i) - i - 1);
         }
 
+        /// <summary>Taps a choice of the account popup: a first launch may open it by itself, else it is the Account tab's + (its image is per package).</summary>
+        public string ScegliAccount(string voce = "EXISTING ACCOUNT", double secondi = 3)
+        {
+            try { Attendi(voce, secondi); }
+            catch (TimeoutException) { Do("tab 4"); Tocca("image Add"); }
+            return Tocca(voce);
+        }
+
         /// <summary>Signs in as an existing customer of Salone Demo, the way a user does from the Account tab.</summary>
         public string Accedi(string username = "mario", string password = "mario123")
         {
-            // on a first launch the app may open the account choice by itself, else it is the Account tab's +
-            try { Attendi("EXISTING ACCOUNT", 3); }
-            catch (TimeoutException) { Tocca("Add.png"); }
-            Tocca("EXISTING ACCOUNT");
+            ScegliAccount();
             Tocca("HAIR SALON");
             Tocca("(Username)", "type", username);
             Tocca("(Password)", "type", password);
             return Tocca("(LOGIN)");
+        }
+
+        /// <summary>Signs in as mario and picks the service: the grid shows.</summary>
+        public string Griglia(string servizio = "Taglio uomo")
+        {
+            Accedi();
+            Attendi("CHOOSE A SERVICE");
+            Tocca(servizio);
+            return Attendi("image Marco.jpg");
         }
 
         public void Dispose()
