@@ -113,7 +113,7 @@ namespace DalriBex.Tests
                 t.Tocca("date 01/01/2000", "date", "01/01/1900");
                 Assert.Contains("Set your date of birth", t.Tocca("(SAVE)"));
                 Assert.Contains("(SAVE)", t.Tocca("(YES)"));
-                Assert.Empty(t.Server.Clienti().Where(c => c.Username == "anna.b"));
+                Assert.DoesNotContain(t.Server.Clienti(), c => c.Username == "anna.b");
             }
         }
 

@@ -53,12 +53,14 @@ namespace DalriBex.Tests
             using (var t = new Telefono())
             {
                 Entra(t);
-                Assert.Matches(@"NOTIFICATIONS\s+1\+", t.Phone.Screen());
+                t.AttendiChe(s => Regex.IsMatch(s, @"NOTIFICATIONS\s+1\+"));
                 Riquadro(t, "NOTIFICATIONS");
                 t.Attendi("Nuovi prodotti per la barba");
                 t.Tocca("] Link");
                 Assert.Contains("[phone] opens https://www.salonedemo.example/prodotti", t.Phone.Lines);
-                Assert.DoesNotMatch(@"NOTIFICATIONS\s+1\+", t.Do("back"));
+                t.Do("back");
+                // the menu sets its badges on the main thread after its own wait for the sign-in
+                t.AttendiChe(s => !Regex.IsMatch(s, @"NOTIFICATIONS\s+1\+"));
 
                 Riquadro(t, "NOTIFICATIONS");
                 t.Tocca("Delete all");

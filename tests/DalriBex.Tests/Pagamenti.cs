@@ -198,7 +198,9 @@ namespace DalriBex.Tests
                 t.Attendi("In-app payments are not active yet");
                 t.Tocca("(OK)");
                 t.Do("tab 1");
-                Assert.DoesNotContain("SET PAYMENTS", t.Do("tab 5"));
+                t.Do("tab 5");
+                // the menu sets its tiles on the main thread after its own wait for the sign-in
+                t.AttendiChe(s => !s.Contains("SET PAYMENTS"));
             }
         }
 

@@ -78,7 +78,7 @@ namespace DalriBex.Tests
                 t.Tocca("(CONTINUE SHOPPING)");
                 Aggiungi(t, "Olio da barba", "(CONTINUE SHOPPING)");
                 Assert.Contains("\"ProdottoId\":4,\"Quantità\":2", Carrello(t));
-                Assert.Contains("3 Shop (2+)", t.Phone.Screen());
+                t.AttendiChe(s => s.Contains("3 Shop (2+)"));
 
                 t.Tocca("back3.png");
                 Menu.Riquadro(t, "Capelli");
