@@ -31,7 +31,8 @@ namespace DalriBex.Tests
         {
             t.Tocca("select2.png");
             t.Tocca(servizio);
-            return t.Attendi(servizio + "\n");
+            t.Attendi(servizio + "\n");
+            return t.Fermo();
         }
 
         [Fact]
@@ -171,7 +172,8 @@ namespace DalriBex.Tests
                 Assert.DoesNotContain("18.00", schermo);
                 Assert.Contains("*Colore completo", t.Tocca("Colore"));
                 t.Tocca("(OK)");
-                schermo = t.Attendi("image Marco.jpg");
+                t.Attendi("image Marco.jpg");
+                schermo = t.Fermo();
                 // only slots long enough for Giulia's 60 minutes are shown; 12:30 is greyed, 12:45 gone
                 string giulia = Colonna(schermo, Prossimo(DayOfWeek.Tuesday), "Giulia");
                 Assert.Contains("] 12:30", giulia);
@@ -224,7 +226,8 @@ namespace DalriBex.Tests
             string[] righe = schermo.Split('\n');
             int i = 0, fine = 1;
             while (!(righe[i].Contains(giorno.ToString("ddd dd MMM").ToUpper()) && righe[i + 1].Contains(operatore + ".jpg")))
-                i++;
+                if (++i >= righe.Length - 1)
+                    return "";   // the column is not on the screen (yet)
             while (i + fine < righe.Length && !righe[i + fine].Contains("Giulia.jpg") && !righe[i + fine].Contains("Marco.jpg") || fine == 1)
                 fine++;
             return string.Join("\n", righe, i, fine - 1);
@@ -240,7 +243,8 @@ namespace DalriBex.Tests
                 AccediDormevia(t);
                 // the grid shows the half of the day instead of times; Marco's first morning slot is 09:00
                 DateTime martedi = Prossimo(DayOfWeek.Tuesday).AddHours(9), mercoledi = martedi.AddDays(1);
-                string colonna = Colonna(t.Attendi("] AM"), martedi, "Marco");
+                t.Attendi("] AM");
+                string colonna = Colonna(t.Fermo(), martedi, "Marco");
                 t.Do("tap " + System.Text.RegularExpressions.Regex.Match(colonna, @"\[(\d+)\] AM").Groups[1].Value);
                 t.Attendi("(Luogo ritrovo)");
                 Assert.Equal("OK", t.Server.AggiungiPrenotazione("luigi", "Marco", martedi, 0));
@@ -248,8 +252,8 @@ namespace DalriBex.Tests
                 Assert.Contains("09:00 del " + martedi.ToString("dd/MM/yyyy") + " con Marco non è più disponibile", t.Attendi("(OK)"));
                 t.Tocca("(OK)");
                 // the next poll shows luigi's booking in the grid
-                t.AttendiChe(s => !s.Contains("(Luogo ritrovo)") && Colonna(s, martedi, "Marco") != colonna);
-                colonna = Colonna(t.Phone.Screen(), mercoledi, "Marco");
+                t.AttendiChe(s => !s.Contains("(Luogo ritrovo)") && Colonna(s, martedi, "Marco") is string c && c != "" && c != colonna);
+                colonna = Colonna(t.Fermo(), mercoledi, "Marco");
                 Assert.Contains("In the morning", t.Do("tap " + System.Text.RegularExpressions.Regex.Match(colonna, @"\[(\d+)\] AM").Groups[1].Value));
                 t.Do("time 1 10:30");
                 t.Tocca("(Luogo ritrovo)", "type", "Piazza/Ranzoni");

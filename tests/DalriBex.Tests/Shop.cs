@@ -17,6 +17,8 @@ namespace DalriBex.Tests
         /// <summary>Opens the product from the product grid and adds it to the cart, then "poi" on the notice.</summary>
         static void Aggiungi(Telefono t, string prodotto, string poi)
         {
+            // a product page closes itself a moment after its notice
+            t.AttendiChe(s => !s.Contains("(ADD TO CART)"));
             Menu.Riquadro(t, prodotto);
             t.Tocca("(ADD TO CART)");
             t.Attendi(poi);
@@ -85,7 +87,9 @@ namespace DalriBex.Tests
                 t.Tocca("PREORDER");
                 t.Attendi("Preorder and you will be notified");
                 t.Tocca("(OK)");
-                Aggiungi(t, "Balsamo ristrutturante", "(VIEW CART)");
+                // the notice leads to the product's page
+                t.Tocca("(ADD TO CART)");
+                t.Tocca("(VIEW CART)");
                 Assert.Contains("Total €.50.00", t.Attendi("Your shopping cart"));
                 Assert.Contains("\"ProdottoId\":2,\"Quantità\":1,\"Prezzo\":14.0,\"Preordine\":true", Carrello(t));
             }

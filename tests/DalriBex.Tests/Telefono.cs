@@ -61,6 +61,16 @@ namespace DalriBex.Tests
             return schermo;
         }
 
+        /// <summary>Lets the app run until the screen stays the same for a second (the grid adds its columns one by one); returns that screen.</summary>
+        public string Fermo(double secondi = 20)
+        {
+            DateTime fine = DateTime.Now.AddSeconds(secondi);
+            string prima = Phone.Screen(), ora;
+            while ((ora = Do("wait 1")) != prima && DateTime.Now < fine)
+                prima = ora;
+            return ora;
+        }
+
         /// <summary>Runs the command on the action numbered on the screen's line holding the text.</summary>
         public string Tocca(string testo, string comando = "tap", string argomento = null)
         {
@@ -103,7 +113,8 @@ namespace DalriBex.Tests
             Accedi();
             Attendi("CHOOSE A SERVICE");
             Tocca(servizio);
-            return Attendi("image Marco.jpg");
+            Attendi("image Marco.jpg");
+            return Fermo();
         }
 
         public void Dispose()
