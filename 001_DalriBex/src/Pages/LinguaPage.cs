@@ -25,18 +25,12 @@ namespace DalriBex.Pages
             stack.Children.Add(CreaButton("Italiano", Lingua_.Italiano));
             stack.Children.Add(CreaButton("English", Lingua_.English));
 
-            Content = new StackLayout
-            {
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Padding = 5,
-                Children = { new Frame { CornerRadius = 10, HasShadow = false, BackgroundColor = App.BackgroundColorGet(), Content = stack } }
-            };
+            Content = PopupSemplice.Riquadro(stack);
         }
 
         private Button CreaButton(string testo, Lingua_ lingua)
         {
-            Button button = new Button { Text = testo, WidthRequest = 150, HeightRequest = 50, CornerRadius = 25, TextColor = Color.White, BackgroundColor = CmpColore.ButtonColor_clr, HorizontalOptions = LayoutOptions.Center };
+            Button button = PopupSemplice.Bottone(testo, 150);
             button.Clicked += async (s, e) =>
             {
                 DataStore.ValoreSet("Lingua", ((int)lingua).ToString());

@@ -18,7 +18,7 @@ namespace DalriBex.Pages
         {
             this.CloseWhenBackgroundIsClicked = true;
 
-            Button okButton = new Button { Text = CmpLingua.OK, WidthRequest = 150, HeightRequest = 50, CornerRadius = 25, TextColor = Color.White, BackgroundColor = CmpColore.ButtonColor_clr, HorizontalOptions = LayoutOptions.Center };
+            Button okButton = PopupSemplice.Bottone(CmpLingua.OK, 150);
             okButton.Clicked += async (s, e) => await PopupNavigation.Instance.PopAsync(true);
 
             StackLayout stack = new StackLayout { Padding = 10 };
@@ -27,13 +27,7 @@ namespace DalriBex.Pages
             stack.Children.Add(new Label { Text = descrizione, HorizontalTextAlignment = TextAlignment.Center });
             stack.Children.Add(okButton);
 
-            Content = new StackLayout
-            {
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Padding = 5,
-                Children = { new Frame { CornerRadius = 10, HasShadow = false, BackgroundColor = App.BackgroundColorGet(), Content = new ScrollView { Content = stack } } }
-            };
+            Content = PopupSemplice.Riquadro(new ScrollView { Content = stack });
         }
 
         protected override void OnAppearing()

@@ -29,9 +29,9 @@ namespace DalriBex.Stripe
             MeseEntry = new Entry { Placeholder = CmpLingua.Scadenza + " MM", Keyboard = Keyboard.Numeric };
             AnnoEntry = new Entry { Placeholder = CmpLingua.Scadenza + " YYYY", Keyboard = Keyboard.Numeric };
             CvcEntry = new Entry { Placeholder = "Cvc", Keyboard = Keyboard.Numeric };
-            Button aggiungiButton = CreaButton(CmpLingua.Aggiungi_carta);
+            Button aggiungiButton = PopupSemplice.Bottone(CmpLingua.Aggiungi_carta, 200);
             aggiungiButton.Clicked += AggiungiButton_Clicked;
-            Button annullaButton = CreaButton(CmpLingua.ANNULLA);
+            Button annullaButton = PopupSemplice.Bottone(CmpLingua.ANNULLA, 200);
             annullaButton.Clicked += async (s, e) => await PopupNavigation.Instance.PopAsync(true);
 
             StackLayout stack = new StackLayout { Padding = 10 };
@@ -43,18 +43,7 @@ namespace DalriBex.Stripe
             stack.Children.Add(aggiungiButton);
             stack.Children.Add(annullaButton);
 
-            Content = new StackLayout
-            {
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Padding = 5,
-                Children = { new Frame { CornerRadius = 10, HasShadow = false, BackgroundColor = App.BackgroundColorGet(), Content = stack } }
-            };
-        }
-
-        private Button CreaButton(string testo)
-        {
-            return new Button { Text = testo, WidthRequest = 200, HeightRequest = 50, CornerRadius = 25, TextColor = Color.White, BackgroundColor = CmpColore.ButtonColor_clr, HorizontalOptions = LayoutOptions.Center };
+            Content = PopupSemplice.Riquadro(stack);
         }
 
         private async void AggiungiButton_Clicked(object sender, EventArgs e)

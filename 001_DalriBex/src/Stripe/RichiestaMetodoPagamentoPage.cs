@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using DalriBex.Pages;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -26,9 +27,9 @@ namespace DalriBex.Stripe
 
             ImageButton cartaButton = new ImageButton { Source = CmpLingua.carta_img, HeightRequest = 60, BackgroundColor = Color.Transparent };
             cartaButton.Clicked += (s, e) => Scelta(_RES_METODO_PAGAMENTO_.CARD_PAY);
-            Button walletButton = CreaButton(Device.RuntimePlatform == Device.iOS ? "Apple Pay" : "Google Pay");
+            Button walletButton = PopupSemplice.Bottone(Device.RuntimePlatform == Device.iOS ? "Apple Pay" : "Google Pay", 200);
             walletButton.Clicked += (s, e) => Scelta(_RES_METODO_PAGAMENTO_.STRIPE_MOBILE_PAY);
-            Button annullaButton = CreaButton(CmpLingua.ANNULLA);
+            Button annullaButton = PopupSemplice.Bottone(CmpLingua.ANNULLA, 200);
             annullaButton.Clicked += async (s, e) => await PopupNavigation.Instance.PopAsync(true);
 
             StackLayout stack = new StackLayout { Padding = 10 };
@@ -37,18 +38,7 @@ namespace DalriBex.Stripe
             stack.Children.Add(walletButton);
             stack.Children.Add(annullaButton);
 
-            Content = new StackLayout
-            {
-                HorizontalOptions = LayoutOptions.Center,
-                VerticalOptions = LayoutOptions.Center,
-                Padding = 5,
-                Children = { new Frame { CornerRadius = 10, HasShadow = false, BackgroundColor = App.BackgroundColorGet(), Content = stack } }
-            };
-        }
-
-        private Button CreaButton(string testo)
-        {
-            return new Button { Text = testo, WidthRequest = 200, HeightRequest = 50, CornerRadius = 25, TextColor = Color.White, BackgroundColor = CmpColore.ButtonColor_clr, HorizontalOptions = LayoutOptions.Center };
+            Content = PopupSemplice.Riquadro(stack);
         }
 
         private async void Scelta(_RES_METODO_PAGAMENTO_ metodo)
