@@ -239,12 +239,7 @@ namespace DalriBex.Tests
                     global::Stripe.StripeConfiguration.StripeClient = new global::Stripe.StripeClient("pk_test_salonedemo", httpClient: new global::Stripe.SystemNetHttpClient(new HttpClient(new StripeSaldo())));
                     // nothing paid on Marco's: the payment page for the whole balance
                     t.Tocca("(COMPLETE THE PAYMENT €.15.00)");
-                    t.Attendi("(PAY TOTAL)");
-                    t.Tocca("(PAY TOTAL)");
-                    t.Attendi("Proceed with the payment");
-                    t.Tocca("(PAY)");
-                    t.Attendi("Payment method");
-                    t.Tocca("carta_eng.png");
+                    Pagamenti.PagaTuttoConCarta(t);
                     t.Attendi("Payment made");
                     t.Tocca("(OK)");
                     // Giulia's deposit was paid by card: the server charges the rest to it

@@ -149,12 +149,7 @@ namespace DalriBex.Tests
                     t.Attendi("email address to receive payment receipts");
                     t.Tocca("entry", "type", "mario@example.it");
                     t.Tocca("(OK)");
-                    t.Attendi("(PAY TOTAL)");
-                    t.Tocca("(PAY TOTAL)");
-                    t.Attendi("Proceed with the payment");
-                    t.Tocca("(PAY)");
-                    t.Attendi("Payment method");
-                    t.Tocca("carta_eng.png");
+                    PagaTuttoConCarta(t);
                     t.AttendiChe(x => t.Server.Prenotazioni().Count == 1);
                     var p = t.Server.Prenotazioni()[0];
                     Assert.Equal(new object[] { "Pagamento", "pi_finto", "pm_finto", 1500.0, 1500.0, 4.0 }, new object[] { p.TipoRichiestaStripe, p.Pgi, p.Pgm, p.Pgt, p.Pge, p.Pgs });
@@ -202,6 +197,17 @@ namespace DalriBex.Tests
                 // the menu sets its tiles on the main thread after its own wait for the sign-in
                 t.AttendiChe(s => !s.Contains("SET PAYMENTS"));
             }
+        }
+
+        /// <summary>On the payment page: the whole amount, PAY on the confirmation, then the saved card.</summary>
+        internal static void PagaTuttoConCarta(Telefono t)
+        {
+            t.Attendi("(PAY TOTAL)");
+            t.Tocca("(PAY TOTAL)");
+            t.Attendi("Proceed with the payment");
+            t.Tocca("(PAY)");
+            t.Attendi("Payment method");
+            t.Tocca("carta_eng.png");
         }
 
         /// <summary>Signs in as mario and picks Taglio uomo: the grid shows.</summary>
