@@ -265,8 +265,7 @@ namespace DalriBex.Tests
                 // the topics are armed again on resume
                 t.Do("sleep");
                 t.Do("resume");
-                t.Do("wait 2.5");
-                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase subscribes 1234567890_mario"));
+                t.AttendiChe(s => t.Phone.Lines.Any(l => l.EndsWith("firebase subscribes 1234567890_mario")));
                 t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mario\"");

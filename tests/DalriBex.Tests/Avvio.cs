@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace DalriBex.Tests
@@ -44,8 +45,7 @@ namespace DalriBex.Tests
                 t.Do("push title=Salone Demo;body=Ciao;code=1");
                 Assert.Contains(t.Phone.Lines, l => l.Contains("notification: "));
                 t.Do("resume");
-                t.Do("wait 2.5");
-                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase subscribes 1234567890_mario"));
+                t.AttendiChe(s => t.Phone.Lines.Any(l => l.EndsWith("firebase subscribes 1234567890_mario")));
                 Assert.Contains(t.Phone.Lines, l => l.Contains("clears 1 notification(s)"));
             }
         }

@@ -187,10 +187,8 @@ namespace DalriBex.Tests
                 Assert.DoesNotContain("facebook.png", t.Phone.Screen());
                 foreach (string icona in new[] { "telefono.png", "www.png", "instagram.png" })
                     t.Tocca(icona);
-                t.Do("wait 0.5");
-                Assert.Contains("[phone] dials 0323 401234", t.Phone.Lines);
-                Assert.Contains("[phone] opens http://www.salonedemo.example", t.Phone.Lines);
-                Assert.Contains("[phone] opens instagram://user?username=salonedemo", t.Phone.Lines);
+                foreach (string riga in new[] { "[phone] dials 0323 401234", "[phone] opens http://www.salonedemo.example", "[phone] opens instagram://user?username=salonedemo" })
+                    t.AttendiChe(s => t.Phone.Lines.Contains(riga));
             }
         }
 

@@ -105,7 +105,8 @@ namespace DalriBex.Tests
                 Aggiungi(t, "Shampoo nutriente", "(CONTINUE SHOPPING)");
                 Aggiungi(t, "Cera opaca", "(VIEW CART)");
                 t.Attendi("Total €.23.50");
-                t.Do("wait 1.2");
+                // the cart page takes picker changes only from a second after it shows (a pool-thread timer)
+                t.Do("wait 3");
                 t.Tocca("picker", "pick", "2");
                 t.Attendi("Total €.48.50");
                 t.Tocca("(EXIT)");
