@@ -177,8 +177,7 @@ namespace DalriBex.Tests
         {
             using (var t = new Telefono())
             {
-                Scelta(t);
-                t.Tocca("EXISTING ACCOUNT");
+                t.ScegliAccount();
                 t.Tocca("HAIR SALON");
                 t.Tocca("forgot your username");
                 t.Tocca("(OK)");
@@ -300,16 +299,9 @@ namespace DalriBex.Tests
             t.Attendi("Marco");
         }
 
-        /// <summary>The NEW/EXISTING choice: opened by itself on a first launch, else by the Account tab's +.</summary>
-        static void Scelta(Telefono t)
-        {
-            try { t.Attendi("CREATE NEW ACCOUNT", 3); }
-            catch (TimeoutException) { t.Do("tab 4"); t.Tocca("image Add"); }
-        }
-
         static void Nuovo(Telefono t)
         {
-            Scelta(t);
+            t.ApriScelta("CREATE NEW ACCOUNT");
             t.Tocca("CREATE NEW ACCOUNT");
         }
 

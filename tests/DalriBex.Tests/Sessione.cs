@@ -296,7 +296,7 @@ namespace DalriBex.Tests
             using (var t = new Telefono(true, "--package", "com.zenrevio.beautyapp"))
             {
                 t.Server.ImpostaNegozio(n => n.TipoLicenza = 1);
-                Assert.Contains("close_circle_button_timebeauty.png", t.Attendi("EXISTING ACCOUNT"));
+                Assert.Contains("close_circle_button_timebeauty.png", t.ApriScelta());
                 AccediConCodice(t);
                 string schermo = t.Attendi("fasciabottom_timebeauty.png");
                 Assert.Contains("] 09:00", schermo);

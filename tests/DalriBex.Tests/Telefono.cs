@@ -89,11 +89,17 @@ namespace DalriBex.Tests
             return riga.Substring(i + 1, riga.IndexOf(']', i) - i - 1);
         }
 
-        /// <summary>Taps a choice of the account popup: a first launch may open it by itself, else it is the Account tab's + (its image is per package).</summary>
+        /// <summary>Brings up the account popup, returning its screen: a first launch may open it by itself, else it is the Account tab's + (its image is per package).</summary>
+        public string ApriScelta(string voce = "EXISTING ACCOUNT", double secondi = 3)
+        {
+            try { return Attendi(voce, secondi); }
+            catch (TimeoutException) { Do("tab 4"); return Tocca("image Add"); }
+        }
+
+        /// <summary>Taps a choice of the account popup.</summary>
         public string ScegliAccount(string voce = "EXISTING ACCOUNT", double secondi = 3)
         {
-            try { Attendi(voce, secondi); }
-            catch (TimeoutException) { Do("tab 4"); Tocca("image Add"); }
+            ApriScelta(voce, secondi);
             return Tocca(voce);
         }
 
