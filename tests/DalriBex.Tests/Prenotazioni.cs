@@ -81,6 +81,10 @@ namespace DalriBex.Tests
                 t.Attendi("non è più disponibile");
                 Assert.Equal("luigi", t.Server.Prenotazioni().Single().Username);
                 Assert.DoesNotContain(t.Phone.Lines, l => l.Contains("calendar adds"));
+                // OK closes every popup of the booking: the grid is back and the app still runs
+                t.Tocca("(OK)");
+                Assert.StartsWith("== Timetable ==", t.Do("wait 1"));
+                Assert.DoesNotContain(t.Phone.Lines, l => l.Contains("app error"));
             }
         }
 

@@ -249,7 +249,6 @@ namespace DalriBex.Pages
                             PrenotazioneRifiutataPage prenotazionerifiutatapage = new PrenotazioneRifiutataPage(res, true);
                             await PopupNavigation.Instance.PushAsync(prenotazionerifiutatapage, true);
                             await prenotazionerifiutatapage.PopupClosedTask;
-                            ClosePopup();
                         }
                     }
                     catch (Exception)
@@ -265,7 +264,6 @@ namespace DalriBex.Pages
                             PrenotazioneRifiutataPage prenotazionerifiutatapage = new PrenotazioneRifiutataPage(res, true);
                             await PopupNavigation.Instance.PushAsync(prenotazionerifiutatapage, true);
                             await prenotazionerifiutatapage.PopupClosedTask;
-                            ClosePopup();
                         });
                     }
                 });
