@@ -93,6 +93,12 @@ namespace Phone
             PhoneDevice.Latitude = lat;
             PhoneDevice.Longitude = lon;
             Directory.CreateDirectory(PhoneDevice.DataDir);
+            // as on Android, the app's MyDocuments is its files folder and ApplicationData files/.config:
+            // .NET takes them from XDG_CONFIG_HOME and the documents folder named in its user-dirs.dirs
+            string config = Path.Combine(PhoneDevice.DataDir, "files", ".config");
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + Path.Combine(PhoneDevice.DataDir, "files") + "\"\n");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             this.output = output;
             PhoneDevice.LineAdded += Riga;
             // as the app's hidden server switch does; without --server, a phone that has none stored gets

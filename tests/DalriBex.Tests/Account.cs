@@ -244,6 +244,8 @@ namespace DalriBex.Tests
                 t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mario\"");
+                // the page empties the app's image cache, then shows the photo
+                t.Attendi("image mario_1.jpg");
                 t.Tocca("matita.png");
                 t.Tocca("close_circle_button.png");
                 Assert.Null(t.Server.Foto("mario"));
@@ -252,6 +254,7 @@ namespace DalriBex.Tests
                 t.AttendiChe(s => t.Server.Foto("mario") != null);
                 Assert.Contains(t.Phone.Lines, l => l.Contains("gallery picks"));
                 Assert.NotEmpty(t.Server.Foto("mario"));
+                t.Attendi("image mario_1.jpg");
             }
         }
 
@@ -261,6 +264,12 @@ namespace DalriBex.Tests
             using (var t = new Telefono())
             {
                 Mario(t);
+                // mario's first account moves to the associated shop; the same username signs in again at Salone Demo
+                t.Tocca("Salone Demo");
+                t.Tocca("Salone Demo Pallanza");
+                t.Attendi("Sara");
+                t.Accedi();
+                t.Attendi("Fidelity");
                 // the topics are armed again on resume
                 t.Do("sleep");
                 t.Do("resume");
@@ -274,19 +283,18 @@ namespace DalriBex.Tests
                 t.Attendi("EDIT YOUR ACCOUNT");
                 t.Tocca("(DELETE)");
                 t.Tocca("(LOGOUT)");
-                Assert.DoesNotContain("edit2.png", t.Attendi("Add.png"));
-                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase unsubscribes 1234567890_mario"));
+                // the account edited (Pallanza's) leaves the phone, the one at Salone Demo stays
+                string schermo = t.AttendiChe(s => s.Contains("Add.png") && !s.Contains("Salone Demo Pallanza"));
+                Assert.Single(schermo.Split('\n'), r => r.Contains("edit2.png"));
+                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase unsubscribes 1234567891_mario"));
                 Assert.Contains(t.Server.Clienti(), c => c.Username == "mario");
 
-                t.Accedi();
-                t.Attendi("Fidelity");
-                t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mario\"");
                 t.Tocca("(DELETE)");
                 t.Tocca("(DELETE)");
                 Assert.DoesNotContain("edit2.png", t.Attendi("Add.png"));
-                Assert.Equal(2, t.Phone.Lines.Count(l => l.EndsWith("firebase unsubscribes 1234567890_mario")));
+                Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase unsubscribes 1234567890_mario"));
                 Assert.DoesNotContain(t.Server.Clienti(), c => c.Username == "mario");
             }
         }

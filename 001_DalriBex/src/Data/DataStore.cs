@@ -144,8 +144,10 @@ namespace DalriBex.Data
         }
 
         /// <summary>
-        /// Frees the slot of that username. When it was the selected profile, the first account
-        /// left becomes the selected one, or an empty profile when none is left.
+        /// Frees the slot of that username at the selected profile's shop (the account being
+        /// edited: the same username may stand at another shop too). When it was the selected
+        /// profile, the first account left becomes the selected one, or an empty profile when none
+        /// is left.
         /// </summary>
         public void DeleteItem(string username)
         {
@@ -153,7 +155,7 @@ namespace DalriBex.Data
             {
                 for (int i = 0; i < NumeroProfili; i++)
                 {
-                    if (Profili[i].Username == username)
+                    if (Profili[i].Username == username && Profili[i].Key == ProfiloSelezionato.Key)
                     {
                         Profili[i] = ProfiloVuoto(i);
                     }
