@@ -99,6 +99,10 @@ namespace Phone
             Directory.CreateDirectory(config);
             File.WriteAllText(Path.Combine(config, "user-dirs.dirs"), "XDG_DOCUMENTS_DIR=\"" + Path.Combine(PhoneDevice.DataDir, "files") + "\"\n");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            // the app keeps pool threads blocked in its polling loops (Task.Delay(..).Wait()); its short Task.Run work
+            // must still start at once, as its timings expect (a popup's 100 ms set-up within the 200 ms push)
+            ThreadPool.GetMinThreads(out int lavoro, out int io);
+            ThreadPool.SetMinThreads(Math.Max(lavoro, 64), io);
             this.output = output;
             PhoneDevice.LineAdded += Riga;
             // as the app's hidden server switch does; without --server, a phone that has none stored gets
