@@ -309,8 +309,7 @@ namespace DalriBex.Tests
 
         static void Nuovo(Telefono t)
         {
-            t.ApriScelta("CREATE NEW ACCOUNT");
-            t.Tocca("CREATE NEW ACCOUNT");
+            t.ScegliAccount("CREATE NEW ACCOUNT");
         }
 
         /// <summary>Fills the registration form (the dalribex package fixes its shop) and taps SAVE.</summary>
