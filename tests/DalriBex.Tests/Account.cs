@@ -275,6 +275,12 @@ namespace DalriBex.Tests
                 t.Do("resume");
                 t.AttendiChe(s => t.Phone.Lines.Any(l => l.EndsWith("firebase subscribes 1234567890_mario")));
                 t.Do("tab 4");
+                // SAVE on Pallanza's account (not shown) loads the grid again for that shop alone
+                t.Tocca("edit2.png");
+                t.Attendi("\"Mario\"");
+                t.Tocca("(SAVE)");
+                t.AttendiChe(s => s.Contains("Sara") && !s.Contains("Marco"));
+                t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mario\"");
                 // CANCEL keeps the account and the form
@@ -288,7 +294,11 @@ namespace DalriBex.Tests
                 Assert.Single(schermo.Split('\n'), r => r.Contains("edit2.png"));
                 Assert.Contains(t.Phone.Lines, l => l.EndsWith("firebase unsubscribes 1234567891_mario"));
                 Assert.Contains(t.Server.Clienti(), c => c.Username == "mario");
+                // the Timetable now shows the shop that is left, without Pallanza's columns
+                t.Do("tab 1");
+                t.AttendiChe(s => s.Contains("Marco") && !s.Contains("Sara"));
 
+                t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mario\"");
                 t.Tocca("(DELETE)");

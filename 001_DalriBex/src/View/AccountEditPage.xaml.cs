@@ -213,6 +213,7 @@ namespace DalriBex.View
                 // make the app load its data again after the page closes.
                 App.dataStore.UpdateItem(AccountEditNew);
                 await Navigation.PopModalAsync();
+                App.mainTabbedPage.orariPage.ResetTutto();
                 App.InitEseguito = false;
                 App.RichiestaInit = true;
                 App.mainTabbedPage.SwitchToTabOrari();
@@ -262,6 +263,8 @@ namespace DalriBex.View
                     DependencyService.Get<Interface.IFirebase>().NotificaDeleteTopic(TopicNotifica);
                     
                     App.dataStore.DeleteItem(AccountEditOld.Username);
+                    App.mainTabbedPage.orariPage.ResetTutto();
+                    App.RichiestaInit = true;
                     await Navigation.PopModalAsync();
                 }
                 else if (Page.Result == Pages._RES_CONFERMA_.NO) //Logout
@@ -272,6 +275,8 @@ namespace DalriBex.View
 
                     //Logout
                     App.dataStore.DeleteItem(AccountEditOld.Username);
+                    App.mainTabbedPage.orariPage.ResetTutto();
+                    App.RichiestaInit = true;
                     await Navigation.PopModalAsync();
                 }
                 else
