@@ -7,7 +7,7 @@ namespace DalriBex
     /// Booking row for the screens. Only Or raises PropertyChanged. Every other property changes
     /// silently, so a value set after binding is not pushed to the view by this class.
     /// </summary>
-    public class CmpPrenotazioni
+    public class CmpPrenotazioni : System.ComponentModel.INotifyPropertyChanged
     {
         public string Nt { get; set; }
         /// <summary>
@@ -128,10 +128,6 @@ namespace DalriBex
 
 
 
-        /// <summary>
-        /// The class does not declare INotifyPropertyChanged, so binding code that looks for that
-        /// interface will not subscribe to this event.
-        /// </summary>
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         void RaisePropertyChanged(string name)
         {

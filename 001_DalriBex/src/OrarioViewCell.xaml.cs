@@ -16,6 +16,7 @@ namespace DalriBex
         /// booking popup the tap opens.
         /// </summary>
         private int ServizioUnico;
+        private System.Timers.Timer timer;
         public OrarioViewCell(int colonna, int servizioUnico)
         {
             InitializeComponent();
@@ -29,6 +30,9 @@ namespace DalriBex
             // A hard cast, so a binding context of any other type throws here; null falls through
             // with only the free-cell colour applied.
             var item = (CmpPrenotazioni)BindingContext;
+
+            // The promo timer of the previous item stops with each new binding.
+            timer?.Dispose();
 
             // Every binding starts from the free colour, so a recycled cell does not keep the
             // colour of its previous item.
@@ -46,14 +50,13 @@ namespace DalriBex
                     gradientView.GradientColors = new[] { Color.FromHex(CmpColore.CellaNonPrenotabile), Color.FromHex(CmpColore.CellaNonPrenotabile) };
                 }
 
-                // Each binding with a promo starts a new 500 ms timer that is never stopped, so a
-                // cell bound to a promo item twice ends up with two timers toggling the badge.
+                // Each binding with a promo starts a 500 ms timer toggling the badge.
                 if (item.Pm != null)
                 {
                     PromoContent.IsVisible = true;
                     gradientView.ViewHeight = 45;
 
-                    var timer = new System.Timers.Timer
+                    timer = new System.Timers.Timer
                     {
                         Interval = 500
                     };

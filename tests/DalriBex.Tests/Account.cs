@@ -21,6 +21,16 @@ namespace DalriBex.Tests
                 Assert.Equal("mario", Attivo(t.Do("tab 4")));
                 t.Tocca("anna.b");
                 t.Attendi("activated as soon as possible");
+
+                // the associated shop chosen over mario's grid is the one a new account registers at
+                t.Do("tab 4");
+                t.Tocca("mario");
+                t.Attendi("Marco");
+                t.Tocca("Salone Demo");
+                t.Tocca("Salone Demo Pallanza");
+                t.Attendi("Sara");
+                Registra(t, "carla.v");
+                Assert.Contains(t.Server.Clienti("1234567891"), c => c.Username == "carla.v");
             }
         }
 
@@ -169,6 +179,21 @@ namespace DalriBex.Tests
                 t.Attendi("Marco");
                 // the refused attempt stored nothing
                 Assert.Single(t.Do("tab 4").Split('\n'), r => r.Contains("edit2.png"));
+            }
+        }
+
+        [Fact]
+        public void APresetPackagesHiddenShopChooserClosesByItselfAndLoginWithoutAShopIsRefused()
+        {
+            // the chooser looks up the preset province's shops out of sight; the seed has none there
+            using (var t = new Telefono(true, "--package", "com.jalritra.paddle"))
+            {
+                t.ScegliAccount();
+                t.Attendi("No Business in this province yet");
+                t.Tocca("(OK)");
+                t.Tocca("(Username)", "type", "mario");
+                t.Tocca("(Password)", "type", "mario123");
+                Assert.Contains("Click on the top and choose a hair salon", t.Tocca("(LOGIN)"));
             }
         }
 
@@ -326,7 +351,7 @@ namespace DalriBex.Tests
         static string Compila(Telefono t, string utente, string cellulare = "3331234567", string amico = "")
         {
             // the dalribex package fixes its shop; an account with associated shops shows them instead
-            t.AttendiChe(s => s.Contains("(Acconciature Altetix)") || s.Contains("Corso Garibaldi"));
+            t.AttendiChe(s => s.Contains("(Acconciature Altetix)") || s.Contains("Verbania VB"));
             t.Tocca("(Name)", "type", "Anna");
             t.Tocca("(Surname)", "type", "Bianchi");
             t.Tocca("(Cellphone number)", "type", cellulare);

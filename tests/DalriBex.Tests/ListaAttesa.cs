@@ -145,20 +145,32 @@ namespace DalriBex.Tests
                 DateTime martedi = Prossimo(DayOfWeek.Tuesday).AddDays(7).AddHours(9);
                 t.Server.ImpostaNegozio(n =>
                 {
-                    n.MetodoPag = new[] { 7, 7, 7, 7, 7, 7, 7 };
+                    n.MetodoPag = new[] { 7, 7, 7, 2, 7, 7, 7 };
                     n.Prenotazioni.Add(new BookingServer.Prenotazione { Username = "mario", Inizio = DateTime.Today, Operatore = "Marco", Durata = 30 });
+                    // paid on a Wednesday, whose refund keeps Stripe's fee
+                    n.Prenotazioni.Add(new BookingServer.Prenotazione { Username = "mario", Inizio = Prossimo(DayOfWeek.Wednesday).AddDays(14).AddHours(9), Operatore = "Marco", Durata = 30, Pgt = 1500, Pge = 1500, Ptr = "txn_finto" });
                 });
                 Assert.Equal("OK", t.Server.AggiungiPrenotazione("mario", "Marco", martedi, 0));
                 Prenotazioni(t);
                 Assert.Contains("You cannot delete a past booking", t.Tocca("(DELETE)"));
                 t.Tocca("(OK)");
-                string seconda = t.Phone.Screen().Split('\n').Where(r => r.Contains("(DELETE)")).ElementAt(1);
-                t.Do("tap " + seconda.Substring(seconda.IndexOf('[') + 1, seconda.IndexOf(']') - seconda.IndexOf('[') - 1));
-                t.Tocca("(YES)");
+                Action seconda = () =>
+                {
+                    string riga = t.Phone.Screen().Split('\n').Where(r => r.Contains("(DELETE)")).ElementAt(1);
+                    t.Do("tap " + riga.Substring(riga.IndexOf('[') + 1, riga.IndexOf(']') - riga.IndexOf('[') - 1));
+                    t.Tocca("(YES)");
+                };
+                seconda();
                 t.Attendi("no amount will be charged");
                 t.Tocca("(YES)");
-                t.AttendiChe(s => s.Split('\n').Count(r => r.Contains("(DELETE)")) == 1);
-                Assert.Equal(DateTime.Today, t.Server.Prenotazioni().Single().Inizio);
+                t.AttendiChe(s => s.Split('\n').Count(r => r.Contains("(DELETE)")) == 2);
+                Assert.DoesNotContain(t.Server.Prenotazioni(), p => p.Inizio == martedi);
+
+                // the fee cannot be read without Stripe: the paid booking stays
+                seconda();
+                t.Attendi("Error 1001");
+                t.AttendiChe(s => s.Split('\n').Count(r => r.Contains("(DELETE)")) == 2);
+                Assert.Equal(2, t.Server.Prenotazioni().Count);
             }
         }
 

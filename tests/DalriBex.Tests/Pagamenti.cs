@@ -149,6 +149,16 @@ namespace DalriBex.Tests
                     t.Attendi("email address to receive payment receipts");
                     t.Tocca("entry", "type", "mario@example.it");
                     t.Tocca("(OK)");
+                    // the card asks for authentication, which the web view leaves unfinished: not booked
+                    stripe.Autenticazione = true;
+                    PagaTuttoConCarta(t);
+                    t.Attendi("https://hooks.stripe.example/3ds");
+                    t.Tocca("(OK)");
+                    t.Attendi("Payment issues");
+                    t.Tocca("(OK)");
+                    Assert.Empty(t.Server.Prenotazioni());
+                    stripe.Autenticazione = false;
+                    Prenota(t, Sabato(), "Marco");
                     PagaTuttoConCarta(t);
                     t.AttendiChe(x => t.Server.Prenotazioni().Count == 1);
                     var p = t.Server.Prenotazioni()[0];
@@ -260,6 +270,7 @@ namespace DalriBex.Tests
             public readonly List<string> Richieste = new List<string>();
             const string Metodo = "{\"id\":\"pm_finto\",\"object\":\"payment_method\",\"type\":\"card\",\"card\":{\"brand\":\"visa\",\"last4\":\"LAST4\",\"exp_month\":12,\"exp_year\":2030}}";
             string last4 = "";
+            public bool Autenticazione;
 
             protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage r, CancellationToken c)
             {
@@ -275,7 +286,9 @@ namespace DalriBex.Tests
                     : via.StartsWith("/v1/payment_methods") ? Metodo.Replace("LAST4", last4)
                     : via == "/v1/charges/search" ? Addebiti(r.RequestUri.Query.Contains("page=") ? 11 : 1)
                     : via.StartsWith("/v1/balance_transactions/") ? "{\"id\":\"txn_finto\",\"object\":\"balance_transaction\",\"fee\":54,\"net\":2146}"
+                    : via == "/v1/payment_intents" && Autenticazione ? "{\"id\":\"pi_finto\",\"object\":\"payment_intent\",\"status\":\"requires_action\",\"next_action\":{\"type\":\"redirect_to_url\",\"redirect_to_url\":{\"url\":\"https://hooks.stripe.example/3ds\"}}}"
                     : via == "/v1/payment_intents" ? "{\"id\":\"pi_finto\",\"object\":\"payment_intent\",\"status\":\"requires_capture\",\"amount\":" + Regex.Match(corpo, @"amount=(\d+)").Groups[1].Value + "}"
+                    : via == "/v1/payment_intents/pi_finto" ? "{\"id\":\"pi_finto\",\"object\":\"payment_intent\",\"status\":\"requires_payment_method\"}"
                     : null;
                 return new HttpResponseMessage(json == null ? HttpStatusCode.NotFound : HttpStatusCode.OK)
                 {

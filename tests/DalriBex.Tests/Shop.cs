@@ -46,6 +46,15 @@ namespace DalriBex.Tests
                 t.Do("tab 3");
                 Menu.Riquadro(t, "Capelli");
                 Assert.Equal(2, Regex.Matches(t.Attendi("Cera opaca"), "PREORDER").Count);
+
+                // a product of the saved cart leaves the catalogue: the tab still opens on the categories
+                Aggiungi(t, "Cera opaca", "(CONTINUE SHOPPING)");
+                t.Server.ImpostaNegozio(n => { n.Prodotti.RemoveAll(p => p.Id == 3); n.VersioneMagazzino++; });
+                t.Do("tab 1");
+                t.Do("tab 3");
+                t.Attendi("Cart pending");
+                t.Tocca("(OK)");
+                t.Attendi("Accessori");
             }
         }
 

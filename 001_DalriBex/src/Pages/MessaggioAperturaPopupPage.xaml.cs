@@ -180,6 +180,7 @@ namespace DalriBex.Pages
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            try { timerCarosello.Stop(); } catch (Exception ex) { }
             taskCompletionSource.SetResult(true);
         }
         async void EsciButton_Clicked(object sender, System.EventArgs e)

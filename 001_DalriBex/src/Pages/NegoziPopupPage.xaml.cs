@@ -125,7 +125,7 @@ namespace DalriBex.Pages
                 CodiceAttivitaEntry.Focus();
             }
 
-            if (PackageName is "com.zenrevio.dalribex")
+            if (PackageName is "com.zenrevio.dalribex" || PackageName is "com.jalritra.paddle" || PackageName is "com.zenrolin.barbers" || PackageName is "com.barberia.tellerex")
             {
                 Task.Run(async () =>
                 {

@@ -408,6 +408,8 @@ namespace DalriBex.Pages
             }
             catch (Exception)
             {
+                // A failed call or an unreadable reply is shown as a refusal too.
+                await PopupNavigation.Instance.PushAsync(new PrenotazioneRifiutataPage(CmpLingua.Errore_prego_riprovare, true), true);
             }
 
         }

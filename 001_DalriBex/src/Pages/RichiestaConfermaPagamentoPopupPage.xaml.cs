@@ -70,6 +70,9 @@ namespace DalriBex.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            // PopupClosedTask reads this field, so it is made as soon as the popup appears, before
+            // anything here awaits.
+            taskCompletionSource = new TaskCompletionSource<bool>();
 
             await Task.Run(async () =>
             {
@@ -77,9 +80,6 @@ namespace DalriBex.Pages
                 MessagingCenter.Send(Xamarin.Forms.Application.Current, "RichiestaPagamentoBoxVisibile", false);
             });
             await Task.Delay(100);
-            // PopupClosedTask reads this field, so it is only usable after OnAppearing has run and
-            // the 100 ms delay has passed.
-            taskCompletionSource = new TaskCompletionSource<bool>();
         }
 
         protected override void OnDisappearing()

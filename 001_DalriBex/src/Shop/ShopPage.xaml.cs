@@ -203,10 +203,8 @@ namespace DalriBex.Shop
 
                 foreach (CmpCarrelloProdotto item in Carrello.ElencoCarrello)
                 {
-                    // Every cart ProdottoId must be present in ElencoProdotti. A missing one makes
-                    // FirstOrDefault return null, and the outer catch then skips the remaining
-                    // items and SelezionaPaginaProdotti.
-                    item.UrlFoto = ElencoProdotti.Where(x => x.Id == item.ProdottoId).FirstOrDefault().UrlFoto[0];
+                    // A cart ProdottoId no longer in ElencoProdotti gets no photo.
+                    item.UrlFoto = ElencoProdotti.Where(x => x.Id == item.ProdottoId).FirstOrDefault()?.UrlFoto[0];
                 }
                 // Every appearance returns to the category view.
                 SelezionaPaginaProdotti(false);

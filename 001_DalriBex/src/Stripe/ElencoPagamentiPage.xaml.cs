@@ -97,10 +97,9 @@ namespace DalriBex.Stripe
             try
             {
 
-                // Showing the wait dialog is queued to the main thread because this method is
-                // called from a background task; ClosePopup below may run before the push has
-                // happened.
-                MainThread.BeginInvokeOnMainThread(async () =>
+                // Showing the wait dialog runs on the main thread because this method is called
+                // from a background task; it is awaited, so ClosePopup below comes after the push.
+                await Device.InvokeOnMainThreadAsync(async () =>
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(dialog, true);
                 });

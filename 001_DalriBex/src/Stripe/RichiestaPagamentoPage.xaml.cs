@@ -692,11 +692,25 @@ namespace DalriBex.Stripe
                             WebViewPage tempPage = new WebViewPage(SIntent.NextAction.RedirectToUrl.Url);
                             await PopupNavigation.Instance.PushAsync(tempPage);
                             await tempPage.PopupClosedTask;
+                            // The authentication can fail or be left unfinished in the web view, so
+                            // the intent is read again under the dialog: only one now waiting for
+                            // capture is paid.
+                            await PopupNavigation.Instance.PushAsync(confermaPage);
+                            SIntent = service.Get(SIntent.Id, null, reqOptions);
                             await confermaPage.ClosePopup();
-                            Risultato = "OK";
-                            PaymentId = SIntent.Id;
-                            PagamentoMetodoId = PaymentMethodId;
-                            ClosePop();
+                            if (SIntent.Status == "requires_capture")
+                            {
+                                Risultato = "OK";
+                                PaymentId = SIntent.Id;
+                                PagamentoMetodoId = PaymentMethodId;
+                                ClosePop();
+                            }
+                            else
+                            {
+                                AvvisoPopupPage errorePage = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Problemi_con_metodo_di_pagamento, false);
+                                await PopupNavigation.Instance.PushAsync(errorePage, true);
+                                await errorePage.PopupClosedTask;
+                            }
                             tempPage = null;
                         }
                         else

@@ -64,8 +64,8 @@ namespace DalriBex.View
             Device.BeginInvokeOnMainThread(() =>
             {
                 // When the device has associated licences, the licence row replaces the shop
-                // button. The stored selection falls back to the first licence when nothing has
-                // been saved yet.
+                // button and its Key is the one registered with. The stored selection falls back
+                // to the first licence when nothing has been saved yet.
                 if (App.LicenzeAssociate.Count > 0)
                 {
                     // If the saved key matches no licence, the labels keep their previous text.
@@ -76,6 +76,7 @@ namespace DalriBex.View
                         {
                             LicenzeAggiuntiveNomeLabel.Text = App.LicenzeAssociate[i].NomeLicenza;
                             LicenzeAggiuntiveIndirizzoLabel.Text = App.LicenzeAssociate[i].Indirizzo;
+                            Key = App.LicenzeAssociate[i].Key;
                             break;
                         }
                     }
@@ -95,48 +96,49 @@ namespace DalriBex.View
                 if (packageName == "com.zenrevio.dalribex")
                 {
                     NegozioButton.Text = "Acconciature Altetix";
-                    Key = "1234567890";
+                    Key = Key ?? "1234567890";
                     posizione = null;
                     return;
                 }
                 if (packageName == "com.velmetorfields.paddle")
                 {
                     NegozioButton.Text = "Velmetor fileds";
-                    Key = "0233691016";
+                    Key = Key ?? "0233691016";
                     posizione = null;
                     return;
                 }
                 if (packageName == "com.zenrolin.barbers")
                 {
                     NegozioButton.Text = "ZenroLin Barbers";
-                    Key = "1001181317";
+                    Key = Key ?? "1001181317";
                     posizione = null;
                     return;
                 }
                 if (packageName == "com.barberia.tellerex")
                 {
                     NegozioButton.Text = "Barberia Tellerex";
-                    Key = "0377838840";
+                    Key = Key ?? "0377838840";
                     posizione = null;
                     return;
                 }
                 if (packageName == "com.lorratro.barbers")
                 {
                     NegozioButton.Text = "Lorratro";
-                    Key = "0458191531";
+                    Key = Key ?? "0458191531";
                     posizione = null;
                     return;
                 }
                 if (packageName == "com.dormevia.services")
                 {
                     NegozioButton.Text = "Dormevia";
-                    Key = "1701201720";
+                    Key = Key ?? "1701201720";
                     posizione = null;
                     return;
                 }
 
-                // Builds tied to a single shop return above with a fixed Key and no position.
-                // Every other build lets the user pick from the popup.
+                // Builds tied to a single shop return above with a fixed Key, unless the licence row
+                // shown in place of the button has set one, and no position. Every other build lets
+                // the user pick from the popup.
                 NegoziPopupPage negoziPopupPage = new NegoziPopupPage();
                 await PopupNavigation.Instance.PushAsync(negoziPopupPage, true);
                 await negoziPopupPage.PopupClosedTask;

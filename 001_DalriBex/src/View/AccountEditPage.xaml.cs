@@ -189,7 +189,7 @@ namespace DalriBex.View
                 string PasswordVecchia = AccountEditOld.Password;
                 // AccountEditNew is the same object as AccountEditOld, not a copy, so the edits
                 // below also change AccountEditOld; the old password is saved first because it is
-                // overwritten two lines down.
+                // overwritten two lines down, and put back if the server refuses the change.
                 AccountEditNew = AccountEditOld;
                 AccountEditNew.Nome = NomeEntry.Text;
                 AccountEditNew.Cognome = CognomeEntry.Text;
@@ -206,6 +206,7 @@ namespace DalriBex.View
 
                 if (Messaggio != "OK")
                 {
+                    AccountEditOld.Password = PasswordVecchia;
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Pages.AvvisoPopupPage(CmpLingua.Attenzione, Messaggio));
                     return;
                 }

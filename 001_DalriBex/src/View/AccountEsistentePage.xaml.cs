@@ -171,10 +171,10 @@ namespace DalriBex.View
             try
             {
 
-                // A shop counts as chosen only when the button text no longer contains "SELEZIONA"
-                // in upper case. Picking a shop replaces the prompt text with the shop name, which
-                // is what clears this check.
-                if (NegozioButton.Text.ToUpper().Contains("SELEZIONA"))
+                // A shop counts as chosen only when the button text no longer contains SELEZIONA
+                // (in the app's language) in upper case. Picking a shop replaces the prompt text
+                // with the shop name, which is what clears this check.
+                if (NegozioButton.Text.ToUpper().Contains(CmpLingua.SELEZIONA))
                 {
                     string avviso = CmpLingua.Clicca_in_alto_e_scegli_un_salone;
                     if (DependencyService.Get<DalriBex.Interface.IAppVersionAndBuild>().GetPackageName() == ("com.zenrevio.fisioapp"))

@@ -11,6 +11,7 @@ namespace DalriBex.View
         /// </summary>
         public MainTabbedPage()
         {
+            InitializeComponent();
         }
     }
 }

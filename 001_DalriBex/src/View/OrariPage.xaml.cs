@@ -848,7 +848,7 @@ namespace DalriBex.View
                                 // Servizio_1.jpg. On any failure the image stays hidden.
                                 using (var WebClient = new WebClient())
                                 {
-                                    var data = WebClient.DownloadData(App.ServerFoto + "/servizi/" + App.Prefisso + "/Servizio_" + (index+1).ToString() + ".jpg");
+                                    var data = await WebClient.DownloadDataTaskAsync(App.ServerFoto + "/servizi/" + App.Prefisso + "/Servizio_" + (index+1).ToString() + ".jpg");
 
                                     ServizioImage.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(data));
                                     ServizioImage.IsVisible = true;                                    

@@ -98,11 +98,12 @@ namespace DalriBex.View
                                     if (SpeseGestione == 0)
                                     {
                                         ConfermaPopupPage popconf = new ConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Errore + CmpErrori.SpeseGestione.ToString(), "", 3000);
+                                        // The dialog is closed first, as ClosePopup pops the top
+                                        // popup. This return only leaves the Task.Run lambda, so
+                                        // AnnullaOperazione stops the deletion below.
+                                        await dialog2.ClosePopup();
                                         await PopupNavigation.Instance.PushAsync(popconf);
-                                        // This return only leaves the Task.Run lambda. The
-                                        // deletion below still goes ahead with SpeseGestione at 0,
-                                        // and the "Elimino" dialog is left open because ClosePopup
-                                        // is skipped.
+                                        AnnullaOperazione = true;
                                         return;
                                     }
 
@@ -155,7 +156,9 @@ namespace DalriBex.View
                                     if (SpeseGestione == 0)
                                     {
                                         ConfermaPopupPage erroreSpeseGestione = new ConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Errore + CmpErrori.SpeseGestione.ToString(), "", 3000);
+                                        await dialog2.ClosePopup();
                                         await PopupNavigation.Instance.PushAsync(erroreSpeseGestione);
+                                        AnnullaOperazione = true;
                                         return;
                                     }
                                     MessaggioAvvisoRimborso = CmpLingua.Con_la_cancellazione_ti_verrà_rimborsato_il_totale_meno_le_spese_di_gestione_di + " " + App.Valuta + string.Format("{0:0.00}", SpeseGestione);

@@ -16,8 +16,8 @@ namespace DalriBex.View {
     public partial class PrenotazioniPage : Xamarin.Forms.ContentPage, INotifyPropertyChanged
     {
         /// <summary>
-        /// The method is async void, so callers cannot await it, and the outer catch swallows every
-        /// exception silently.
+        /// The method is async void, so callers cannot await it. A failure of the payment flow shows
+        /// the retry message; the outer catch swallows the rest silently.
         /// </summary>
         public async void SaldaPendenza(CmpPrenotazioni prenotazione)
         {
@@ -43,12 +43,11 @@ namespace DalriBex.View {
 
                             // Or holds the booking's date and time as "ddMMyyHHmm", for example
                             // "0503241430" for 14:30 on 5 March 2024. A value in any other shape
-                            // makes ParseExact throw, and the outer catch then ends the flow
-                            // without a message.
+                            // makes ParseExact throw, and the catch below shows the retry message.
                             DateTime dt = DateTime.ParseExact(prenotazione.Or, "ddMMyyHHmm", CultureInfo.CurrentCulture);
 
                             // FindLast returns null when no service matches Ti. Reading Nome then
-                            // throws, so no payment is attempted.
+                            // throws, so no payment is attempted and the retry message shows.
                             string NomeAttivita = (App.update.ElencoServiziFoto.FindLast(x => x.ID == prenotazione.Ti)).Nome;
                             NomeAttivita = NomeAttivita.Replace("/", "-");
 
@@ -86,10 +85,15 @@ namespace DalriBex.View {
                             }
 
                         }
+                        catch (Exception)
+                        {
+                            await PopupNavigation.Instance.PushAsync(new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Errore_prego_riprovare));
+                        }
                         finally
                         {
                             busy?.Dispose();
                             busy = null;
+                            dialog.HideLoading();
                         }
 
                         await Task.Run(() => { dialog.HideLoading(); });
