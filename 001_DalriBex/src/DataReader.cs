@@ -338,7 +338,7 @@ namespace DalriBex
         }
         public string ConfermaRecensione(int Stelline, string Recensione, string NomeBuono, string Privata)
         {
-            return Request("ConfermaRecensione/" + Stelline + "/" + Recensione + "/" + NomeBuono + "/" + Privata + "/");
+            return Request("ConfermaRecensione/" + Stelline + "/" + Recensione.Replace("/", "-") + "/" + NomeBuono + "/" + Privata + "/");
         }
         public string ConfermaRecensione2(int Stelline, string Recensione, string NomeBuono, string Privata, string Prefisso, string Username)
         {

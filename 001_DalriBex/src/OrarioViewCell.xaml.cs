@@ -65,6 +65,7 @@ namespace DalriBex
                 }
                 else
                 {
+                    PromoContent.IsVisible = false;
                     gradientView.ViewHeight = 45;
                 }
             }

@@ -725,9 +725,11 @@ namespace DalriBex
                     TentativiInit = 0;
                     try
                     {
-                        // Field 7 has its own try, so a short reply leaves Prefisso as before and
-                        // sign-in continues.
+                        // Fields 7 and 38 have their own try, so a short reply leaves Prefisso and
+                        // ServerFoto as before and sign-in continues. ServiziGet below builds the
+                        // service image paths from both.
                         App.Prefisso = ArrayRes[7];
+                        App.ServerFoto = ArrayRes[38];
                     }
                     catch (Exception)
                     {
@@ -759,8 +761,8 @@ namespace DalriBex
                     if (ArrayRes[2].Length > 0)
                     {
                         // Field 2 is a maintenance text when it contains MANUTENZIONE in any case.
-                        // Otherwise it is parsed as CmpLinkSito JSON, and an unparseable value
-                        // becomes an empty one.
+                        // Otherwise it is parsed as CmpLinkSito JSON; a value that is not JSON is a
+                        // plain service message, shown as it is, and App keeps an empty one.
                         if (ArrayRes[2].ToUpper().Contains("MANUTENZIONE"))
                         {
                             await App.mainTabbedPage.orariPage.MessaggioServizio(CmpLingua.MESSAGGIO_DI_SERVIZIO, ArrayRes[2]);
@@ -774,9 +776,9 @@ namespace DalriBex
                             }
                             catch (Exception)
                             {
-                                cmpLinkSito = new CmpLinkSito();
+                                cmpLinkSito = null;
                             }
-                            App.cmpLinkSito = cmpLinkSito;
+                            App.cmpLinkSito = cmpLinkSito ?? new CmpLinkSito();
                             // The opening message is shown at most once every 12 hours per run. It
                             // is never shown on the very first launch, which only records
                             // PrimoAvvio.

@@ -211,6 +211,13 @@ namespace DalriBex.Tests
                 t.Tocca("(OK)");
                 t.Tocca("(mail)", "type", "mario.rossi@example.it");
                 Assert.Contains("Confirmed", t.Tocca("(SEND)"));
+                t.Tocca("(OK)");
+                // the server cannot be reached
+                t.Server.Ferma();
+                t.Tocca("forgot your username");
+                t.Tocca("(OK)");
+                t.Tocca("(mail)", "type", "mario.rossi@example.it");
+                Assert.Contains("Error, please try again", t.Tocca("(SEND)"));
             }
         }
 
@@ -257,6 +264,12 @@ namespace DalriBex.Tests
                 t.Do("tab 4");
                 t.Tocca("edit2.png");
                 t.Attendi("\"Mariolino\"");
+                t.Tocca("(EXIT)");
+                // no phone number stored: SAVE asks for one
+                t.Server.ImpostaNegozio(n => n.ClienteDi("mario").Cellulare = null);
+                t.Tocca("edit2.png");
+                t.Attendi("\"Mariolino\"");
+                Assert.Contains("Enter your cellphone number", t.Tocca("(SAVE)"));
             }
         }
 

@@ -49,6 +49,12 @@ namespace DalriBex.Tests
                 t.Tocca("YES");
                 t.AttendiChe(s => s.Contains("*1 Timetable*") && !s.Contains("Account:"));
                 Assert.Empty(t.Server.ListaAttesa());
+
+                // the server cannot be reached: the request says it failed
+                t.Server.Ferma();
+                t.Tocca("FULL");
+                t.Tocca("MORNING");
+                t.Attendi("Error, please try again");
             }
         }
 
@@ -202,13 +208,16 @@ namespace DalriBex.Tests
             {
                 t.Server.ImpostaNegozio(n => { n.Key = "SHOP_KEY_PLACEHOLDER_5"; n.TipoLicenza = 1; });
                 t.Server.AggiungiPrenotazione("mario", "Marco", Prossimo(DayOfWeek.Tuesday).AddHours(9), 0, "{\"LuogoRitrovo\":\"Piazza Ranzoni\",\"NomeDefunto\":\"Aldo Bianchi\"}");
+                // a booking whose details are not filled in yet has an empty note
+                t.Server.AggiungiPrenotazione("mario", "Giulia", Prossimo(DayOfWeek.Tuesday).AddHours(10), 0);
                 DalriBex.Tests.Prenotazioni.AccediDormevia(t);
                 t.Attendi("Piazza Ranzoni");
                 t.Tocca("Piazza Ranzoni", "type", "Sagrato/Duomo");
                 t.Tocca("(SAVE NOTE)");
                 t.Attendi("Note modified");
-                Assert.Contains("\"LuogoRitrovo\":\"Sagrato-Duomo\"", t.Server.Prenotazioni().Single().Nota);
-                Assert.Contains("Aldo Bianchi", t.Server.Prenotazioni().Single().Nota);
+                string nota = t.Server.Prenotazioni().Single(x => x.Operatore == "Marco").Nota;
+                Assert.Contains("\"LuogoRitrovo\":\"Sagrato-Duomo\"", nota);
+                Assert.Contains("Aldo Bianchi", nota);
             }
         }
 

@@ -118,6 +118,18 @@ namespace DalriBex.Tests
                 Assert.Equal(1200, p.Pgt);
                 Assert.Equal(0, p.Pge);
                 Assert.Null(p.Pgi);
+
+                // 10.25 less 20 % is 8.20, though 8.2 * 100 falls a hair short of 820 in binary (read again on resume)
+                t.Server.ImpostaNegozio(n => n.ServizioIn(0).Prezzo = 10.25);
+                t.Do("sleep");
+                t.Do("resume");
+                t.Do("wait 5");
+                t.Do("tab 1");
+                Prenota(t, Sabato(), "Marco", "10:00");
+                Assert.Contains("€.8.20", t.Attendi("Do you want to pay now?"));
+                t.Tocca("(NOT NOW)");
+                t.AttendiChe(x => t.Server.Prenotazioni().Count == 2);
+                Assert.Equal(820, t.Server.Prenotazioni().Single(x => x.Inizio.Hour == 10).Pgt);
             }
         }
 

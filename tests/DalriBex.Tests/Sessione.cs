@@ -80,7 +80,7 @@ namespace DalriBex.Tests
                 t.Server.ImpostaNegozio(n => n.MessaggioApertura = JObject.FromObject(new
                 {
                     Titolo = "Summer hours",
-                    Messaggio = "From June we open at 8, see https://salonedemo.example/orari for the details",
+                    Messaggio = "From June we open at 8, see https://salonedemo.example/orari\nfor the details",
                     NomeLogo = "logo.png",
                     Gallery = new[] { "estate1.jpg", "estate2.jpg" }
                 }));
@@ -130,6 +130,14 @@ namespace DalriBex.Tests
                 t.Tocca("OK");
                 t.Attendi("Bring your card");
                 t.Tocca("OK");
+
+                // a service message that is plain text, not the opening message's JSON, shows as it is
+                t.Server.ImpostaNegozio(n => n.MessaggioApertura = new JValue("Closed for holidays until the 20th"));
+                t.Do("sleep");
+                t.Do("resume");
+                t.Attendi("Closed for holidays until the 20th");
+                t.Tocca("OK");
+                t.Attendi("Bring your card");
             }
         }
 
@@ -167,10 +175,10 @@ namespace DalriBex.Tests
                 AlServizio(t);
                 // tapping the push brings the app back: the sign-in runs again and acts on it once
                 t.Do("sleep");
-                t.Do("push code=1;title=Salone Demo;body=New offers at http://salonedemo.example/offerte today");
+                t.Do("push code=1;title=Salone Demo;body=New offers at https://salonedemo.example/offerte today");
                 t.Do("resume");
                 t.Attendi("(NotifichePage)");
-                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens http://salonedemo.example/offerte"), 10);
+                t.AttendiChe(s => t.Phone.Lines.Contains("[phone] opens https://salonedemo.example/offerte"), 10);
                 t.Do("back");
 
                 t.Do("sleep");

@@ -61,7 +61,7 @@ namespace DalriBex.Pages
                     try
                     {
                         MessaggioItem = MessaggioItem.Replace("\r", " ");
-                        MessaggioItem = MessaggioItem.Replace("\r\n", " ");
+                        MessaggioItem = MessaggioItem.Replace("\n", " ");
                         int pos = MessaggioItem.ToUpper().IndexOf("HTTP"); ;
                         // A link ends at the first space after it, or at the end of the text if
                         // none follows.

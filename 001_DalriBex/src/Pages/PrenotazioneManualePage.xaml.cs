@@ -15,6 +15,7 @@ namespace DalriBex.Pages
         private CmpPrenotazioni Prenotazione;
         private int ServizioUnico;
         private bool FidelityPremio = false;
+        private System.Timers.Timer aTimer;
 
         public PrenotazioneManualePage(CmpPrenotazioni prenotazione, int servizioUnico)
         {
@@ -31,9 +32,9 @@ namespace DalriBex.Pages
             {
                 PromoStackLayout.IsVisible = true;
                 this.PromoLabel.Text = prenotazione.Pm;
-                // The timer toggles the promo banner every 500 ms to make it blink. It is never
-                // stopped or kept in a field, so it keeps firing after the popup closes.
-                var aTimer = new System.Timers.Timer();
+                // The timer toggles the promo banner every 500 ms to make it blink, until the popup
+                // disappears.
+                aTimer = new System.Timers.Timer();
                 aTimer.Interval = 500;
                 aTimer.Elapsed += TimerCheck;
                 aTimer.Start();
@@ -363,6 +364,12 @@ namespace DalriBex.Pages
 
         protected override async Task OnDisappearingAnimationBeginAsync()
         {
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            aTimer?.Stop();
         }
 
         private void OnPrenota(object sender, EventArgs e)

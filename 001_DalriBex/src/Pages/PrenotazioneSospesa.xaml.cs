@@ -81,6 +81,14 @@ namespace DalriBex.Pages
                     await confPopup.PopupClosedTask;
                     App.mainTabbedPage.SwitchToTabRichieste();
                 }
+                else
+                {
+                    // A refusal is shown as the server wrote it; an empty reply, as from a network
+                    // failure, gets the generic retry message.
+                    if (resqs1 == "")
+                        resqs1 = CmpLingua.Errore_prego_riprovare;
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AvvisoPopupPage(CmpLingua.Attenzione, resqs1, true));
+                }
             }
             catch (Exception)
             {

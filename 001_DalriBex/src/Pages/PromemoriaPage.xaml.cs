@@ -255,9 +255,15 @@ namespace DalriBex.Pages
                     {
                         await dialog.ClosePopup();
                         // This catch runs on the worker thread, so the rejection popup is pushed
-                        // on the main thread. res keeps any server text already received.
+                        // on the main thread. res keeps any server text already received; one
+                        // beginning with OK means the booking was accepted, so it is confirmed.
                         Device.BeginInvokeOnMainThread(async () =>
                         {
+                            if (res.StartsWith("OK"))
+                            {
+                                await PopupNavigation.Instance.PushAsync(new ConfermaPopupPage(CmpLingua.Confermato, CmpLingua.La_tua_prenotazione_è_stata_accettata, "", 3000), true);
+                                return;
+                            }
                             if (res == "")
                                 res = CmpLingua.Errore_prego_riprovare;
 

@@ -312,7 +312,10 @@ namespace DalriBex.Shop
                 }
             }
             catch (Exception)
-            { }
+            {
+                // The stored marker goes back to its default, so the next appearance loads again.
+                DataStore.ValoreSet("LastUpdateMagazzinoOld", "-1");
+            }
         }
 
         //-----------------------------

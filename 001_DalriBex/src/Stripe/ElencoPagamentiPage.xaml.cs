@@ -212,9 +212,9 @@ namespace DalriBex.Stripe
                                 cmpPagamenti.Rimborsato = CmpLingua.Operazione_annullata;
                                 cmpPagamenti.RimborsatoVisibile = true;
                             }
-                            // Pagamenti is bound to the list, so this Add runs on the loading task
-                            // rather than the main thread.
-                            Pagamenti.Add(cmpPagamenti);
+                            // Pagamenti is bound to the list, so this Add runs on the main thread
+                            // rather than the loading task.
+                            Device.BeginInvokeOnMainThread(() => Pagamenti.Add(cmpPagamenti));
                         }
                     }
                     catch (Exception exx)

@@ -49,7 +49,7 @@ namespace DalriBex.Stripe
             Main.WarningFrame = BloccoInternoStackLayout;
             Prenotazione = prenotazione;
             Servizio = App.update.ElencoServiziFoto.FindLast(x => x.ID == prenotazione.Ti);
-            DaPagare = (long)(Servizio.Prezzo * 100);
+            DaPagare = (long)Math.Round(Servizio.Prezzo * 100);
             TotaleLabel.Text = App.Valuta + String.Format("{0:0.00}", Servizio.Prezzo);
             Orario = DateTime.ParseExact(prenotazione.Or, "ddMMyyHHmm", CultureInfo.CurrentCulture);
             giorno = (int)Orario.DayOfWeek;
@@ -134,7 +134,7 @@ namespace DalriBex.Stripe
                     double sconto = Convert.ToInt16(App.Sconto.Substring(0, App.Sconto.Length - 2));
                     double totaleScontato = Servizio.Prezzo - (Servizio.Prezzo * sconto / 100);
                     TotaleScontatoLabel.Text = App.Valuta + String.Format("{0:0.00}", totaleScontato);
-                    PagamentoTotaleStripe = (long)(totaleScontato * 100);
+                    PagamentoTotaleStripe = (long)Math.Round(totaleScontato * 100);
                     PagamentoTotale = totaleScontato;
                 }
                 else
@@ -142,7 +142,7 @@ namespace DalriBex.Stripe
                     double sconto1 = Convert.ToDouble(App.Sconto.Substring(0, App.Sconto.Length - 2).Replace(".", ","), CultureInfo.GetCultureInfo("it-IT"));
                     double totaleScontato = Servizio.Prezzo - sconto1;
                     TotaleScontatoLabel.Text = App.Valuta + String.Format("{0:0.00}", totaleScontato);
-                    PagamentoTotaleStripe = (long)(totaleScontato * 100);
+                    PagamentoTotaleStripe = (long)Math.Round(totaleScontato * 100);
                     PagamentoTotale = totaleScontato;
                 }
 
@@ -168,7 +168,7 @@ namespace DalriBex.Stripe
                     Titolo.Text = CmpLingua.E_richiesto_il_pagamento_del + " " + App.AccontoRichiesto.ToString() + "%";
                     AccontoStackLayout.IsVisible = true;
                     double acconto = PagamentoTotale * App.AccontoRichiesto / 100;
-                    DaPagare = (long)(acconto * 100);
+                    DaPagare = (long)Math.Round(acconto * 100);
                     PagamentoParziale = DaPagare;
                     Parziale.Text = App.Valuta + String.Format("{0:0.00}", acconto);
                     EsciButton.Text = CmpLingua.ANNULLA;
@@ -185,14 +185,16 @@ namespace DalriBex.Stripe
                 Titolo.Text = CmpLingua.E_richiesto_il_pagamento_del + " " + App.AccontoRichiesto.ToString() + "%";
                 AccontoStackLayout.IsVisible = true;
                 double acconto = PagamentoTotale * App.AccontoRichiesto / 100;
-                DaPagare = (long)(acconto * 100);
+                DaPagare = (long)Math.Round(acconto * 100);
                 PagamentoParziale = DaPagare;
                 Parziale.Text = App.Valuta + String.Format("{0:0.00}", acconto);
                 EsciButton.Text = CmpLingua.ANNULLA;
             }
             else if (App.MetodoPag[giorno] == MetodoPagamento_.ObbligaParziale_e_Restante24orePrima)
             {
-                if (Orario < DateTime.Now.AddHours(12))
+                // As for the buttons: within 24 hours the whole amount, unless the reward pays
+                // the deposit.
+                if (Orario < DateTime.Now.AddHours(24) && !Premio)
                 {
                     Titolo.Text=CmpLingua.E_richiesto_il_pagamento;
                     AccontoStackLayout.IsVisible = false;
@@ -205,7 +207,7 @@ namespace DalriBex.Stripe
                     Informazioni.Text = CmpLingua.Il_saldo_verrà_addebitato_24_ore_prima_del_servizio;
                     AccontoStackLayout.IsVisible = true;
                     double acconto = PagamentoTotale * App.AccontoRichiesto / 100;
-                    DaPagare = (long)(acconto * 100);
+                    DaPagare = (long)Math.Round(acconto * 100);
                     PagamentoParziale = DaPagare;
                     Parziale.Text = App.Valuta + String.Format("{0:0.00}", acconto);
                     EsciButton.Text = CmpLingua.ANNULLA;
@@ -218,7 +220,7 @@ namespace DalriBex.Stripe
                     Titolo.Text = CmpLingua.E_richiesto_il_pagamento_del + " " + App.AccontoRichiesto.ToString() + "%";
                     AccontoStackLayout.IsVisible = true;
                     double acconto = PagamentoTotale * App.AccontoRichiesto / 100;
-                    DaPagare = (long)(acconto * 100);
+                    DaPagare = (long)Math.Round(acconto * 100);
                     PagamentoParziale = DaPagare;
                     Parziale.Text = App.Valuta + String.Format("{0:0.00}", acconto);
                     EsciButton.Text = CmpLingua.ANNULLA;
@@ -237,7 +239,7 @@ namespace DalriBex.Stripe
                     Titolo.Text = CmpLingua.E_richiesto_il_pagamento_del + " " + App.AccontoRichiesto.ToString() + "%";
                     AccontoStackLayout.IsVisible = true;
                     double acconto = PagamentoTotale * App.AccontoRichiesto / 100;
-                    DaPagare = (long)(acconto * 100);
+                    DaPagare = (long)Math.Round(acconto * 100);
                     PagamentoParziale = DaPagare;
                     Parziale.Text = App.Valuta + String.Format("{0:0.00}", acconto);
                     EsciButton.Text = CmpLingua.ANNULLA;

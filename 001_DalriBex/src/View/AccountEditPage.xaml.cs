@@ -138,7 +138,7 @@ namespace DalriBex.View
             try
             {
                 //controllo i dati
-                if (CellulareEntry.Text.Length < 9)
+                if (CellulareEntry.Text == null || CellulareEntry.Text.Length < 9)
                 {
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Pages.AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Inserire_un_numero_di_cellulare));
                     return;

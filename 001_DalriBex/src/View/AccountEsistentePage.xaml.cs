@@ -379,7 +379,9 @@ namespace DalriBex.View
                 }
                 else
                 {
-
+                    // An empty reply, as from a network failure, gets the generic retry message.
+                    if (ret == "")
+                        ret = CmpLingua.Errore_prego_riprovare;
                     await PopupNavigation.Instance.PushAsync(new AvvisoPopupPage(CmpLingua.Attenzione, ret, true), true);
 
                 }

@@ -67,10 +67,10 @@ namespace DalriBex.View
             string DaStampare;
             try
             {
-                if (Messaggio.Contains("http://"))
+                if (Messaggio.ToUpper().Contains("HTTP"))
                 {
                     Messaggio = Messaggio.Replace("\r", " ");
-                    Messaggio = Messaggio.Replace("\r\n", " ");
+                    Messaggio = Messaggio.Replace("\n", " ");
                     //Cerca la zona di testo che ha un link (cerca il primo link)
                     startIndex = Messaggio.ToUpper().IndexOf("HTTP");
                     endIndex = Messaggio.ToUpper().IndexOf(" ", startIndex);
@@ -149,7 +149,7 @@ namespace DalriBex.View
                             try
                             {
                                 Messaggio = Messaggio.Replace("\r", " ");
-                                Messaggio = Messaggio.Replace("\r\n", " ");
+                                Messaggio = Messaggio.Replace("\n", " ");
 
                                 //Cerca la zona di testo che ha un link (cerca il primo link)
                                 startIndex = Messaggio.ToUpper().IndexOf("HTTP");

@@ -532,9 +532,8 @@ namespace DalriBex.View
                     return;
                 }
 
-                // The spinner loop keeps running until animazione is set to false. On a non-OK
-                // reply it is never cleared, so the gear keeps spinning and the button stays
-                // disabled.
+                // The spinner loop keeps running until animazione is set to false, after the
+                // reply, as the button is enabled again.
                 Device.BeginInvokeOnMainThread(async () =>
                  {
                      b.Source = "ingranaggio.png";
@@ -586,6 +585,8 @@ namespace DalriBex.View
 
                 if (rit != "OK")
                 {
+                    b.IsEnabled = true;
+                    animazione = false;
                     AvvisoPopupPage page = new AvvisoPopupPage(CmpLingua.Attenzione, rit, true);
                     await PopupNavigation.Instance.PushAsync(page);
                     await page.PopupClosedTask;

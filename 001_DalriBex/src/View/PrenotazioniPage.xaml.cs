@@ -221,12 +221,12 @@ namespace DalriBex.View
 
                             if (App.TipoLicenza == TipoLicenza_.ExpiredTime)
                             {
-                                // With no notes the fields stay at the defaults of an empty
-                                // CmpExpiredTime rather than null from the deserializer.
+                                // With no notes, or empty ones, the fields stay at the defaults of
+                                // an empty CmpExpiredTime rather than null from the deserializer.
                                 CmpExpiredTime s = new CmpExpiredTime();
                                 if (p.Nt != null)
                                 {
-                                    s = JsonConvert.DeserializeObject<CmpExpiredTime>(p.Nt);
+                                    s = JsonConvert.DeserializeObject<CmpExpiredTime>(p.Nt) ?? s;
                                 }
                                 p.OraRitrovoTimePicker = s.OraRitrovo;
                                 p.LuogoRitrovoEntry = s.LuogoRitrovo;
