@@ -379,7 +379,7 @@ namespace DalriBex
         public static string Vuoi_inviare_ora_il_tuo_GREEN_PASS="Do you want to send your GREEN PASS now?";
         public static string Il_tuo_green_pass_è_stato_validato= "Your green pass has been validated!";
         public static string DA_VALIDARE_NEL_GIORNO_DELL_APPUNTAMENTO="TO VALIDATE ON THE APPOINTMENT DAY";
-        public static string Problemi_di_accesso_a_memoria_o_fotocamera_verificare_le_autorizzazioni_dell_app="Problems accessing memory or the camera.\r\nr\nPlease check your app authorisations ?";
+        public static string Problemi_di_accesso_a_memoria_o_fotocamera_verificare_le_autorizzazioni_dell_app="Problems accessing memory or the camera.\r\n\r\nPlease check your app authorisations ?";
         public static string VALIDATO_PER_LA_DATA_ODIERNA ="VALIDATED FOR TODAY";
         public static string GreenPass_non_riconosciuto_riprovare_con_una_foto_migliore ="GREEN PASS not recognised\r\nPlease point the QR CODE of a picture or try with another one.";
         /// <summary>

@@ -55,7 +55,9 @@ namespace DalriBex
                 stream.Write(DataBuffer, 0, DataBuffer.Length);
                 stream.Close();
 
-                string responseText = new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd();
+                var objResponse = request.GetResponse();
+                string responseText = new StreamReader(objResponse.GetResponseStream()).ReadToEnd();
+                objResponse.Close();
                 return Encoding.UTF8.GetString(Convert.FromBase64String(responseText));
             }
             catch (Exception ex)
@@ -244,7 +246,9 @@ namespace DalriBex
 
                 request.Timeout = 10000;
 
-                string responseText = new StreamReader(((System.Net.HttpWebResponse)request.GetResponse()).GetResponseStream()).ReadToEnd();
+                var objResponse = (System.Net.HttpWebResponse)request.GetResponse();
+                string responseText = new StreamReader(objResponse.GetResponseStream()).ReadToEnd();
+                objResponse.Close();
                 return Encoding.UTF8.GetString(Convert.FromBase64String(responseText));
             }
             catch (Exception ex)

@@ -471,10 +471,10 @@ namespace DalriBex
                     if (cmpPrenotazioni.Count > 0)
                     {
                         string Parrucchiere = cmpPrenotazioni[0].Pa;
-                        // The operator is found here by case-insensitive containment of the name,
-                        // while the minute lookups and AssegnaElencoOrari use exact equality. With
-                        // no match, the column keeps the flags it was received with.
-                        CmpParrucchiere cmpParrucchiere = Operatori.FirstOrDefault(x => x.Nome.IndexOf(Parrucchiere, StringComparison.InvariantCultureIgnoreCase) >= 0);
+                        // The operator is found here by its name, ignoring case, as the minute
+                        // lookups and AssegnaElencoOrari match it exactly. With no match, the
+                        // column keeps the flags it was received with.
+                        CmpParrucchiere cmpParrucchiere = Operatori.FirstOrDefault(x => string.Equals(x.Nome, Parrucchiere, StringComparison.InvariantCultureIgnoreCase));
                         if (cmpParrucchiere == null)
                         {
                             return;

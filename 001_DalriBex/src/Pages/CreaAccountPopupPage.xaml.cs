@@ -152,14 +152,21 @@ namespace DalriBex.Pages
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     // iOS opens the App Store page, and every other platform opens the Play Store
-                    // page.
-                    if (Device.RuntimePlatform == "iOS")
+                    // page. A launch failure inside this callback is caught here, as the outer
+                    // catch does not see it.
+                    try
                     {
-                        await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://apps.apple.com/it/app/bookappserver/id1511129368"));
-                    } 
-                    else
+                        if (Device.RuntimePlatform == "iOS")
+                        {
+                            await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://apps.apple.com/it/app/bookappserver/id1511129368"));
+                        }
+                        else
+                        {
+                            await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://play.google.com/store/apps/details?id=com.zenrevio.serviceserver&hl=it&gl=US"));
+                        }
+                    }
+                    catch (Exception)
                     {
-                        await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://play.google.com/store/apps/details?id=com.zenrevio.serviceserver&hl=it&gl=US"));
                     }
                  });
             }

@@ -532,8 +532,9 @@ namespace DalriBex.Pages
 				await PopupNavigation.Instance.PushAsync(page, true);
                 await page.PopupClosedTask;
                 // The code is read again after the popup closes because AmiciPage may have changed
-                // App.MioCodiceAmico.
-                CodiceAmicoLabel.Text = App.MioCodiceAmico.ToString();
+                // App.MioCodiceAmico; as on loading, a code of 0 shows nothing.
+                if (App.MioCodiceAmico > 0)
+                    CodiceAmicoLabel.Text = App.MioCodiceAmico.ToString();
             }
             catch (Exception)
 			{

@@ -483,7 +483,7 @@ namespace DalriBex.Pages
 
                 // The code must be exactly six characters. Any other length is rejected before any
                 // lookup.
-                if (this.CodiceAttivitaEntry.Text.Length != 6)
+                if (this.CodiceAttivitaEntry.Text == null || this.CodiceAttivitaEntry.Text.Length != 6)
                 {
                     avvisoPage = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Codice_attività_non_valido, true);
                     await PopupNavigation.Instance.PushAsync(avvisoPage, true);

@@ -167,15 +167,15 @@ namespace DalriBex.Pages
                 // and decides what is shown.
                 ImpostaServizio(Convert.ToInt16(Data.DataStore.ValoreGet("UltimoServizio", "0")));
                 ImpostaOperatore(Prenotazione.Pa);
-                // With no photo entry for the selected service, the user is warned and all popups
-                // are closed. Execution still continues into the fidelity block after the close is
-                // requested.
+                // With no photo entry for the selected service, the user is warned, all popups are
+                // closed and the fidelity block is skipped.
                 if( App.update.ElencoServiziFoto.FindLast(x => x.ID == Prenotazione.Ti) == null)
                 {
                     AvvisoPopupPage avvisopp = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Prima_di_prenotare_devi_selezionare_un_servizio, true);
                     await PopupNavigation.Instance.PushAsync(avvisopp);
                     await avvisopp.PopupClosedTask;
                     ClosePopup();
+                    return;
                 }
                 // FIDELITY POINTS
                 try

@@ -278,7 +278,9 @@ namespace DalriBex.Pages
             catch (Exception)
             {
                 // This catches failures before the server call, such as date parsing or the
-                // payment popups. res is returned with whatever it held.
+                // payment popups. No booking was sent, so res is returned empty even if the
+                // receipt mail was saved.
+                res = "";
                 AvvisoPopupPage page = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Operazione_annullata, false);
                 await PopupNavigation.Instance.PushAsync(page, true);
                 await page.PopupClosedTask;
@@ -341,7 +343,7 @@ namespace DalriBex.Pages
 
                 // With no shop name, a generic label is chosen by the app's package name. Unknown
                 // packages fall back to Attività.
-                if (Title.Length == 0)
+                if (Title == null || Title.Length == 0)
                 {
                     if (bundle == "com.zenrevio.dalribex")
                     {

@@ -955,6 +955,7 @@ namespace DalriBex.Stripe
                                         AvvisoPopupPage richiesta2 = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Errore_prego_riprovare + " " + retval, true);
                                         await PopupNavigation.Instance.PushAsync(richiesta2, true);
                                         await richiesta2.PopupClosedTask;
+                                        return;
                                     }
                                 }
 
@@ -1039,7 +1040,7 @@ namespace DalriBex.Stripe
             try
             {
 
-                if (App.StripeAccountId.Length == 0 || App.PaymentMethodId.Length == 0)
+                if (App.StripeClienteId.Length == 0 || App.PaymentMethodId.Length == 0)
                 {
                     BloccoInternoStackLayout.IsVisible = true;
                     this.IsVisible = true;

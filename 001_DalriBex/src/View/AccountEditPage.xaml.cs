@@ -54,7 +54,8 @@ namespace DalriBex.View
                     }
                     catch (Exception EccezioneF)
                     {
-
+                        // No cache folder yet: there is nothing to empty, and the photo shows.
+                        FotoImage.IsVisible = true;
                     }
                 });
             });
@@ -341,7 +342,8 @@ namespace DalriBex.View
                         }
                         catch (Exception EccezioneO)
                         {
-
+                            FotoImage.Source = App.ServerFoto + "/account/" + App.Prefisso + "/" + Username + "_1.jpg";
+                            FotoImage.IsVisible = true;
                         }
                     });
                 });
