@@ -57,10 +57,10 @@ namespace DalriBex.Droid
             // The screen diagonal is worked out in inches. For example, 1080x1920 at 420 dpi gives
             // about 2.57 by 4.57, a diagonal of 5.2, so a phone. 1600x2560 at 320 dpi gives 5 by
             // 8, a diagonal of 9.4, so a tablet.
-            float hi = (float)displayMetrics.HeightPixels / (float)displayMetrics.Ydpi;
-            float wi = (float)displayMetrics.WidthPixels / (float)displayMetrics.Xdpi;
-            double dp = Math.Sqrt((wi * wi) + (hi * hi));
-            if (dp >= 6.5)
+            float hi = (float)displayMetrics.HeightPixels / displayMetrics.Ydpi;
+            float wi = (float)displayMetrics.WidthPixels / displayMetrics.Xdpi;
+            double diagonale = Math.Sqrt((wi * wi) + (hi * hi));
+            if (diagonale >= 6.5)
             {
                 App.Tablet = true;
             }
@@ -159,10 +159,10 @@ namespace DalriBex.Droid
         {
             try
             {
-                var callbackToken = FirebaseInstanceId.Instance;
-                if (callbackToken.Token != null)
+                var instanceId = FirebaseInstanceId.Instance;
+                if (instanceId.Token != null)
                 {
-                    if (callbackToken.Token.Length > 10)
+                    if (instanceId.Token.Length > 10)
                     {
                         // The flag is cleared before subscribing, so a failure part way is not
                         // retried until the flag is set again.
@@ -191,17 +191,17 @@ namespace DalriBex.Droid
                                 if ( App.LicenzeAssociate.Count>0) {
                                     foreach(CmpLicenzeAssociate lic in App.LicenzeAssociate)
                                     {
-                                        string topic1 = lic.Key + "_" + user;
-                                        FirebaseMessaging.Instance.SubscribeToTopic(topic1);
-                                        topic1 = lic.Key;
-                                        FirebaseMessaging.Instance.SubscribeToTopic(topic1);
+                                        string topic = lic.Key + "_" + user;
+                                        FirebaseMessaging.Instance.SubscribeToTopic(topic);
+                                        topic = lic.Key;
+                                        FirebaseMessaging.Instance.SubscribeToTopic(topic);
                                     }
                                 }else
                                 {
-                                    string topic1 = account.Key + "_" + user;
-                                    FirebaseMessaging.Instance.SubscribeToTopic(topic1);
-                                    topic1 = App.dataStore.ProfiloSelezionato.Key;
-                                    FirebaseMessaging.Instance.SubscribeToTopic(topic1);
+                                    string topic = account.Key + "_" + user;
+                                    FirebaseMessaging.Instance.SubscribeToTopic(topic);
+                                    topic = App.dataStore.ProfiloSelezionato.Key;
+                                    FirebaseMessaging.Instance.SubscribeToTopic(topic);
                                 }
                             }
                         }
@@ -221,10 +221,10 @@ namespace DalriBex.Droid
         {
             try
             {
-                var callbackToken = FirebaseInstanceId.Instance;
-                if (callbackToken.Token != null)
+                var instanceId = FirebaseInstanceId.Instance;
+                if (instanceId.Token != null)
                 {
-                    if (callbackToken.Token.Length > 10 && App.update.CmpServizi.Gruppi!=null)
+                    if (instanceId.Token.Length > 10 && App.update.CmpServizi.Gruppi!=null)
                     {
                         // The flag is cleared only once a token exists and Gruppi is not null.
                         // Until then every tick retries.
@@ -288,16 +288,16 @@ namespace DalriBex.Droid
 
                 // NATIVE CODE to request the permission
 
-                if ((int)Android.OS.Build.VERSION.SdkInt < 23)
+                if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.M)
                 {
                     return;
                 }
 
-                const int RequestLocationId = 2;
+                const int RequestPermissionsId = 2;
 
                 // From API 33, notification posting is a runtime permission, so it is added to the
                 // list. If any one permission is missing, the whole list is requested again.
-                if ((int)Android.OS.Build.VERSION.SdkInt < 33)
+                if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
                 {
                     if (PackageManager.CheckPermission(Android.Manifest.Permission.ReadExternalStorage, PackageName) != Permission.Granted
                     || PackageManager.CheckPermission(Android.Manifest.Permission.WriteExternalStorage, PackageName) != Permission.Granted
@@ -320,7 +320,7 @@ namespace DalriBex.Droid
                     Android.Manifest.Permission.ReadCalendar,
                         Android.Manifest.Permission.WriteCalendar
                         };
-                        RequestPermissions(permissions, RequestLocationId);
+                        RequestPermissions(permissions, RequestPermissionsId);
                     }
 
                 }
@@ -350,7 +350,7 @@ namespace DalriBex.Droid
                     Android.Manifest.Permission.WriteCalendar,
                     Android.Manifest.Permission.PostNotifications
                         };
-                        RequestPermissions(permissions, RequestLocationId);
+                        RequestPermissions(permissions, RequestPermissionsId);
                     }
                 }
             }
@@ -362,9 +362,9 @@ namespace DalriBex.Droid
         {
             base.OnActivityResult(requestCode, resultCode, data);
 
-            // Only request code 999 with an OK result is read as Google Pay data. Any other code
+            // Only the Google Pay request code with an OK result is read as Google Pay data. Any other code
             // or result is sent as PagamentoErrore.
-            if (requestCode == 999 && resultCode == Result.Ok)
+            if (requestCode == Payment.PaymentService.RichiestaGooglePay && resultCode == Result.Ok)
             {
                 var paymentData = Android.Gms.Wallet.PaymentData.GetFromIntent(data);
                 string json = paymentData.ToJson();
@@ -374,10 +374,10 @@ namespace DalriBex.Droid
                 }
                 else
                 {
-                    var tutorial = Newtonsoft.Json.JsonConvert.DeserializeObject(json) as Newtonsoft.Json.Linq.JObject;
+                    var datiPagamento = Newtonsoft.Json.JsonConvert.DeserializeObject(json) as Newtonsoft.Json.Linq.JObject;
                     // The token at this path is itself a JSON string, so it is deserialized a
                     // second time.
-                    string tokenizationData = ((Newtonsoft.Json.Linq.JValue)tutorial.SelectToken("paymentMethodData.tokenizationData.token")).ToObject<string>();
+                    string tokenizationData = ((Newtonsoft.Json.Linq.JValue)datiPagamento.SelectToken("paymentMethodData.tokenizationData.token")).ToObject<string>();
 
                     DalriBex.Interface.GooglePaymentResponseToken tokenObject = Newtonsoft.Json.JsonConvert.DeserializeObject<DalriBex.Interface.GooglePaymentResponseToken>(tokenizationData);
                     // Send onPaymentConfirm, which is listen by the App class
