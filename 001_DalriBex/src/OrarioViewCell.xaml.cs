@@ -122,7 +122,7 @@ namespace DalriBex
                     await PopupNavigation.Instance.PushAsync(richiesta, true);
                     await richiesta.PopupClosedTask;
 
-                    if (richiesta.Result == 0)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         App.mainTabbedPage.SwitchToTabAccount();
                         App.mainTabbedPage.elencoAccountPage.ApriNuovoAccount(0);

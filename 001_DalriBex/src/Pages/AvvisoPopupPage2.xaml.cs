@@ -46,14 +46,14 @@ namespace DalriBex.Pages
         }
 
        
-        private async void CloseAllPopup()
+        private async void ClosePopup()
         {
             await PopupNavigation.Instance.PopAsync(true);
         }
 
         private void EsciButton_Clicked(object sender, EventArgs e)
         {
-            CloseAllPopup();
+            ClosePopup();
         }
 
 

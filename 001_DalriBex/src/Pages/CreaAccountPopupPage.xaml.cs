@@ -80,10 +80,10 @@ namespace DalriBex.Pages
         {
             try
             {
-                var locationO = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
+                var statoPosizione = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
                 // Asks only when not yet granted, so a user who already allowed location is never
                 // prompted again.
-                if (locationO != PermissionStatus.Granted)
+                if (statoPosizione != PermissionStatus.Granted)
                 {
 
                     await Permissions.RequestAsync<Permissions.LocationWhenInUse>();

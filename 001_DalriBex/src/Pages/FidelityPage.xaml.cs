@@ -130,8 +130,8 @@ namespace DalriBex.Pages
                 FidelityPremioLabelLabel.Text = CmpLingua.Sconto + " " + App.cmpImpFidelity.FidelityScontoBase.ToString() + "%";
 
                 // Sottotitolo
-                int pm = App.cmpImpFidelity.FidelitySogliaBase - (App.cmpImpFidelity.FidelityPuntiBase + App.cmpImpFidelity.FidelityPuntiFuturi);
-                FidelityBaseLabel.Text = CmpLingua.Ti_mancano + " " + pm + " " + CmpLingua.punti_per_avere_lo_sconto_fidelity;
+                int puntiMancanti = App.cmpImpFidelity.FidelitySogliaBase - (App.cmpImpFidelity.FidelityPuntiBase + App.cmpImpFidelity.FidelityPuntiFuturi);
+                FidelityBaseLabel.Text = CmpLingua.Ti_mancano + " " + puntiMancanti + " " + CmpLingua.punti_per_avere_lo_sconto_fidelity;
 
             }
             catch (Exception)
@@ -160,19 +160,19 @@ namespace DalriBex.Pages
                 // Only the first booking whose day equals DataPremio gets the reward marker. Later
                 // bookings on that day do not.
                 bool premio = false;
-                foreach(CmpPrenotazioni b in App.mainTabbedPage.prenotazioniPage.ElencoPrenotazioniEffettuateLocal)
+                foreach(CmpPrenotazioni prenotazione in App.mainTabbedPage.prenotazioniPage.ElencoPrenotazioniEffettuateLocal)
                 {
                     CmpPrenotazioniFidelity model = new CmpPrenotazioniFidelity();
                     // Or must be exactly ten digits in ddMMyyHHmm. One unparsable entry aborts the
                     // whole loop, and the list stays unset.
-                    DateTime dt = DateTime.ParseExact(b.Or, "ddMMyyHHmm", System.Globalization.CultureInfo.CurrentCulture);
+                    DateTime dt = DateTime.ParseExact(prenotazione.Or, "ddMMyyHHmm", System.Globalization.CultureInfo.CurrentCulture);
 
                     model.Orario = dt.ToString("ddd dd/MMM HH:mm");
-                    model.Operatore = b.Pa;
+                    model.Operatore = prenotazione.Pa;
                     // FindLast returns null when no service ID matches Ti. That throws here and,
                     // through the catch, leaves the list empty.
-                    model.Servizio = App.update.ElencoServiziFoto.FindLast(C => C.ID == b.Ti).Nome;
-                    model.Punti = b.Pn;
+                    model.Servizio = App.update.ElencoServiziFoto.FindLast(C => C.ID == prenotazione.Ti).Nome;
+                    model.Punti = prenotazione.Pn;
 
                     // Premio
                     if (!premio)
@@ -193,7 +193,7 @@ namespace DalriBex.Pages
                     }
 
                     // Punti doppi
-                    if (b.Pd.HasValue)
+                    if (prenotazione.Pd.HasValue)
                     {
                         // PuntiDoppi is never set back to false, so it stays at its default when
                         // Pd is null.

@@ -32,24 +32,24 @@ namespace DalriBex.Pages
 
             this.CloseWhenBackgroundIsClicked = false;
 
-            string strApp = DependencyService.Get<Interface.IAppVersionAndBuild>().GetPackageName();
+            string packageName = DependencyService.Get<Interface.IAppVersionAndBuild>().GetPackageName();
 
             // Unknown package names keep the default close icon set in XAML.
-            if (strApp == "com.zenrevio.servicetime")
+            if (packageName == "com.zenrevio.servicetime")
                 this.CloseImage.Source = "close_circle_button_bookapp.png";
-            else if (strApp == "com.zenrevio.beautyapp")
+            else if (packageName == "com.zenrevio.beautyapp")
                 this.CloseImage.Source = "close_circle_button_timebeauty.png";
-            else if (strApp == "com.zenrevio.fitnesstime")
+            else if (packageName == "com.zenrevio.fitnesstime")
                 this.CloseImage.Source = "close_circle_button_fitnesstime.png";
-            else if (strApp == "com.jalritra.paddle")
+            else if (packageName == "com.jalritra.paddle")
                 this.CloseImage.Source = "close_circle_button_jalritra.png";
-            else if (strApp == "com.zenrolin.barbers")
+            else if (packageName == "com.zenrolin.barbers")
                 this.CloseImage.Source = "close_circle_button_zenrolinbarbers.png";
-            else if (strApp == "com.barberia.tellerex")
+            else if (packageName == "com.barberia.tellerex")
                 this.CloseImage.Source = "close_circle_button_barberiatellerex.png";
-            else if (strApp == "com.lorratro.barbers")
+            else if (packageName == "com.lorratro.barbers")
                 this.CloseImage.Source = "close_circle_button_lorratro.png";
-            else if (strApp == "com.dormevia.services")
+            else if (packageName == "com.dormevia.services")
                 this.CloseImage.Source = "close_circle_button_dormevia.png";
         }
 

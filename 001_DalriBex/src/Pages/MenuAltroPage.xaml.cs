@@ -28,7 +28,7 @@ namespace DalriBex.Pages
             // The refresh runs off the UI thread so the wait for App.InitEseguito does not block
             // the page; it polls at most 10 times every 100 ms, about one second, and then goes on
             // even if init never finished.
-            var t = Task.Run(async () =>
+            Task.Run(async () =>
             {
                 if (App.InitEseguito == false)
                 {
@@ -87,8 +87,8 @@ namespace DalriBex.Pages
                     {
                         //Visibilita Pagamenti
                         string primovoltabadge = DalriBex.Data.DataStore.ValoreGet("PrimoVoltaPagametriBadge", "");
-                        // Only the exact stored value "0" hides the payments badge; an empty or
-                        // missing value leaves its visibility as set in the XAML.
+                        // Only the exact stored value "0" hides the Parametri badge; an empty or
+                        // missing value leaves its visibility as InitializeComponent sets it.
                         if (primovoltabadge == "0")
                         {
                             PagametriBadgeFrame.IsVisible = false;

@@ -112,7 +112,7 @@ namespace DalriBex.Pages
             catch (Exception ex) { }
             return LabelWrk;
         }
-        private Frame FrameSet(String messaggio)
+        private Frame FrameSet(String link)
         {
             Frame FrameWrk = new Frame();
             try
@@ -129,7 +129,7 @@ namespace DalriBex.Pages
                 {
                     try
                     {
-                        await Xamarin.Essentials.Browser.OpenAsync(messaggio, Xamarin.Essentials.BrowserLaunchMode.SystemPreferred);
+                        await Xamarin.Essentials.Browser.OpenAsync(link, Xamarin.Essentials.BrowserLaunchMode.SystemPreferred);
                     }
                     catch (Exception ex) { }
                 })});

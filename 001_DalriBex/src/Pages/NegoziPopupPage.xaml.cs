@@ -263,46 +263,46 @@ namespace DalriBex.Pages
 
                     // The type code is chosen from the package name and passed to
                     // LicenzeMobileGet. Packages not listed get "5".
-                    var Tipo_Negozio_ = "1";
-                    if (PackageName == "com.zenrevio.dalribex") { Tipo_Negozio_ = "0"; }
-                    else if (PackageName == "com.zenrevio.barbier") { Tipo_Negozio_ = "1"; }
-                    else if (PackageName == "com.zenrevio.carwashapp") { Tipo_Negozio_ = "2"; }
-                    else if (PackageName == "com.zenrevio.fisioapp") { Tipo_Negozio_ = "3"; }
-                    else if (PackageName == "com.zenrevio.beautyapp") { Tipo_Negozio_ = "1"; }
-                    else if (PackageName == "com.zenrevio.fitnesstime") { Tipo_Negozio_ = "4"; }
-                    else if (PackageName == "com.zenrevio.servicetime") { Tipo_Negozio_ = "5"; }
-                    else { Tipo_Negozio_ = "5"; }
+                    var tipoNegozio = "1";
+                    if (PackageName == "com.zenrevio.dalribex") { tipoNegozio = "0"; }
+                    else if (PackageName == "com.zenrevio.barbier") { tipoNegozio = "1"; }
+                    else if (PackageName == "com.zenrevio.carwashapp") { tipoNegozio = "2"; }
+                    else if (PackageName == "com.zenrevio.fisioapp") { tipoNegozio = "3"; }
+                    else if (PackageName == "com.zenrevio.beautyapp") { tipoNegozio = "1"; }
+                    else if (PackageName == "com.zenrevio.fitnesstime") { tipoNegozio = "4"; }
+                    else if (PackageName == "com.zenrevio.servicetime") { tipoNegozio = "5"; }
+                    else { tipoNegozio = "5"; }
 
                     // The position comes from a fire-and-forget lookup, so it can still be null
                     // here. In that case empty strings are sent for latitude and longitude.
-                    string[] p_1 = new string[2];
+                    string[] coordinate = new string[2];
                     if (posizione != null)
                     {
-                        p_1[0] = posizione.Latitude.ToString();
-                        p_1[1] = posizione.Longitude.ToString();
+                        coordinate[0] = posizione.Latitude.ToString();
+                        coordinate[1] = posizione.Longitude.ToString();
                     }
                     else
                     {
-                        p_1[0] = "";
-                        p_1[1] = "";
+                        coordinate[0] = "";
+                        coordinate[1] = "";
                     }
 
-                    var a = JsonConvert.DeserializeObject<List<DalriBex.CmpLicenzeMobile>>(dataReader.LicenzeMobileGet(Tipo_Negozio_, p_1[0], p_1[1], NomeSelezionato));
+                    var elencoLicenze = JsonConvert.DeserializeObject<List<DalriBex.CmpLicenzeMobile>>(dataReader.LicenzeMobileGet(tipoNegozio, coordinate[0], coordinate[1], NomeSelezionato));
 
-                    if (a != null && a.Count == 0)
+                    if (elencoLicenze != null && elencoLicenze.Count == 0)
                     {
-                        var nizio = "";
-                        if (PackageName == "com.zenrevio.dalribex") { nizio = CmpLingua.Barbiere; }
-                        else if (PackageName == "com.zenrevio.barbier") { nizio = CmpLingua.Barbiere; }
-                        else if (PackageName == "com.zenrevio.carwashapp") { nizio = CmpLingua.Lavaggio; }
-                        else if (PackageName == "com.zenrevio.fisioapp") { nizio = CmpLingua.Attività; }
-                        else if (PackageName == "com.zenrevio.beautyapp") { nizio = CmpLingua.Salone; }
-                        else if (PackageName == "com.zenrevio.fitnesstime") { nizio = CmpLingua.Attività; }
-                        else if (PackageName == "com.zenrevio.servicetime") { nizio = CmpLingua.Attività; }
-                        else { nizio = CmpLingua.Attività; }
+                        var nomeTipoNegozio = "";
+                        if (PackageName == "com.zenrevio.dalribex") { nomeTipoNegozio = CmpLingua.Barbiere; }
+                        else if (PackageName == "com.zenrevio.barbier") { nomeTipoNegozio = CmpLingua.Barbiere; }
+                        else if (PackageName == "com.zenrevio.carwashapp") { nomeTipoNegozio = CmpLingua.Lavaggio; }
+                        else if (PackageName == "com.zenrevio.fisioapp") { nomeTipoNegozio = CmpLingua.Attività; }
+                        else if (PackageName == "com.zenrevio.beautyapp") { nomeTipoNegozio = CmpLingua.Salone; }
+                        else if (PackageName == "com.zenrevio.fitnesstime") { nomeTipoNegozio = CmpLingua.Attività; }
+                        else if (PackageName == "com.zenrevio.servicetime") { nomeTipoNegozio = CmpLingua.Attività; }
+                        else { nomeTipoNegozio = CmpLingua.Attività; }
 
                         AvvisoPopupPage avvisoPage = null;
-                        avvisoPage = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Nessun + " " + nizio + " " + CmpLingua.ancora_in_questa_provincia, true);
+                        avvisoPage = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Nessun + " " + nomeTipoNegozio + " " + CmpLingua.ancora_in_questa_provincia, true);
                         await PopupNavigation.Instance.PushAsync(avvisoPage, true);
                         await avvisoPage.PopupClosedTask;
 
@@ -324,7 +324,7 @@ namespace DalriBex.Pages
 
                         Elenco.Add(cmpLicenza);
 
-                        foreach (var r in a)
+                        foreach (var r in elencoLicenze)
                         {
                             Elenco.Add(r);
                         }

@@ -95,7 +95,7 @@ namespace DalriBex.Pages
 
             // -1 clears any height left by the hide animation so the frame sizes to its content
             // again.
-            FrameContainer.HeightRequest = (double)-1;
+            FrameContainer.HeightRequest = -1;
 
             if (IsAnimationEnabled == false)
             {

@@ -268,7 +268,7 @@ namespace DalriBex.Pages
                                 // A result of 0 closes every popup, so the booking is abandoned
                                 // and the user can pick another day. Any other result keeps this
                                 // booking as it is.
-                                if((int)rfidelity.Result == 0) // no chiudi la prenotazione
+                                if(rfidelity.Result == _RES_CONFERMA_.SI) // no chiudi la prenotazione
                                 {
                                     ClosePopup();
                                     return;
@@ -280,7 +280,7 @@ namespace DalriBex.Pages
                                    , CmpLingua.SI, "", CmpLingua.NO, false, false, false, Keyboard.Default);
                                 await PopupNavigation.Instance.PushAsync(rfidelity);
                                 await rfidelity.PopupClosedTask;
-                                if ((int)rfidelity.Result == 0) // no chiudi la prenotazione
+                                if (rfidelity.Result == _RES_CONFERMA_.SI) // no chiudi la prenotazione
                                 {
                                     ClosePopup();
                                     return;

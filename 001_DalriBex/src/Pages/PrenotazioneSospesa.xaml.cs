@@ -21,38 +21,38 @@ namespace DalriBex.Pages
             Giorno = giorno;
             NomeOperatore = nomeOperatore;
 
-            var package = DependencyService.Get<DalriBex.Interface.IAppVersionAndBuild>();
+            var appVersionAndBuild = DependencyService.Get<DalriBex.Interface.IAppVersionAndBuild>();
             // Package name picks the close icon per app variant; any other name keeps the default
             // image set in XAML.
-            if (package.GetPackageName() == "com.zenrevio.servicetime")
+            if (appVersionAndBuild.GetPackageName() == "com.zenrevio.servicetime")
             {
                 CloseImage.Source = "close_circle_button_bookapp.png";
             }
-            else if (package.GetPackageName() == "com.zenrevio.beautyapp")
+            else if (appVersionAndBuild.GetPackageName() == "com.zenrevio.beautyapp")
             {
                 CloseImage.Source = "close_circle_button_timebeauty.png";
             }
-            else if (package.GetPackageName() == "com.zenrevio.fitnesstime")
+            else if (appVersionAndBuild.GetPackageName() == "com.zenrevio.fitnesstime")
             {
                 CloseImage.Source = "close_circle_button_fitnesstime.png";
             }
-            else if (package.GetPackageName() == "com.jalritra.paddle")
+            else if (appVersionAndBuild.GetPackageName() == "com.jalritra.paddle")
             {
                 CloseImage.Source = "close_circle_button_jalritra.png";
             }
-            else if (package.GetPackageName() == "com.zenrolin.barbers")
+            else if (appVersionAndBuild.GetPackageName() == "com.zenrolin.barbers")
             {
                 CloseImage.Source = "close_circle_button_zenrolinbarbers.png";
             }
-            else if (package.GetPackageName() == "com.barberia.tellerex")
+            else if (appVersionAndBuild.GetPackageName() == "com.barberia.tellerex")
             {
                 CloseImage.Source = "close_circle_button_barberiatellerex.png";
             }
-            else if (package.GetPackageName() == "com.lorratro.barbers")
+            else if (appVersionAndBuild.GetPackageName() == "com.lorratro.barbers")
             {
                 CloseImage.Source = "close_circle_button_lorratro.png";
             }
-            else if (package.GetPackageName() == "com.dormevia.services")
+            else if (appVersionAndBuild.GetPackageName() == "com.dormevia.services")
             {
                 CloseImage.Source = "close_circle_button_dormevia.png";
             }
@@ -63,11 +63,11 @@ namespace DalriBex.Pages
         {
             try
             {
-                DataReader db = new DataReader();
+                DataReader dataReader = new DataReader();
                 // The day goes out as six digits, e.g. 5 March 2024 becomes "050324". Only the
                 // exact reply "OK" counts as success.
-                string resqs1 = db.PrenotaSospesoAdd(Giorno.ToString("ddMMyy"), tipo, App.update.ServizioSelezionato, NomeOperatore);
-                if (resqs1 == "OK")
+                string risposta = dataReader.PrenotaSospesoAdd(Giorno.ToString("ddMMyy"), tipo, App.update.ServizioSelezionato, NomeOperatore);
+                if (risposta == "OK")
                 {
                     // Set before closing so the value is in place when the app next refreshes.
                     App.update.CountUpdate = 50;
@@ -85,9 +85,9 @@ namespace DalriBex.Pages
                 {
                     // A refusal is shown as the server wrote it; an empty reply, as from a network
                     // failure, gets the generic retry message.
-                    if (resqs1 == "")
-                        resqs1 = CmpLingua.Errore_prego_riprovare;
-                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AvvisoPopupPage(CmpLingua.Attenzione, resqs1, true));
+                    if (risposta == "")
+                        risposta = CmpLingua.Errore_prego_riprovare;
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new AvvisoPopupPage(CmpLingua.Attenzione, risposta, true));
                 }
             }
             catch (Exception)

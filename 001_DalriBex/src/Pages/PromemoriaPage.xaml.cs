@@ -90,8 +90,8 @@ namespace DalriBex.Pages
                 // "operation cancelled". DayOfWeek runs from Sunday = 0 and indexes MetodoPag, so
                 // MetodoPag needs seven entries.
                 int dayWeek = (int)DateTime.ParseExact(Prenotazione.Or, "ddMMyyHHmm", System.Globalization.CultureInfo.CurrentCulture).DayOfWeek;
-                // Payment is requested only when the weekday's method is neither 0 nor Nessuno.
-                if ((int)App.MetodoPag[dayWeek] != 0 && App.MetodoPag[dayWeek] != MetodoPagamento_.Nessuno)
+                // Payment is requested only when the weekday's method is not Nessuno.
+                if (App.MetodoPag[dayWeek] != MetodoPagamento_.Nessuno)
                 {
                     // The reminder popup is hidden so that the e-mail and payment popups are shown
                     // on their own.

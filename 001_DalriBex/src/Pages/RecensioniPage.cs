@@ -90,8 +90,8 @@ namespace DalriBex.Pages
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(richiesta);
             await richiesta.PopupClosedTask;
 
-            // Only a Result of 0 closes the popups. Any other answer keeps the review open.
-            if ((int)richiesta.Result == 0)
+            // Only SI closes the popups. Any other answer keeps the review open.
+            if (richiesta.Result == _RES_CONFERMA_.SI)
                 CloseAllPopup();
         }
         /// <summary>
@@ -178,7 +178,7 @@ namespace DalriBex.Pages
                         await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(pageRichiesta);
 
                         //ELIMINO LA NOTIFICA
-                        App.mainTabbedPage.menuAltroPage.notifiche.ElencoNotifiche.RemoveAll(x => x.CodiceNotifica == 2);
+                        App.mainTabbedPage.menuAltroPage.notifiche.ElencoNotifiche.RemoveAll(x => x.CodiceNotifica == (int)CodiceNotifica_.Recensione);
                         App.mainTabbedPage.menuAltroPage.notifiche.AggiornaElenco();
                     }
                     else if (result.Length > 0)

@@ -209,9 +209,9 @@ namespace DalriBex.Pages
                 bool presente = false;
 
                 if (App.mainTabbedPage.prenotazioniPage.ElencoPrenotazioniEffettuate != null)
-                    foreach (var resolver in App.mainTabbedPage.prenotazioniPage.ElencoPrenotazioniEffettuate)
+                    foreach (var prenotazione in App.mainTabbedPage.prenotazioniPage.ElencoPrenotazioniEffettuate)
                     {
-                        if (resolver.Pd != null)
+                        if (prenotazione.Pd != null)
                         {
                             presente = true;
                             break;

@@ -18,7 +18,7 @@ namespace DalriBex.Pages
         { 
             InitializeComponent();
             // Background taps are still handled by the OnBackgroundClicked override, which closes
-            // the popup through CloseAllPopup.
+            // the popup through ClosePopup.
             CloseWhenBackgroundIsClicked = false;
             FrameContainer.BackgroundColor = App.BackgroundColorGet();
             SocialGet();
@@ -32,15 +32,15 @@ namespace DalriBex.Pages
                 if (App.cmpLinkSito.NomeLogo.Length > 0) LogoImage.Source = App.cmpLinkSito.NomeLogo;
                 else
                 {
-                    string nome=DependencyService.Get<IAppVersionAndBuild>().GetPackageName();
+                    string packageName=DependencyService.Get<IAppVersionAndBuild>().GetPackageName();
                     // A package name not listed here leaves the logo without a source.
-                    if (nome == "com.zenrevio.barbier") LogoImage.Source = "icona_dalribex_notifica.png";
-                    else if (nome == "com.zenrevio.dalribex") LogoImage.Source = "icona_barbiere_512.png";
-                    else if (nome == "com.zenrevio.fisioapp") LogoImage.Source = "icona_fisioapp_512.png";
-                    else if (nome == "com.zenrevio.beautyapp") LogoImage.Source = "icona_timebeauty_notifica.png";
-                    else if (nome == "com.zenrevio.fitnesstime") LogoImage.Source = "icona_fitnesstime_notifica.png";
-                    else if (nome == "com.zenrevio.servicetime") LogoImage.Source = "icona_servicetime_notifica.png";
-                    else if (nome == "splash_screen_jalritra") LogoImage.Source = "icona_jalritra_notifica.png";
+                    if (packageName == "com.zenrevio.barbier") LogoImage.Source = "icona_dalribex_notifica.png";
+                    else if (packageName == "com.zenrevio.dalribex") LogoImage.Source = "icona_barbiere_512.png";
+                    else if (packageName == "com.zenrevio.fisioapp") LogoImage.Source = "icona_fisioapp_512.png";
+                    else if (packageName == "com.zenrevio.beautyapp") LogoImage.Source = "icona_timebeauty_notifica.png";
+                    else if (packageName == "com.zenrevio.fitnesstime") LogoImage.Source = "icona_fitnesstime_notifica.png";
+                    else if (packageName == "com.zenrevio.servicetime") LogoImage.Source = "icona_servicetime_notifica.png";
+                    else if (packageName == "splash_screen_jalritra") LogoImage.Source = "icona_jalritra_notifica.png";
                 }
                 // Every optional button starts hidden, so only those with a value are shown. If
                 // anything throws after this point, they stay hidden.
@@ -73,16 +73,16 @@ namespace DalriBex.Pages
         }
         void OnCloseButtonTapped(object sender, EventArgs e)
         {
-            CloseAllPopup();
+            ClosePopup();
         }
         protected override bool OnBackgroundClicked()
         {
-            CloseAllPopup();               
-            // Returning false stops further handling, because CloseAllPopup has already closed the
+            ClosePopup();               
+            // Returning false stops further handling, because ClosePopup has already closed the
             // popup itself.
             return false;
         }
-        private async void CloseAllPopup()
+        private async void ClosePopup()
         {
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
         }

@@ -1,8 +1,7 @@
 namespace DalriBex.Pages
 {
     /// <summary>
-    /// Answer of RichiestaConfermaPopupPage: its SI, NO and ANNULLA buttons. SI is 0, so callers
-    /// may also test (int)Result == 0.
+    /// Answer of RichiestaConfermaPopupPage: its SI, NO and ANNULLA buttons.
     /// </summary>
     public enum _RES_CONFERMA_
     {

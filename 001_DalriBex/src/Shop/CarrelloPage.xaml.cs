@@ -74,8 +74,8 @@ namespace DalriBex.Shop
 
                 if (CarrelloLocale.ElencoCarrello.Count == 0)
                 {
-                    Pages.AvvisoPopupPage page4 = new Pages.AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Nessun_prodotto_nel_carrello, true);
-                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(page4, true);
+                    Pages.AvvisoPopupPage avvisoPage = new Pages.AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Nessun_prodotto_nel_carrello, true);
+                    await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(avvisoPage, true);
                     return;
                 }
 

@@ -145,9 +145,9 @@ namespace DalriBex.Shop
 				await Richiesta.PopupClosedTask;
 				if (Richiesta.Result == DalriBex.Pages._RES_CONFERMA_.SI)
 				{
-					DataReader _DataReader = new DataReader();
+					DataReader dataReader = new DataReader();
 					// Any reply other than "OK" counts as failure and keeps the popup open.
-					if (_DataReader.OrdineDelete(Ordine.id, Ordine.Username) != "OK")
+					if (dataReader.OrdineDelete(Ordine.id, Ordine.Username) != "OK")
 					{
 						await PopupNavigation.Instance.PushAsync(new DalriBex.Pages.AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Errore_prego_riprovare));
 						return;
@@ -182,9 +182,9 @@ namespace DalriBex.Shop
 				var ProdottoDaAprire = App.mainTabbedPage.shopPage.ElencoProdotti.FirstOrDefault(x => x.Id == CarrelloProdotto.ProdottoId);
 				if (ProdottoDaAprire != null)
 				{
-					var ProdottoPage = new ProdottoPage(ProdottoDaAprire);
-					await PopupNavigation.Instance.PushAsync(ProdottoPage);
-					await ProdottoPage.PopupClosedTask;
+					var prodottoPage = new ProdottoPage(ProdottoDaAprire);
+					await PopupNavigation.Instance.PushAsync(prodottoPage);
+					await prodottoPage.PopupClosedTask;
 				}
 			}
 			catch (Exception ex)

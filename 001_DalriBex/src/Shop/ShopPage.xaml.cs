@@ -21,8 +21,7 @@ namespace DalriBex.Shop
         #region RaisePropertyChanged
 
         /// <summary>
-        /// Hides the event inherited from BindableObject. In the shown code it is raised only by
-        /// RaisePropertyChanged.
+        /// Hides the event inherited from BindableObject. It is raised only by RaisePropertyChanged.
         /// </summary>
         public new event PropertyChangedEventHandler PropertyChanged;
 
@@ -47,7 +46,7 @@ namespace DalriBex.Shop
             {
                 elencoProdotti = value;
                 // The inherited OnPropertyChanged is what XAML bindings listen to. It lets the
-                // lists refresh when the collection reference is replaced, as at 206, 246 and 309.
+                // lists refresh when the collection reference is replaced.
                 this.OnPropertyChanged("ElencoProdotti");
             }
         }
@@ -271,33 +270,33 @@ namespace DalriBex.Shop
                 ElencoCategorieTutte = new ObservableCollection<CmpCategoria>(ElencoCategorieTutte.OrderBy(x => x.Index).ToList());
 
                 // The offers entry goes first and uses the first offer's first photo as its cover.
-                CmpProdotto prodotto1 = ElencoProdotti.Where(x => x.Offerta == true).FirstOrDefault();
-                if (prodotto1 != null)
+                CmpProdotto primaOfferta = ElencoProdotti.Where(x => x.Offerta == true).FirstOrDefault();
+                if (primaOfferta != null)
                 {
-                    CmpCategoria categoriaOfferte = new CmpCategoria { Nome = CmpLingua.OFFERTA, UrlFoto = prodotto1.UrlFoto[0] };
+                    CmpCategoria categoriaOfferte = new CmpCategoria { Nome = CmpLingua.OFFERTA, UrlFoto = primaOfferta.UrlFoto[0] };
                     ElencoCategorie.Add(categoriaOfferte);
                 }
 
-                foreach (CmpCategoria categorie in ElencoCategorieTutte)
+                foreach (CmpCategoria categoria in ElencoCategorieTutte)
                 {
                     // Only categories that have at least one product are listed. The cover is the
                     // first product in the category with a non-empty first photo id; otherwise the
                     // category keeps its own UrlFoto.
-                    if (ElencoProdotti.Where(x => x.Categoria == categorie.Id).FirstOrDefault() != null)
+                    if (ElencoProdotti.Where(x => x.Categoria == categoria.Id).FirstOrDefault() != null)
                     {
                         foreach (CmpProdotto prodotto in ElencoProdotti)
                         {
-                            if (categorie.Id == prodotto.Categoria)
+                            if (categoria.Id == prodotto.Categoria)
                             {
                                 if (prodotto.IdFoto[0] != "")
                                 {
-                                    categorie.UrlFoto = prodotto.UrlFoto[0];
+                                    categoria.UrlFoto = prodotto.UrlFoto[0];
                                     break;
                                 }
                             }
                         }
 
-                        ElencoCategorie.Add(categorie);
+                        ElencoCategorie.Add(categoria);
                     }
                 }
 
@@ -541,9 +540,8 @@ namespace DalriBex.Shop
                 // Orders are requested from midnight of 1 January of the current year up to now.
                 DateTime DataDa = DateTime.Now;
                 DataDa = new DateTime(DataDa.Year, 1, 1);
-                DateTime Daa = DataDa.Date;
 
-                CmpOrdini elencoOrdini = JsonConvert.DeserializeObject<CmpOrdini>(dataReader.OrdiniGet(Daa, DateTime.Now));
+                CmpOrdini elencoOrdini = JsonConvert.DeserializeObject<CmpOrdini>(dataReader.OrdiniGet(DataDa.Date, DateTime.Now));
                 if (elencoOrdini.ElencoOrdini.Count == 0)
                 {
                     AvvisoPopupPage page = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Nessun_ordine_in_corso, true);

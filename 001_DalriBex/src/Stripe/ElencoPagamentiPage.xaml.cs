@@ -56,8 +56,8 @@ namespace DalriBex.Stripe
             // SfListView exposes no public scroll axis, so its internal VisualContainer and
             // ScrollRows are read by reflection; First throws if either property is renamed in a
             // library update, failing page construction.
-            var VisualContainer = PagamentiList.GetType().GetRuntimeProperties().First(p => p.Name == "VisualContainer").GetValue(PagamentiList) as VisualContainer;
-            scrollRows = VisualContainer.GetType().GetRuntimeProperties().First(p => p.Name == "ScrollRows").GetValue(VisualContainer) as ScrollAxisBase;
+            var visualContainer = PagamentiList.GetType().GetRuntimeProperties().First(p => p.Name == "VisualContainer").GetValue(PagamentiList) as VisualContainer;
+            scrollRows = visualContainer.GetType().GetRuntimeProperties().First(p => p.Name == "ScrollRows").GetValue(visualContainer) as ScrollAxisBase;
             scrollRows.Changed += ScrollRows_Changed;
             PagamentiList.ItemsSource = Pagamenti;
         }
@@ -155,14 +155,13 @@ namespace DalriBex.Stripe
                         if (mycharge.Metadata["Ver"] == "1")
                         {
                             CmpPagamenti cmpPagamenti = new CmpPagamenti();
-                            var sconto = mycharge.Metadata["Sconto"];
                             cmpPagamenti.Charge = mycharge;
                             cmpPagamenti.Account = mycharge.Metadata["Account"];
                             cmpPagamenti.Tipo = mycharge.Metadata["Tipo"];
-                            // The language setting defaults to "0"; any other value swaps the
+                            // The language setting defaults to Italiano; any other value swaps the
                             // stored type for a localized label, and every type other than "Saldo"
                             // is shown as a deposit.
-                            if (Data.DataStore.ValoreGet("Lingua", 0.ToString()) != 0.ToString())
+                            if (Data.DataStore.ValoreGet("Lingua", ((int)Lingua_.Italiano).ToString()) != ((int)Lingua_.Italiano).ToString())
                                 if (cmpPagamenti.Tipo == "Saldo")
                                     cmpPagamenti.Tipo = CmpLingua.Saldo;
                                 else
@@ -230,7 +229,7 @@ namespace DalriBex.Stripe
             }
         }
 
-        async void afc()
+        async void MostraDialogAttesa()
         {
             if (dialog == null)
             {

@@ -139,8 +139,8 @@ namespace DalriBex.Stripe
                 }
                 else
                 {
-                    double sconto1 = Convert.ToDouble(App.Sconto.Substring(0, App.Sconto.Length - 2).Replace(".", ","), CultureInfo.GetCultureInfo("it-IT"));
-                    double totaleScontato = Servizio.Prezzo - sconto1;
+                    double sconto = Convert.ToDouble(App.Sconto.Substring(0, App.Sconto.Length - 2).Replace(".", ","), CultureInfo.GetCultureInfo("it-IT"));
+                    double totaleScontato = Servizio.Prezzo - sconto;
                     TotaleScontatoLabel.Text = App.Valuta + String.Format("{0:0.00}", totaleScontato);
                     PagamentoTotaleStripe = (long)Math.Round(totaleScontato * 100);
                     PagamentoTotale = totaleScontato;
@@ -325,8 +325,8 @@ namespace DalriBex.Stripe
                     {
                         if (richiesta.CampoEntryResult == null || !richiesta.CampoEntryResult.Contains("@") || richiesta.CampoEntryResult.Length < 4)
                         {
-                            AvvisoPopupPage zz = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Indirizzo_email_non_valido, true);
-                            await PopupNavigation.Instance.PushAsync(zz, true);
+                            AvvisoPopupPage avvisoEmailNonValida = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Indirizzo_email_non_valido, true);
+                            await PopupNavigation.Instance.PushAsync(avvisoEmailNonValida, true);
                         }
                         else
                         {
@@ -341,8 +341,8 @@ namespace DalriBex.Stripe
                     }
                     else
                     {
-                        AvvisoPopupPage f = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Operazione_annullata, true);
-                        await PopupNavigation.Instance.PushAsync(f, true);
+                        AvvisoPopupPage avvisoAnnullata = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Operazione_annullata, true);
+                        await PopupNavigation.Instance.PushAsync(avvisoAnnullata, true);
                         ClosePop();
                         return res;
                     }
@@ -478,7 +478,7 @@ namespace DalriBex.Stripe
                     spese = CmpLingua.E_possibile_la_cancellazione_senza_costi_fino_a_24_ore_prima_del_servizio_successivamente_ti_verrà_addebitato_il_saldo;
                 }
 
-                RichiestaConfermaPagamentoPopupPage richiesta = new RichiestaConfermaPagamentoPopupPage(CmpLingua.Procedi_al_pagamento_di + "\r\n" + App.Valuta + String.Format("{0:0.00}", (double)PagamentoParziale / 100), spese, CmpLingua.PAGA, CmpLingua.ANNULLA);
+                RichiestaConfermaPagamentoPopupPage richiesta = new RichiestaConfermaPagamentoPopupPage(CmpLingua.Procedi_al_pagamento_di + "\r\n" + App.Valuta + String.Format("{0:0.00}", PagamentoParziale / 100), spese, CmpLingua.PAGA, CmpLingua.ANNULLA);
 
                 await PopupNavigation.Instance.PushAsync(richiesta, true);
                 await richiesta.PopupClosedTask;
@@ -588,7 +588,7 @@ namespace DalriBex.Stripe
                     DialogPage confermaPage = new DialogPage(CmpLingua.Pagamento + "...");
                     await PopupNavigation.Instance.PushAsync(confermaPage);
 
-                    object exx = null;
+                    StripeException erroreStripe = null;
                     try
                     {
                         var reqOptions = new RequestOptions()
@@ -596,19 +596,19 @@ namespace DalriBex.Stripe
                             StripeAccount = App.StripeAccountId,
                         };
 
-                        double pagamentoTotale = (double)PagamentoTotaleStripe;
+                        double pagamentoTotale = PagamentoTotaleStripe;
 
                         long Fee = 0;
                         if (App.Fee.Length > 0)
                         {
-                            double fee1 = Convert.ToDouble(App.Fee.Substring(1).Replace(".", ","), CultureInfo.GetCultureInfo("it-IT"));
+                            double valoreFee = Convert.ToDouble(App.Fee.Substring(1).Replace(".", ","), CultureInfo.GetCultureInfo("it-IT"));
                             if (App.Fee.StartsWith("%"))
                             {
-                                Fee = (long)(pagamentoTotale * fee1) / 100;
+                                Fee = (long)(pagamentoTotale * valoreFee) / 100;
                             }
                             else
                             {
-                                Fee = (long)(fee1 * 100);
+                                Fee = (long)(valoreFee * 100);
                             }
                            
                         }
@@ -666,7 +666,7 @@ namespace DalriBex.Stripe
                         options.Metadata.Add("Operatore", StrOperatore);
                         options.Metadata.Add("Servizio", StrServizio);
                         options.Metadata.Add("Prezzo", Prezzo.ToString("0.00"));
-                        options.Metadata.Add("Pagato", ((double)Importo / 100).ToString());
+                        options.Metadata.Add("Pagato", (Importo / 100).ToString());
                         if (App.Sconto.Length > 0)
                         {
                             options.Metadata.Add("Sconto", App.Sconto);
@@ -677,33 +677,33 @@ namespace DalriBex.Stripe
                         }
 
                         var service = new PaymentIntentService();
-                        var SIntent = service.Create(options, reqOptions);
+                        var paymentIntent = service.Create(options, reqOptions);
 
-                        if (SIntent.Status == "requires_capture")
+                        if (paymentIntent.Status == "requires_capture")
                         {
                             await confermaPage.ClosePopup();
                             Risultato = "OK";
-                            PaymentId = SIntent.Id;
+                            PaymentId = paymentIntent.Id;
                             PagamentoMetodoId = PaymentMethodId;
                             ClosePop();
 
                         }
-                        else if (SIntent.Status == "requires_action")
+                        else if (paymentIntent.Status == "requires_action")
                         {
                             await confermaPage.ClosePopup();
-                            WebViewPage tempPage = new WebViewPage(SIntent.NextAction.RedirectToUrl.Url);
+                            WebViewPage tempPage = new WebViewPage(paymentIntent.NextAction.RedirectToUrl.Url);
                             await PopupNavigation.Instance.PushAsync(tempPage);
                             await tempPage.PopupClosedTask;
                             // The authentication can fail or be left unfinished in the web view, so
                             // the intent is read again under the dialog: only one now waiting for
                             // capture is paid.
                             await PopupNavigation.Instance.PushAsync(confermaPage);
-                            SIntent = service.Get(SIntent.Id, null, reqOptions);
+                            paymentIntent = service.Get(paymentIntent.Id, null, reqOptions);
                             await confermaPage.ClosePopup();
-                            if (SIntent.Status == "requires_capture")
+                            if (paymentIntent.Status == "requires_capture")
                             {
                                 Risultato = "OK";
-                                PaymentId = SIntent.Id;
+                                PaymentId = paymentIntent.Id;
                                 PagamentoMetodoId = PaymentMethodId;
                                 ClosePop();
                             }
@@ -731,17 +731,16 @@ namespace DalriBex.Stripe
 
                             errorePage = null;
                         }
-                        SIntent = null;
+                        paymentIntent = null;
                     }
                     catch (StripeException e)
                     {
-                        exx = e;
+                        erroreStripe = e;
                     }
                     await confermaPage.ClosePopup();
 
-                    if (exx != null)
+                    if (erroreStripe != null)
                     {
-                        StripeException e = (StripeException)exx;
 
                         Device.BeginInvokeOnMainThread(new Action(() =>
                         {
@@ -753,7 +752,7 @@ namespace DalriBex.Stripe
                         await Task.Delay(250);
 
                         await confermaPage.ClosePopup();
-                        AvvisoPopupPage errorePage = new AvvisoPopupPage(CmpLingua.Attenzione, e.Message, false);
+                        AvvisoPopupPage errorePage = new AvvisoPopupPage(CmpLingua.Attenzione, erroreStripe.Message, false);
                         await PopupNavigation.Instance.PushAsync(errorePage, true);
                         await errorePage.PopupClosedTask;
 
@@ -765,11 +764,11 @@ namespace DalriBex.Stripe
 
 
 
-                        if (e.Message.Contains("No such customer"))
+                        if (erroreStripe.Message.Contains("No such customer"))
                         {
                             App.StripeClienteId = "";
                         }
-                        if (e.Message.Contains("Invalid email"))
+                        if (erroreStripe.Message.Contains("Invalid email"))
                         {
                             if (await VerificaMail(true) == "OK")
                             {
@@ -918,9 +917,9 @@ namespace DalriBex.Stripe
                             }
                             else
                             {
-                                PrenotazioneRifiutataPage bof = new PrenotazioneRifiutataPage(CmpLingua.Troppo_tardi_l_orario_non_è_più_disponibile, false);
-                                await PopupNavigation.Instance.PushAsync(bof, true);
-                                await bof.PopupClosedTask;
+                                PrenotazioneRifiutataPage rifiutataPage = new PrenotazioneRifiutataPage(CmpLingua.Troppo_tardi_l_orario_non_è_più_disponibile, false);
+                                await PopupNavigation.Instance.PushAsync(rifiutataPage, true);
+                                await rifiutataPage.PopupClosedTask;
 
                                 await Task.Run(async () =>
                                 {
@@ -1018,9 +1017,9 @@ namespace DalriBex.Stripe
                     }
                     else if (richiesta.Result == RichiestaMetodoPagamentoPage._RES_METODO_PAGAMENTO_.NON_PIU_DISPONIBILE)
                     {
-                        PrenotazioneRifiutataPage bip = new PrenotazioneRifiutataPage(CmpLingua.Troppo_tardi_l_orario_non_è_più_disponibile, false);
-                        await PopupNavigation.Instance.PushAsync(bip, true);
-                        await bip.PopupClosedTask;
+                        PrenotazioneRifiutataPage rifiutataPage = new PrenotazioneRifiutataPage(CmpLingua.Troppo_tardi_l_orario_non_è_più_disponibile, false);
+                        await PopupNavigation.Instance.PushAsync(rifiutataPage, true);
+                        await rifiutataPage.PopupClosedTask;
 
                         await Task.Run(async () =>
                         {
@@ -1049,9 +1048,9 @@ namespace DalriBex.Stripe
                     await PopupNavigation.Instance.PushAsync(richiesta, true);
                     await richiesta.PopupClosedTask;
 
-                    ImpostaPagamentiPage zippo = new ImpostaPagamentiPage();
-                    await PopupNavigation.Instance.PushAsync(zippo, true);
-                    await zippo.PopupClosedTask;
+                    ImpostaPagamentiPage impostaPagamentiPage = new ImpostaPagamentiPage();
+                    await PopupNavigation.Instance.PushAsync(impostaPagamentiPage, true);
+                    await impostaPagamentiPage.PopupClosedTask;
 
                     if (App.StripeClienteId.Length > 0 && App.PaymentMethodId.Length > 0)
                     {

@@ -241,7 +241,7 @@ namespace DalriBex.View
                 // letters, digits and dots, so a false result means it holds some other character.
                 // The space and trailing-dot checks above run first so those cases get their own
                 // messages.
-                if (!ContainsSpecialChars(UsernameEntry.Text))
+                if (!SoloCaratteriConsentiti(UsernameEntry.Text))
                 {
                     await Avviso(CmpLingua.La_username_non_può_contenere_caratteri_speciali);
                     return;
@@ -291,10 +291,10 @@ namespace DalriBex.View
                     richiesta = new RichiestaConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Imposta_la_tua_data_di_nascita, CmpLingua.SI, CmpLingua.NON_ORA, "", false, true, false, Keyboard.Default);
                     await PopupNavigation.Instance.PushAsync(richiesta, true);
                     await richiesta.PopupClosedTask;
-                    // Result 0 is the first button (SI): the user wants to set the date, so the
+                    // SI is the first button: the user wants to set the date, so the
                     // save stops and the form stays open. Any other answer goes on with the 1900
                     // value as the stored birth date.
-                    if ((int)richiesta.Result == 0)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         return;
                     }
@@ -360,10 +360,10 @@ namespace DalriBex.View
                 richiesta = new RichiestaConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Vuoi_impostare_una_foto_per_il_tuo_account, CmpLingua.SI, CmpLingua.NO, "", false, true, false, Keyboard.Default);
                 await PopupNavigation.Instance.PushAsync(richiesta, true);
                 await richiesta.PopupClosedTask;
-                // Here Result 0 (SI) means the user wants a profile photo. The photo is requested
+                // Here SI means the user wants a profile photo. The photo is requested
                 // for the account already saved, and the page closes afterwards whatever the
                 // picker returned.
-                if ((int)richiesta.Result == 0)
+                if (richiesta.Result == _RES_CONFERMA_.SI)
                 {
                     // This queued block runs after SalvaAccount has returned, so the page is
                     // closed and the app is reset only after the photo step is finished.
@@ -406,7 +406,7 @@ namespace DalriBex.View
         /// Returns true when the value is one or more ASCII letters, digits or dots, and false for
         /// an empty string.
         /// </summary>
-        private bool ContainsSpecialChars(string value)
+        private bool SoloCaratteriConsentiti(string value)
         {
             Regex regex = new Regex("^[a-zA-Z0-9.]+$");
             return regex.IsMatch(value);
@@ -416,9 +416,9 @@ namespace DalriBex.View
         {
             try
             {
-                // Language "0" (also the default when nothing is stored) opens the first page, and
+                // Italiano (also the default when nothing is stored) opens the first page, and
                 // any other value opens the English page.
-                if (DataStore.ValoreGet("Lingua", "0") == "0")
+                if (DataStore.ValoreGet("Lingua", ((int)Lingua_.Italiano).ToString()) == ((int)Lingua_.Italiano).ToString())
                 {
                     await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://www.dalribex.example/privacy"));
                     return;
@@ -434,7 +434,7 @@ namespace DalriBex.View
         {
             try
             {
-                if (DataStore.ValoreGet("Lingua", "0") == "0")
+                if (DataStore.ValoreGet("Lingua", ((int)Lingua_.Italiano).ToString()) == ((int)Lingua_.Italiano).ToString())
                 {
                     await Xamarin.Essentials.Launcher.OpenAsync(new Uri("https://www.dalribex.example/termini"));
                     return;

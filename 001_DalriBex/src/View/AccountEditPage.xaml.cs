@@ -13,8 +13,8 @@ namespace DalriBex.View
         CmpAccount AccountEditOld;
         string Key;
         string Username;
-        bool DataDiNascita;
-        public AccountEditPage(CmpAccount account, bool dataDiNascita)
+        bool SoloDataDiNascita;
+        public AccountEditPage(CmpAccount account, bool soloDataDiNascita)
         {
             InitializeComponent();
 
@@ -29,7 +29,7 @@ namespace DalriBex.View
             AccountGet(account);
             Key = account.Key;
             Username = account.Username;
-            DataDiNascita = dataDiNascita;
+            SoloDataDiNascita = soloDataDiNascita;
 
             // The photo URL is built from the username alone, so it stays the same after an
             // upload; the image cache is cleared and the image stays hidden until then, so a
@@ -65,7 +65,7 @@ namespace DalriBex.View
 
             // Birth-date-only mode hides everything but name and date, and the delete button, so
             // that field can be asked for by itself.
-            if (DataDiNascita)
+            if (SoloDataDiNascita)
             {
                 TitoloLabel.Text = CmpLingua.Imposta_la_tua_data_di_nascita;
                 CellulareStack.IsVisible = false;
@@ -85,10 +85,10 @@ namespace DalriBex.View
         {
             try
             {
-                DataReader DR = new DataReader();
+                DataReader dataReader = new DataReader();
                 try
                 {
-                    AccountEditOld = Newtonsoft.Json.JsonConvert.DeserializeObject<CmpAccount>(DR.ClienteGet(account.Username, account.Password));
+                    AccountEditOld = Newtonsoft.Json.JsonConvert.DeserializeObject<CmpAccount>(dataReader.ClienteGet(account.Username, account.Password));
                 }
                 catch { }
                 // A failed or unreadable server reply leaves AccountEditOld null; the page then
@@ -163,16 +163,16 @@ namespace DalriBex.View
                     return;
                 }
                 //Controllo data di nascita
-                DateTime Data = DateTime.MinValue;
+                DateTime dataNascita = DateTime.MinValue;
                 try
                 {
-                    Data = DataNascitaDatePicker.Date;
+                    dataNascita = DataNascitaDatePicker.Date;
                 }
                 catch (Exception EccezioneH)
                 {
                 }
                 //Se solo scelta minore di 5 anni chiedo conferma
-                if (Data == DateTime.MinValue || DateTime.Now.Year - Data.Date.Year < 5)
+                if (dataNascita == DateTime.MinValue || DateTime.Now.Year - dataNascita.Date.Year < 5)
                 {
                     Pages.RichiestaConfermaPopupPage Richiesta = new Pages.RichiestaConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.Imposta_la_tua_data_di_nascita, CmpLingua.SI, CmpLingua.NON_ORA);
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(Richiesta);
@@ -183,7 +183,7 @@ namespace DalriBex.View
                     {
                         return;
                     }
-                    Data = DateTime.Parse("01/01/1900");
+                    dataNascita = DateTime.Parse("01/01/1900");
                 }
 
                 CmpAccount AccountEditNew = new CmpAccount();
@@ -197,13 +197,13 @@ namespace DalriBex.View
                 AccountEditNew.Cellulare = CellulareEntry.Text;
                 AccountEditNew.Mail = MailEntry.Text;
                 AccountEditNew.Password = PasswordEntry.Text;
-                AccountEditNew.DataNascita = Data;
+                AccountEditNew.DataNascita = dataNascita;
 
-                DataReader DR = new DataReader();
+                DataReader dataReader = new DataReader();
                 // The server gets the new data plus the username and password from before the
                 // edit, so a password change is checked against the old password; only the exact
                 // string "OK" counts as success and any other text is shown to the user.
-                string Messaggio = DR.ClienteUpdate(AccountEditNew, AccountEditNew.Key, AccountEditOld.Username, PasswordVecchia);
+                string Messaggio = dataReader.ClienteUpdate(AccountEditNew, AccountEditNew.Key, AccountEditOld.Username, PasswordVecchia);
 
                 if (Messaggio != "OK")
                 {
@@ -251,8 +251,8 @@ namespace DalriBex.View
                 if (Page.Result == Pages._RES_CONFERMA_.SI)
                 {
                     //Delete account
-                    DataReader DR = new DataReader();
-                    string Messaggio = DR.ClienteDelete(AccountEditOld.Username, AccountEditOld.Password);
+                    DataReader dataReader = new DataReader();
+                    string Messaggio = dataReader.ClienteDelete(AccountEditOld.Username, AccountEditOld.Password);
 
                     if (Messaggio != "OK")
                     {
@@ -306,7 +306,7 @@ namespace DalriBex.View
         {
             try
             {
-                Foto.FotoAccount FC = new Foto.FotoAccount();
+                Foto.FotoAccount fotoAccount = new Foto.FotoAccount();
                 Pages.FotoCameraGalleryPopupPage Page = new Pages.FotoCameraGalleryPopupPage();
                 await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(Page);
                 await Page.PopupClosedTask;
@@ -314,11 +314,11 @@ namespace DalriBex.View
                 // server.
                 if (Page.Result == Pages._TIPO_FOTO.Camera)
                 {
-                    await FC.FotoCameraAccountGet(AccountEditOld);
+                    await fotoAccount.FotoCameraAccountGet(AccountEditOld);
                 }
                 else if (Page.Result == Pages._TIPO_FOTO.Galleria)
                 {
-                    await FC.FotoGalleriaAccountGet(AccountEditOld);
+                    await fotoAccount.FotoGalleriaAccountGet(AccountEditOld);
                 }
                 // Clearing the source and hiding the image before the cache files are deleted
                 // makes the image load again from the same URL, so the new upload is fetched

@@ -75,39 +75,39 @@ namespace DalriBex.View
         {
             try
             {
-                string sp = DependencyService.Get<DalriBex.Interface.IAppVersionAndBuild>().GetPackageName();
+                string packageName = DependencyService.Get<DalriBex.Interface.IAppVersionAndBuild>().GetPackageName();
                 // Branded builds are tied to one shop, so the name and Key are fixed here and no
                 // popup is shown. Every other package falls through to the shop picker.
-                if (sp == ("com.zenrevio.dalribex"))
+                if (packageName == ("com.zenrevio.dalribex"))
                 {
                     NegozioButton.Text = "Acconciature Altetix";
                     Key = "1234567890";
 
                 }
-                else if (sp == ("com.velmetorfields.paddle"))
+                else if (packageName == ("com.velmetorfields.paddle"))
                 {
                     NegozioButton.Text = "Velmetor fileds";
                     Key = "SHOP_KEY_PLACEHOLDER_1";
 
                 }
-                else if (sp == ("com.zenrolin.barbers"))
+                else if (packageName == ("com.zenrolin.barbers"))
                 {
                     NegozioButton.Text = "Don Mike Barbers";
                     Key = "SHOP_KEY_PLACEHOLDER_2";
 
-                }else if(sp == ("com.barberia.tellerex"))
+                }else if(packageName == ("com.barberia.tellerex"))
                 {
                     NegozioButton.Text = "Barberia Tellerex";
                     Key = "SHOP_KEY_PLACEHOLDER_3";
 
                 }
-                else if (sp == ("com.lorratro.barbers"))
+                else if (packageName == ("com.lorratro.barbers"))
                 {
                     NegozioButton.Text = "Lorratro";
                     Key = "SHOP_KEY_PLACEHOLDER_4";
 
                 }
-                else if (sp == ("com.dormevia.services"))
+                else if (packageName == ("com.dormevia.services"))
                 {
                     NegozioButton.Text = "Dormevia";
                     Key = "SHOP_KEY_PLACEHOLDER_5";
@@ -216,24 +216,24 @@ namespace DalriBex.View
 
                 // Only the login fields and the shop are known at this point. Id comes from the
                 // index given to the constructor, and the personal fields stay empty.
-                CmpAccount ca = new CmpAccount();
-                ca.Id = Index;
-                ca.Key =Key;
-                ca.Nome = "";
-                ca.Cognome = "";
-                ca.Cellulare = ""; 
-                ca.Mail = "";
-                ca.Username = UsernameEntry.Text;
-                ca.Password = PasswordEntry.Text;
-                ca.Negozio = NegozioButton.Text;
+                CmpAccount nuovoAccount = new CmpAccount();
+                nuovoAccount.Id = Index;
+                nuovoAccount.Key =Key;
+                nuovoAccount.Nome = "";
+                nuovoAccount.Cognome = "";
+                nuovoAccount.Cellulare = ""; 
+                nuovoAccount.Mail = "";
+                nuovoAccount.Username = UsernameEntry.Text;
+                nuovoAccount.Password = PasswordEntry.Text;
+                nuovoAccount.Negozio = NegozioButton.Text;
 
-                DataReader dr = new DataReader();
+                DataReader dataReader = new DataReader();
                 // The reply is split on ';' and only the first field is read. For example,
-                // "OK;..." gives ri[0] == "OK". Any reply without ';' yields a single field
+                // "OK;..." gives risposta[0] == "OK". Any reply without ';' yields a single field
                 // holding the whole string.
-                string[] ri = dr.InitTestGet(Key, UsernameEntry.Text, PasswordEntry.Text).Split(';');
+                string[] risposta = dataReader.InitTestGet(Key, UsernameEntry.Text, PasswordEntry.Text).Split(';');
                 //" la richiesta di connessione è andata a buon fine
-                if (ri[0] == "OK")
+                if (risposta[0] == "OK")
                 {
                     App.mainTabbedPage.orariPage.MessaggioAttesaSet(false);
 
@@ -241,7 +241,7 @@ namespace DalriBex.View
                     App.mainTabbedPage.orariPage.RicezioneActivityIndicatorSet(true);
 
                     //mi segno l'account che mi serve per ricaricare anche in barba alla cache
-                    App.dataStore.AddItem(ca);
+                    App.dataStore.AddItem(nuovoAccount);
 
                     //chiudo la pagina
                     await this.Navigation.PopModalAsync();
@@ -264,7 +264,7 @@ namespace DalriBex.View
                     // "ACCOUNT NON TROVATO" means the credentials were rejected. Every other
                     // non-OK reply is treated as a temporary failure and the user is asked to
                     // retry later.
-                    if (ri[0] == "ACCOUNT NON TROVATO")
+                    if (risposta[0] == "ACCOUNT NON TROVATO")
                     {
                         await PopupNavigation.Instance.PushAsync(new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Problemi_di_accesso_verifica_username_e_password, true), true);
 
@@ -355,10 +355,10 @@ namespace DalriBex.View
                 }
 
                 //invio credenziali
-                DataReader dr = new DataReader();
+                DataReader dataReader = new DataReader();
                 // The shop name is taken from the button text, so it is whatever NegoziGet or
                 // NegozioSet last wrote there.
-                string ret = dr.RecoveryPasswordGet(Key, NegozioButton.Text, MailEntry.Text);
+                string ret = dataReader.RecoveryPasswordGet(Key, NegozioButton.Text, MailEntry.Text);
                 //lo resetto per poterlo effetturare di nuovo in futuro dalla stessa pagina
 
                 if (ret == "OK")

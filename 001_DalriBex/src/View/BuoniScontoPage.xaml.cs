@@ -135,28 +135,28 @@ namespace DalriBex.View
                 {
                     foreach (CmpBuoniSconto item in ElencoBuoni)
                     {
-                        List<CmpServiziBuono> ele = string.IsNullOrEmpty(item.ElencoServizi) ? null : JsonConvert.DeserializeObject<List<CmpServiziBuono>>(item.ElencoServizi);
-                        if (ele != null && ele.Count > 0)
+                        List<CmpServiziBuono> elencoServizi = string.IsNullOrEmpty(item.ElencoServizi) ? null : JsonConvert.DeserializeObject<List<CmpServiziBuono>>(item.ElencoServizi);
+                        if (elencoServizi != null && elencoServizi.Count > 0)
                         {
-                            string tmp = "";
-                            foreach (CmpServiziBuono itemr1 in ele)
+                            string testoServizi = "";
+                            foreach (CmpServiziBuono servizioBuono in elencoServizi)
                             {
                                 // The separator goes only between entries, so the text never ends
                                 // with a line break.
-                                if (tmp.Length > 0)
+                                if (testoServizi.Length > 0)
                                 {
-                                    tmp += "\r\n";
+                                    testoServizi += "\r\n";
                                 }
                                 // PadLeft gives at least two digits: 3 becomes "03", and 123 stays
                                 // "123".
-                                tmp += "N. " + itemr1.Qt.ToString().PadLeft(2, '0') + " " + itemr1.Servizio;
+                                testoServizi += "N. " + servizioBuono.Qt.ToString().PadLeft(2, '0') + " " + servizioBuono.Servizio;
                             }
                             // ElencoServizi is overwritten in place, from the JSON list to display
                             // text. For example,
                             // [{"Servizio":"Taglio","Qt":3},{"Servizio":"Barba","Qt":12}] becomes
                             // "N. 03 Taglio" and "N. 12 Barba" on two lines joined by CRLF. This
                             // works only because each load deserializes fresh objects.
-                            item.ElencoServizi = tmp;
+                            item.ElencoServizi = testoServizi;
                         }
                         else
                         {
@@ -223,15 +223,15 @@ namespace DalriBex.View
         {
             try
             {
-                RichiestaConfermaPopupPage pp;
+                RichiestaConfermaPopupPage richiesta;
 
-                pp = new RichiestaConfermaPopupPage(CmpLingua.HAI_RICEVUTO_UN_BUONO, "", CmpLingua.SI, CmpLingua.NO, "", false, true, false, Keyboard.Default);
-                await PopupNavigation.Instance.PushAsync(pp);
+                richiesta = new RichiestaConfermaPopupPage(CmpLingua.HAI_RICEVUTO_UN_BUONO, "", CmpLingua.SI, CmpLingua.NO, "", false, true, false, Keyboard.Default);
+                await PopupNavigation.Instance.PushAsync(richiesta);
 
                 // Result is read only after the popup has closed.
-                await pp.PopupClosedTask;
+                await richiesta.PopupClosedTask;
 
-                if (pp.Result == _RES_CONFERMA_.SI)
+                if (richiesta.Result == _RES_CONFERMA_.SI)
                 {
                     InserisciBuono();
                 }
@@ -255,27 +255,27 @@ namespace DalriBex.View
         {
             try
             {
-                RichiestaConfermaPopupPage pp;
+                RichiestaConfermaPopupPage richiesta;
 
-                pp = new RichiestaConfermaPopupPage(CmpLingua.ATTIVAZIONE_BUONO, CmpLingua.Inserisci_il_codice_del_buono_ricevuto, CmpLingua.OK, CmpLingua.ANNULLA, "", true, true, false, Keyboard.Numeric);
-                await PopupNavigation.Instance.PushAsync(pp);
+                richiesta = new RichiestaConfermaPopupPage(CmpLingua.ATTIVAZIONE_BUONO, CmpLingua.Inserisci_il_codice_del_buono_ricevuto, CmpLingua.OK, CmpLingua.ANNULLA, "", true, true, false, Keyboard.Numeric);
+                await PopupNavigation.Instance.PushAsync(richiesta);
 
-                await pp.PopupClosedTask;
+                await richiesta.PopupClosedTask;
 
-                if (pp.Result == _RES_CONFERMA_.SI)
+                if (richiesta.Result == _RES_CONFERMA_.SI)
                 {
 
                     // The service call and BuoniGet run inside this block, and BuoniGet rebinds
                     // the ListView.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        string risposta = pp.CampoEntryResult;
+                        string risposta = richiesta.CampoEntryResult;
 
                         DataReader data = new DataReader();
-                        string fid = data.BuonoScontoAttiva(App.dataStore.ProfiloSelezionato.Username, risposta);
+                        string risultato = data.BuonoScontoAttiva(App.dataStore.ProfiloSelezionato.Username, risposta);
                         // Only the literal "OK" counts as activation. Any other reply is shown to
                         // the user as the warning text.
-                        if (fid == "OK")
+                        if (risultato == "OK")
                         {
                             PopupNavigation.Instance.PushAsync(new DalriBex.Pages.AvvisoPopupPage(CmpLingua.Avviso, CmpLingua.Il_tuo_buono_è_stato_attivato));
                             // Reloads from the service so the new voucher appears with its
@@ -284,7 +284,7 @@ namespace DalriBex.View
                         }
                         else
                         {
-                            PopupNavigation.Instance.PushAsync(new DalriBex.Pages.AvvisoPopupPage(CmpLingua.Attenzione, fid));
+                            PopupNavigation.Instance.PushAsync(new DalriBex.Pages.AvvisoPopupPage(CmpLingua.Attenzione, risultato));
                             // With no vouchers to show, a failed or cancelled activation closes
                             // the page instead of leaving it empty.
                             if (ElencoBuoni == null || ElencoBuoni.Count == 0)

@@ -132,9 +132,9 @@ namespace DalriBex.View
                         // open the popup to pick details.
                         if (PackageName == "com.zenrevio.fitnesstime")
                         {
-                            DataReader p = new DataReader();
+                            DataReader dataReader = new DataReader();
                             // The day is sent as ddMMyy, so 5 March 2024 becomes "050324".
-                            if (p.PrenotaSospesoAdd(Giorno.ToString("ddMMyy"), PeriodoSospesa.TuttoIlGiorno, App.update.ServizioSelezionato, NomeOperatore) == "OK")
+                            if (dataReader.PrenotaSospesoAdd(Giorno.ToString("ddMMyy"), PeriodoSospesa.TuttoIlGiorno, App.update.ServizioSelezionato, NomeOperatore) == "OK")
                             {
                                 App.update.CountUpdate = 50;
                                 ConfermaPopupPage page = new ConfermaPopupPage(CmpLingua.Confermato, CmpLingua.richiesta_accettata, NomeOperatore, 3000);

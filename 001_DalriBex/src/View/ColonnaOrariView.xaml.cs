@@ -118,7 +118,7 @@ namespace DalriBex.View
                     await PopupNavigation.Instance.PushAsync(pop, true);
                     await pop.PopupClosedTask;
 
-                    if (pop.Result == 0)
+                    if (pop.Result == _RES_CONFERMA_.SI)
                     {
                         App.mainTabbedPage.SwitchToTabAccount();
                         App.mainTabbedPage.elencoAccountPage.ApriNuovoAccount(0);

@@ -148,7 +148,7 @@ namespace DalriBex.View
                     return;
                 }
 
-                if (DataStore.ValoreGet("Lingua", 0.ToString()) == 0.ToString())
+                if (DataStore.ValoreGet("Lingua", ((int)Lingua_.Italiano).ToString()) == ((int)Lingua_.Italiano).ToString())
                 {
                     App.dataStore.ProfiloSelezionato.Key = "DEMO_ACCOUNT_KEY_IT";
                     App.dataStore.ProfiloSelezionato.Password = "DEMO_ACCOUNT_KEY_IT";
@@ -178,16 +178,16 @@ namespace DalriBex.View
                     }
                     ApriNuovoAccountFLAG = true;
 
-                    CreaAccountPopupPage page1 = new CreaAccountPopupPage();
-                    await PopupNavigation.Instance.PushAsync(page1);
-                    await page1.PopupClosedTask;
+                    CreaAccountPopupPage creaAccountPopupPage = new CreaAccountPopupPage();
+                    await PopupNavigation.Instance.PushAsync(creaAccountPopupPage);
+                    await creaAccountPopupPage.PopupClosedTask;
 
-                    if (page1.Result == _RES_TIPO_ACCOUNT_DA_CREARE_.NUOVO)
+                    if (creaAccountPopupPage.Result == _RES_TIPO_ACCOUNT_DA_CREARE_.NUOVO)
                     {
                         if (App.ProblemiDiConnessione)
                         {
-                            AvvisoPopupPage page2 = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Non_è_disponibile_una_connessione_verificare, true);
-                            await PopupNavigation.Instance.PushAsync(page2);
+                            AvvisoPopupPage avvisoPage = new AvvisoPopupPage(CmpLingua.Attenzione, CmpLingua.Non_è_disponibile_una_connessione_verificare, true);
+                            await PopupNavigation.Instance.PushAsync(avvisoPage);
                             ApriNuovoAccountFLAG = false;
                             return;
                         }
@@ -195,7 +195,7 @@ namespace DalriBex.View
                         // fills that slot.
                         await (Navigation.PushModalAsync(new AccountCreaPage(ID, Width)));
                     }
-                    else if (page1.Result == _RES_TIPO_ACCOUNT_DA_CREARE_.ESISTENTE)
+                    else if (creaAccountPopupPage.Result == _RES_TIPO_ACCOUNT_DA_CREARE_.ESISTENTE)
                     {
                         if (App.ProblemiDiConnessione)
                         {
@@ -254,7 +254,7 @@ namespace DalriBex.View
                 // Returns the index of the first of five slots whose Username is null or empty;
                 // 999 means every slot is taken. With slots 0 and 1 filled and slot 2 empty, the
                 // result is 2.
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < DataStore.NumeroProfili; i++)
                 {
                     if (App.dataStore.Profili[i].Username == null || App.dataStore.Profili[i].Username == "")
                     {

@@ -381,15 +381,15 @@ namespace DalriBex.View
         {
             try
             {
-                var Servizio = (StackLayout)sender;
+                var notificaStackLayout = (StackLayout)sender;
                 // Two 30 ms fades give visible tap feedback before any navigation.
-                await Servizio.FadeTo(0.5, 30);
-                await Servizio.FadeTo(1, 30);
+                await notificaStackLayout.FadeTo(0.5, 30);
+                await notificaStackLayout.FadeTo(1, 30);
 
                 TappedEventArgs te = (TappedEventArgs)e;
                 CmpNotifica notifica = (CmpNotifica)te.Parameter;
-                // Only code 2 opens the review page. Other notifications just flash.
-                if ( (notifica != null) && (notifica.CodiceNotifica == 2) )
+                // Only a review request opens the review page. Other notifications just flash.
+                if ( (notifica != null) && (notifica.CodiceNotifica == (int)CodiceNotifica_.Recensione) )
                 {
                     Device.BeginInvokeOnMainThread(() => {
                         // Extra1 to Extra5 are passed through unchanged.

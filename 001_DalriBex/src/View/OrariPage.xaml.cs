@@ -195,7 +195,7 @@ namespace DalriBex.View
                 // Points still missing to reach the base threshold, counting both already earned
                 // and pending points; e.g. threshold 100, earned 60, pending 25 gives 15. A zero
                 // or negative value means any day reaches the prize.
-                int Somma = App.cmpImpFidelity.FidelitySogliaBase - (App.cmpImpFidelity.FidelityPuntiBase + App.cmpImpFidelity.FidelityPuntiFuturi);
+                int puntiMancanti = App.cmpImpFidelity.FidelitySogliaBase - (App.cmpImpFidelity.FidelityPuntiBase + App.cmpImpFidelity.FidelityPuntiFuturi);
 
                 // se ce prenotazione si appongono altre
                 bool PrenotazioneEffettuata = false;
@@ -237,7 +237,7 @@ namespace DalriBex.View
                     if (App.cmpImpFidelity.DataPremio < DateTime.Now)
                     {
                         // basta un premio
-                        if (Punti >= Somma)
+                        if (Punti >= puntiMancanti)
                         {
                             // A day that alone covers the missing points shows the prize image and
                             // skips the x2 check, so the prize takes precedence over the bonus.
@@ -606,18 +606,18 @@ namespace DalriBex.View
         {
             try
             {
-                CmpGiorno giorni = App.update.ElencoGiorni[i];
-                GiornoView colGiorno = ElencoColonneGiorni.FirstOrDefault(x => x.Giorno == giorni.Giorno && x.NomeOperatore == giorni.NomeOperatore);
+                CmpGiorno giorno = App.update.ElencoGiorni[i];
+                GiornoView colGiorno = ElencoColonneGiorni.FirstOrDefault(x => x.Giorno == giorno.Giorno && x.NomeOperatore == giorno.NomeOperatore);
                 // The top button at the same index belongs to this day; the index must be valid in
                 // ElencoButtonTop too.
                 ButtonCustomView buttonCustomGiorni = App.update.ElencoButtonTop[i];
                 if (colGiorno == null)
                 {
-                    colGiorno = new GiornoView(giorni.Giorno, giorni.NomeOperatore);
-                    string IdOperatore = App.update.OperatoreIdGet(giorni.NomeOperatore).ToString();
+                    colGiorno = new GiornoView(giorno.Giorno, giorno.NomeOperatore);
+                    string IdOperatore = App.update.OperatoreIdGet(giorno.NomeOperatore).ToString();
 
                     // Setta giorno colonna Giorno                                                                        
-                    colGiorno.GiornoSet(giorni.Giorno, giorni.NomeOperatore, giorni.CambiaColore);
+                    colGiorno.GiornoSet(giorno.Giorno, giorno.NomeOperatore, giorno.CambiaColore);
                     ElencoColonneGiorni.Add(colGiorno);
 
                     // crea la colonna in verticale (calendario e orari) con i translate                                        
@@ -658,10 +658,10 @@ namespace DalriBex.View
                 }
 
                 // crea immagine orari dell'intero giorno                                                
-                ColonnaOrariView buttonCustomElencoOrari = ColonnaOrari.FirstOrDefault(x => x.Giorno == giorni.Giorno && x.NomeOperatore == giorni.NomeOperatore);
+                ColonnaOrariView buttonCustomElencoOrari = ColonnaOrari.FirstOrDefault(x => x.Giorno == giorno.Giorno && x.NomeOperatore == giorno.NomeOperatore);
                 if (buttonCustomElencoOrari == null)
                 {
-                    ColonnaOrariView colonna = new ColonnaOrariView(i ,giorni.Giorno, giorni.NomeOperatore, giorni.ServizioUnico);
+                    ColonnaOrariView colonna = new ColonnaOrariView(i ,giorno.Giorno, giorno.NomeOperatore, giorno.ServizioUnico);
                     Grid.SetRow(colonna, 1);                    
                     ColonnaOrari.Add(colonna);
                     ColonneVerticali[i].Children.Add(colonna);
@@ -1040,8 +1040,8 @@ namespace DalriBex.View
             {                
                 // Integer division runs before the cast, so the percentage is truncated; e.g. 45
                 // points over 60 gives 75, 46 over 60 gives 76.
-                FidelityProgressBar.Progress = (double)(App.cmpImpFidelity.FidelityPuntiBase * 100 / App.cmpImpFidelity.FidelitySogliaBase);
-                FidelityProgressBar.SecondaryProgress = (double)((App.cmpImpFidelity.FidelityPuntiBase + App.cmpImpFidelity.FidelityPuntiFuturi) * 100 / App.cmpImpFidelity.FidelitySogliaBase);                                                
+                FidelityProgressBar.Progress = App.cmpImpFidelity.FidelityPuntiBase * 100 / App.cmpImpFidelity.FidelitySogliaBase;
+                FidelityProgressBar.SecondaryProgress = (App.cmpImpFidelity.FidelityPuntiBase + App.cmpImpFidelity.FidelityPuntiFuturi) * 100 / App.cmpImpFidelity.FidelitySogliaBase;                                                
                 FidelityPuntiLabel.Text = CmpLingua.Punti;
 
                 // While DataPremio is still ahead, the prize image takes the right side, so the

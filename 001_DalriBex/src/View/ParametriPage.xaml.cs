@@ -95,7 +95,7 @@ namespace DalriBex.View
                     await PopupNavigation.Instance.PushAsync(richiesta);
                     await richiesta.PopupClosedTask;
 
-                    if (richiesta.Result == 0)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         // Reads the entered code and applies the server change on the UI thread,
                         // because InitSystem and the grid visibility touch the schedule page.

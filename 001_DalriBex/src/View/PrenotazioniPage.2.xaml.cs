@@ -63,7 +63,7 @@ namespace DalriBex.View
                 await PopupNavigation.Instance.PushAsync(richiesta);
                 await richiesta.PopupClosedTask;
 
-                if ((int)richiesta.Result == 0)
+                if (richiesta.Result == _RES_CONFERMA_.SI)
                 {
                     bool AnnullaOperazione = false; 
                     string MessaggioAvvisoRimborso = "";
@@ -72,7 +72,7 @@ namespace DalriBex.View
                     // The refund notice and fee lookup run only when this weekday has a payment
                     // method; otherwise the booking is deleted with SpeseGestione left at 0 and no
                     // notice shown.
-                    if (App.MetodoPag[Giorno] != MetodoPagamento_.Nessuno && (int)App.MetodoPag[Giorno] != 0)
+                    if (App.MetodoPag[Giorno] != MetodoPagamento_.Nessuno)
                     {
                         DialogPage dialog2 = new DialogPage(CmpLingua.Elimino + "...");
                         await PopupNavigation.Instance.PushAsync(dialog2);
@@ -221,7 +221,7 @@ namespace DalriBex.View
                                 await richiesta2.PopupClosedTask;
 
                                 // Any answer other than the first button (SI) counts as a cancel.
-                                if ((int)richiesta2.Result != 0)
+                                if (richiesta2.Result != _RES_CONFERMA_.SI)
                                 {
                                     AnnullaOperazione = true;
                                 }
@@ -477,11 +477,9 @@ namespace DalriBex.View
                 exp.DataMorte = prenotazione.DataMorteDatePicker;
                 exp.Nota = prenotazione.NotaExpiredEntry.Replace("/", "-");
 
-                var s = JsonConvert.SerializeObject(exp);
-
                 // Nt holds the whole serialized detail record, while the plain note text is also
                 // passed on its own.
-                prenotazione.Nt = s;
+                prenotazione.Nt = JsonConvert.SerializeObject(exp);
 
                 DataReader dataReader = new DataReader();
 
@@ -660,7 +658,7 @@ namespace DalriBex.View
             }
         }
 
-        private async void PagamentoSaldoRecognizer_Tapped(object sender, EventArgs e)
+        private async void PagamentoSaldoButton_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -721,7 +719,7 @@ namespace DalriBex.View
                     await PopupNavigation.Instance.PushAsync(richiesta);
                     await richiesta.PopupClosedTask;
 
-                    if ((int)richiesta.Result == 0)
+                    if (richiesta.Result == _RES_CONFERMA_.SI)
                     {
                         SaldaPendenza(prenotazione);
                     }
@@ -739,23 +737,23 @@ namespace DalriBex.View
 
         private double SpeseCommessioneStripeGet(string transaction)
         {
-            double tot = 0;
+            double commissione = 0;
 
             try
             {
                 global::Stripe.RequestOptions requestOptions = new global::Stripe.RequestOptions();
                 requestOptions.StripeAccount = App.StripeAccountId;
 
-                global::Stripe.BalanceTransactionService gethfee = new global::Stripe.BalanceTransactionService();
+                global::Stripe.BalanceTransactionService servizioTransazioni = new global::Stripe.BalanceTransactionService();
                 // Stripe gives the fee in the smallest currency unit. Any failure, such as a bad
                 // transaction id, falls through and returns 0.
-                tot = ((double)gethfee.Get(transaction, null, requestOptions).Fee) / 100;
+                commissione = ((double)servizioTransazioni.Get(transaction, null, requestOptions).Fee) / 100;
             }
             catch (Exception ex)
             {
             }
 
-            return tot;
+            return commissione;
         }
 
         private async Task<string> RichiestaPagamento(CmpPrenotazioni Prenotazione)
@@ -771,7 +769,7 @@ namespace DalriBex.View
 
                 // Payment is offered only if this weekday has a payment method set. Otherwise an
                 // empty string is returned and the caller shows a retry error.
-                if ((int)App.MetodoPag[Giorno] != 0 && App.MetodoPag[Giorno] != MetodoPagamento_.Nessuno)
+                if (App.MetodoPag[Giorno] != MetodoPagamento_.Nessuno)
                 {
                     RichiestaPagamentoPage pagamentopage = new RichiestaPagamentoPage(Prenotazione, true, false);
                     await PopupNavigation.Instance.PushAsync(pagamentopage);

@@ -158,7 +158,7 @@ namespace DalriBex.View
                 HeightRequest = 3000
             };
             PrenotazionilstView.SetBinding(ListView.ItemsSourceProperty, "ElencoPrenotazioniEffettuateLocal");
-            var caricatoreTemplate = new dp { root = this };
+            var caricatoreTemplate = new TemplatePrenotazione { pagina = this };
             var prenotazioneTemplate = new DataTemplate(caricatoreTemplate.LoadDataTemplate);
             caricatoreTemplate.parentValues = new object[] { prenotazioneTemplate, PrenotazionilstView, PrenotazioniStackLayout, PrenotazioniAbsoluteLayout, this };
             PrenotazionilstView.ItemTemplate = prenotazioneTemplate;
@@ -205,13 +205,13 @@ namespace DalriBex.View
         /// <summary>
         /// Row template of the booking list (PrenotazionilstView), one ViewCell per CmpPrenotazioni
         /// with the fields VerificaLayout prepares. The row buttons carry the booking in
-        /// CommandParameter, and the editable fields are bound two-way to it, so the handlers of
-        /// PrenotazioniPage.2 read everything from the booking. CmpPrenotazioni sends no change
+        /// CommandParameter, and the editable fields are bound two-way to it, so the row handlers
+        /// of the page read everything from the booking. CmpPrenotazioni sends no change
         /// notices, so a row is redrawn by replacing its item in ElencoPrenotazioniEffettuateLocal.
         /// </summary>
-        private class dp
+        private class TemplatePrenotazione
         {
-            public PrenotazioniPage root;
+            public PrenotazioniPage pagina;
             /// <summary>
             /// The template and the views above it (list, stack, grid, page), as the page sets them.
             /// </summary>
@@ -228,7 +228,7 @@ namespace DalriBex.View
                 // Account, service and operator, each with its photo when the file exists.
                 var dettagli = new StackLayout { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand };
                 dettagli.Children.Add(Riga("AccountFotoPath", "Account: ", "No", null, null));
-                dettagli.Children.Add(Riga("ServizioFotoPath", CmpLingua.Servizio, "Ti", (IValueConverter)root.Resources["converterServizio"], (IValueConverter)root.Resources["converterFontSizeServizio"]));
+                dettagli.Children.Add(Riga("ServizioFotoPath", CmpLingua.Servizio, "Ti", (IValueConverter)pagina.Resources["converterServizio"], (IValueConverter)pagina.Resources["converterFontSizeServizio"]));
                 dettagli.Children.Add(Riga("OperatoreFotoPath", CmpLingua.Con_, "Pa", null, null));
 
                 var eliminaButton = new Button
@@ -243,7 +243,7 @@ namespace DalriBex.View
                     Margin = new Thickness(10, 0, 10, 0)
                 };
                 eliminaButton.SetBinding(Button.CommandParameterProperty, ".");
-                eliminaButton.Clicked += root.ElimiaPrenotazioneButton_Clicked;
+                eliminaButton.Clicked += pagina.ElimiaPrenotazioneButton_Clicked;
 
                 var corpo = new StackLayout { Orientation = StackOrientation.Horizontal };
                 corpo.Children.Add(dettagli);
@@ -284,7 +284,7 @@ namespace DalriBex.View
                 saldoButton.SetBinding(Button.TextProperty, "SaldoLabel");
                 saldoButton.SetBinding(Button.CommandParameterProperty, ".");
                 saldoButton.SetBinding(VisualElement.IsVisibleProperty, "SaldaPagamentoVisibile");
-                saldoButton.Clicked += root.PagamentoSaldoRecognizer_Tapped;
+                saldoButton.Clicked += pagina.PagamentoSaldoButton_Clicked;
                 righe.Children.Add(saldoButton);
 
                 righe.Children.Add(Chat());
@@ -308,7 +308,7 @@ namespace DalriBex.View
             {
                 var foto = new ImageCircle.Forms.Plugin.Abstractions.CircleImage { HeightRequest = 40, WidthRequest = 40, Aspect = Aspect.AspectFill, VerticalOptions = LayoutOptions.Center };
                 foto.SetBinding(Image.SourceProperty, fotoPath);
-                foto.SetBinding(VisualElement.IsVisibleProperty, new Binding(fotoPath, converter: (IValueConverter)root.Resources["convertAccountFotoExist"]));
+                foto.SetBinding(VisualElement.IsVisibleProperty, new Binding(fotoPath, converter: (IValueConverter)pagina.Resources["convertAccountFotoExist"]));
 
                 var valoreLabel = new Label { FontSize = 20, LineBreakMode = LineBreakMode.NoWrap, HorizontalOptions = LayoutOptions.StartAndExpand };
                 valoreLabel.SetBinding(Label.TextProperty, new Binding(valore, converter: convertitore));
@@ -333,7 +333,7 @@ namespace DalriBex.View
                 if (visibile != null)
                     riga.SetBinding(VisualElement.IsVisibleProperty, visibile);
                 else
-                    riga.SetBinding(VisualElement.IsVisibleProperty, new Binding(valore, converter: (IValueConverter)root.Resources["negateBooleanConverterstr"]));
+                    riga.SetBinding(VisualElement.IsVisibleProperty, new Binding(valore, converter: (IValueConverter)pagina.Resources["negateBooleanConverterstr"]));
                 return riga;
             }
 
@@ -350,17 +350,17 @@ namespace DalriBex.View
                     SelectionMode = ListViewSelectionMode.None,
                     BackgroundColor = Color.Transparent,
                     HeightRequest = 150,
-                    ItemTemplate = root.CreaTemplateChat()
+                    ItemTemplate = pagina.CreaTemplateChat()
                 };
                 chatListView.SetBinding(ListView.ItemsSourceProperty, "NoteChatInterno");
-                chatListView.ItemAppearing += root.ChatListView_ItemAppearing;
+                chatListView.ItemAppearing += pagina.ChatListView_ItemAppearing;
 
                 var notaEditor = new Editor { Placeholder = CmpLingua.invia_messaggio, FontSize = 14, HorizontalOptions = LayoutOptions.FillAndExpand, AutoSize = EditorAutoSizeOption.TextChanges };
                 notaEditor.SetBinding(Editor.TextProperty, "NotaEditorAdd", BindingMode.TwoWay);
 
                 var inviaButton = new ImageButton { Source = "send.png", Padding = new Thickness(5), WidthRequest = 40, HeightRequest = 40, BackgroundColor = Color.Transparent, VerticalOptions = LayoutOptions.End };
                 inviaButton.SetBinding(ImageButton.CommandParameterProperty, ".");
-                inviaButton.Clicked += root.InserisciNotaButton_Clicked;
+                inviaButton.Clicked += pagina.InserisciNotaButton_Clicked;
 
                 var chatStack = new StackLayout { Orientation = StackOrientation.Vertical };
                 chatStack.Children.Add(chatListView);
@@ -399,8 +399,8 @@ namespace DalriBex.View
                     Margin = new Thickness(20, 5, 20, 5)
                 };
                 salvaButton.SetBinding(Button.CommandParameterProperty, ".");
-                salvaButton.SetBinding(VisualElement.IsEnabledProperty, new Binding("SalvaNotaSolaLettura", converter: (IValueConverter)root.Resources["negateBooleanConverter"]));
-                salvaButton.Clicked += root.SalvaExpiredNotaButton_Clicked;
+                salvaButton.SetBinding(VisualElement.IsEnabledProperty, new Binding("SalvaNotaSolaLettura", converter: (IValueConverter)pagina.Resources["negateBooleanConverter"]));
+                salvaButton.Clicked += pagina.SalvaExpiredNotaButton_Clicked;
                 expiredStack.Children.Add(salvaButton);
 
                 expiredStack.SetBinding(VisualElement.IsVisibleProperty, "NotaExpiredTimeVisibile");

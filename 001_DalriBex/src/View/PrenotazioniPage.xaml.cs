@@ -163,11 +163,11 @@ namespace DalriBex.View
                             p.OrarioStr = TestoOrarioPrenotazioni.ToUpper();
 
                             if (p.Pgt != null)
-                                p.PgtLocal = App.Valuta + string.Format("{0:0.00}", (double)p.Pgt / (double)100);
+                                p.PgtLocal = App.Valuta + string.Format("{0:0.00}", (double)p.Pgt / 100);
 
                             // Pgs values 2 and 3 both mark a booking still waiting for the balance
                             // to be settled.
-                            if (p.Pgs == 2 || p.Pgs == 3)
+                            if (p.Pgs == (int)PagamentoStato_.AccontoAttesaSaldo24OrePrima || p.Pgs == (int)PagamentoStato_.AttesaSaldo24OrePrima)
                             {
                                 p.InAttesaSaldo24OrePrima = true;
                             }
@@ -190,8 +190,8 @@ namespace DalriBex.View
                                 {
                                     p.SaldaPagamentoVisibile = true;
                                 }
-                                p.PgeLocal = App.Valuta + string.Format("{0:0.00}", (double)p.Pge / (double)100);
-                                p.SaldoLabel = CmpLingua.COMPLETA_PAGAMENTO + " " + App.Valuta + string.Format("{0:0.00}", (double)(p.Pgt - p.Pge) / (double)100);
+                                p.PgeLocal = App.Valuta + string.Format("{0:0.00}", (double)p.Pge / 100);
+                                p.SaldoLabel = CmpLingua.COMPLETA_PAGAMENTO + " " + App.Valuta + string.Format("{0:0.00}", (double)(p.Pgt - p.Pge) / 100);
                             }
                             if (p.Prm != null)
                             {
@@ -214,8 +214,8 @@ namespace DalriBex.View
                                 {
                                     p.SaldaPagamentoVisibile = true;
                                     p.Pge = 0;
-                                    p.PgeLocal = App.Valuta + string.Format("{0:0.00}", (double)p.Pge / (double)100);
-                                    p.SaldoLabel = CmpLingua.COMPLETA_PAGAMENTO + " " + App.Valuta + string.Format("{0:0.00}", (double)(p.Pgt - p.Pge) / (double)100);
+                                    p.PgeLocal = App.Valuta + string.Format("{0:0.00}", (double)p.Pge / 100);
+                                    p.SaldoLabel = CmpLingua.COMPLETA_PAGAMENTO + " " + App.Valuta + string.Format("{0:0.00}", (double)(p.Pgt - p.Pge) / 100);
                                 }
                             }
 
@@ -223,21 +223,21 @@ namespace DalriBex.View
                             {
                                 // With no notes, or empty ones, the fields stay at the defaults of
                                 // an empty CmpExpiredTime rather than null from the deserializer.
-                                CmpExpiredTime s = new CmpExpiredTime();
+                                CmpExpiredTime expiredTime = new CmpExpiredTime();
                                 if (p.Nt != null)
                                 {
-                                    s = JsonConvert.DeserializeObject<CmpExpiredTime>(p.Nt) ?? s;
+                                    expiredTime = JsonConvert.DeserializeObject<CmpExpiredTime>(p.Nt) ?? expiredTime;
                                 }
-                                p.OraRitrovoTimePicker = s.OraRitrovo;
-                                p.LuogoRitrovoEntry = s.LuogoRitrovo;
-                                p.OraFunzioneTimePicker = s.OraFunzione;
-                                p.NomeChiesaEntry = s.NomeChiesa;
-                                p.OraCimiteroTimePicker = s.OraCimitero;
-                                p.NomeCimiteroEntry = s.NomeCimitero;
-                                p.NomeDefuntoEntry = s.NomeDefunto;
-                                p.DataNasciaDatePicker = s.DataNascita;
-                                p.DataMorteDatePicker = s.DataMorte;
-                                p.NotaExpiredEntry = s.Nota;
+                                p.OraRitrovoTimePicker = expiredTime.OraRitrovo;
+                                p.LuogoRitrovoEntry = expiredTime.LuogoRitrovo;
+                                p.OraFunzioneTimePicker = expiredTime.OraFunzione;
+                                p.NomeChiesaEntry = expiredTime.NomeChiesa;
+                                p.OraCimiteroTimePicker = expiredTime.OraCimitero;
+                                p.NomeCimiteroEntry = expiredTime.NomeCimitero;
+                                p.NomeDefuntoEntry = expiredTime.NomeDefunto;
+                                p.DataNasciaDatePicker = expiredTime.DataNascita;
+                                p.DataMorteDatePicker = expiredTime.DataMorte;
+                                p.NotaExpiredEntry = expiredTime.Nota;
                                 p.SalvaNotaSolaLettura = false;
                                 p.NotaExpiredTimeVisibile = true;
                                 p.NotaVisibile = false;

@@ -116,8 +116,8 @@ namespace DalriBex.View {
                             });
                         }
                     } else {
-                        ConfermaPopupPage meAddOkConferma = new ConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.ERRORE_ELIMINAZIONE, "");
-                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(meAddOkConferma);
+                        ConfermaPopupPage avvisoErrore = new ConfermaPopupPage(CmpLingua.Attenzione, CmpLingua.ERRORE_ELIMINAZIONE, "");
+                        await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(avvisoErrore);
                         return;
                     }
                 }
