@@ -992,8 +992,8 @@ namespace DalriBex
                         // gives 20, and a price of 35 becomes 35 - 35*20/100 = 28. A decimal such
                         // as "12.5 %" throws, and the catch then returns the undiscounted price
                         // already held in Importo.
-                        Double x = Convert.ToInt16(Sconto.Substring(0, Sconto.Length - 2));
-                        Importo = Importo - ((Importo * x) / 100.0);
+                        Double percentuale = Convert.ToInt16(Sconto.Substring(0, Sconto.Length - 2));
+                        Importo = Importo - ((Importo * percentuale) / 100.0);
                     }
                     else
                     {
@@ -1002,8 +1002,8 @@ namespace DalriBex
                         // culture, whose decimal separator is a comma, so "2.50" and "2,50" both
                         // read as 2.5. Example: "2.50" followed by two more characters gives 2.5,
                         // and a price of 20 becomes 17.5.
-                        Double x = Convert.ToDouble(Sconto.Substring(0, Sconto.Length - 2).Replace(".", ","), System.Globalization.CultureInfo.GetCultureInfo("it-IT"));
-                        Importo = Importo - x;
+                        Double scontoFisso = Convert.ToDouble(Sconto.Substring(0, Sconto.Length - 2).Replace(".", ","), System.Globalization.CultureInfo.GetCultureInfo("it-IT"));
+                        Importo = Importo - scontoFisso;
                     }
                 }
             }

@@ -8,7 +8,7 @@ namespace DalriBex
         //Servizi pendenti da confermare
         public string Or { get; set; }  //data ora del servizio pendente 
         /// <summary>
-        /// Numeric key of the staff member, unlike the string key in the list class.
+        /// Part of the day asked for, a PeriodoSospesa.
         /// </summary>
         public int Pe { get; set; }  //chiave del barbiere
         public string No { get; set; }  //descrizione servizio

@@ -13,11 +13,11 @@ namespace DalriBex
                 CmpPrenotazioniSospese current = (CmpPrenotazioniSospese)value;
                 {
                     string tmp = DateTime.ParseExact(current.Or.ToString(), "ddMMyy", CultureInfo.CurrentCulture).ToString("dddd dd-MMMM");
-                    if (current.Pe == 1)
+                    if (current.Pe == (int)PeriodoSospesa.Mattina)
                         tmp = tmp + " " + CmpLingua.Mattino;
-                    else if (current.Pe == 2)
+                    else if (current.Pe == (int)PeriodoSospesa.Pomeriggio)
                         tmp = tmp + " " + CmpLingua.Pomeriggio;
-                    else if (current.Pe == 0)
+                    else if (current.Pe == (int)PeriodoSospesa.TuttoIlGiorno)
                         tmp = tmp + " " + CmpLingua.Indifferente;
                     return tmp.ToUpper();
                 }

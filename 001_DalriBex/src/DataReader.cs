@@ -15,7 +15,7 @@ namespace DalriBex
         {
             try
             {
-                string URL = "http://" + App.Server + ":" + App.Porta + "/$1/" + DalriBex.Data.DataStore.ValoreGet("Lingua", "0");
+                string URL = "http://" + App.Server + ":" + App.Porta + "/$1/" + DalriBex.Data.DataStore.ValoreGet("Lingua", ((int)Lingua_.Italiano).ToString());
                 Data = App.dataStore.ProfiloSelezionato.Key + "/" + App.dataStore.ProfiloSelezionato.Username + "/" + App.dataStore.ProfiloSelezionato.Password + "/" + Data;
                 return WebRequestSend(URL, Data);
             }
@@ -41,7 +41,7 @@ namespace DalriBex
         {
             try
             {
-                string URL = "http://" + App.Server + ":" + App.Porta + "/$1/" + DalriBex.Data.DataStore.ValoreGet("Lingua", "0");
+                string URL = "http://" + App.Server + ":" + App.Porta + "/$1/" + DalriBex.Data.DataStore.ValoreGet("Lingua", ((int)Lingua_.Italiano).ToString());
                 string str = App.dataStore.ProfiloSelezionato.Key + "/" + App.dataStore.ProfiloSelezionato.Username + "/" + App.dataStore.ProfiloSelezionato.Password + "/" + Chiamata + "/";
                 str = Convert.ToBase64String(Encoding.UTF8.GetBytes(str));
 
@@ -182,9 +182,9 @@ namespace DalriBex
         {
             return Request("ParrucchieriAssenzaDelete/" + parrucchiere + "/" + giorno + "/");
         }
-        public string PrenotaSospesoAdd(string Giorno, PeriodoSospesa Periodo, int Tipo, string Parrucchiere)
+        public string PrenotaSospesoAdd(string Giorno, PeriodoSospesa Periodo, int Servizio, string Parrucchiere)
         {
-            return Request("PrenotaSospesoAdd/" + Giorno + "/" + (int)Periodo + "/" + Tipo + "/" + Parrucchiere + "/");
+            return Request("PrenotaSospesoAdd/" + Giorno + "/" + (int)Periodo + "/" + Servizio + "/" + Parrucchiere + "/");
         }
         public string PrenotazioneSospesaDelete(string Username, string Giorno)
         {
@@ -270,27 +270,27 @@ namespace DalriBex
         }
         public List<string> RegioniGet(string Stato)
         {
-            List<string> Stati = new List<string>();
+            List<string> Regioni = new List<string>();
             try
             {
-                Stati = new List<string>(JsonConvert.DeserializeObject<List<string>>(Request("RegioniGet/" + Stato + "/")));
+                Regioni = new List<string>(JsonConvert.DeserializeObject<List<string>>(Request("RegioniGet/" + Stato + "/")));
             }
             catch
             {
             }
-            return Stati;
+            return Regioni;
         }
         public List<string> ProvinceGet(string Regione)
         {
-            List<string> Stati = new List<string>();
+            List<string> Province = new List<string>();
             try
             {
-                Stati = new List<string>(JsonConvert.DeserializeObject<List<string>>(Request("ProvinceGet/" + Regione + "/")));
+                Province = new List<string>(JsonConvert.DeserializeObject<List<string>>(Request("ProvinceGet/" + Regione + "/")));
             }
             catch
             {
             }
-            return Stati;
+            return Province;
         }
         public string AccountImgDelete(string Username)
         {

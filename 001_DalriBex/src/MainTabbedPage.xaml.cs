@@ -59,7 +59,7 @@ namespace DalriBex
             {
                 // A missing code defaults to "1", and text that does not parse leaves the code at
                 // 0; either is cast to the enum as is.
-                var notificaCode = DataStore.ValoreGet("code", "1");
+                var notificaCode = DataStore.ValoreGet("code", ((int)CodiceNotifica_.Notifica).ToString());
                 int code = 0;
                 int.TryParse(notificaCode, out code);
                 var codeNotifica = (CodiceNotifica_)code;

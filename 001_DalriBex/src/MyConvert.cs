@@ -8,21 +8,21 @@ namespace DalriBex
     {
         public static DateTime ConvertiData(object dataString)
         {
-            DateTime Now = DateTime.MinValue;
+            DateTime Data = DateTime.MinValue;
             try
             {
                 if (dataString != null)
                 {
                     if (dataString.ToString().Length == 10)
-                        Now = DateTime.ParseExact(dataString.ToString(), "ddMMyyHHmm", CultureInfo.CurrentCulture);
+                        Data = DateTime.ParseExact(dataString.ToString(), "ddMMyyHHmm", CultureInfo.CurrentCulture);
                     else
-                        Now = DateTime.ParseExact(dataString.ToString(), "ddMMyy", CultureInfo.CurrentCulture);
+                        Data = DateTime.ParseExact(dataString.ToString(), "ddMMyy", CultureInfo.CurrentCulture);
                 }
             }
             catch (Exception)
             {
             }
-            return Now;
+            return Data;
         }
 
         public static string ConvertiServizio(int servizio)

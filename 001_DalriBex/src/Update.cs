@@ -148,7 +148,7 @@ namespace DalriBex
                     if (CountUpdate > 49 && TimeoutSicurezza > 0 && App.InitEseguito == true)
                     {
                         CountUpdate = 0;
-                        DateTime _LastUpdate = DateTime.MinValue;
+                        DateTime nuovoLastUpdate = DateTime.MinValue;
                         string newupdate = dataRead.LastUpdateGet();
                         // An empty stamp skips the rest of the pass, including the 100 ms delay at
                         // the bottom. CountUpdate is already 0, so the next poll waits another 50
@@ -162,10 +162,10 @@ namespace DalriBex
                             try
                             {
                                 // The stamp is twelve digits: day, month, two-digit year, hour,
-                                // minute, second. If it does not parse, _LastUpdate stays
+                                // minute, second. If it does not parse, nuovoLastUpdate stays
                                 // MinValue. That matches the initial LastUpdate, so an unparseable
                                 // first stamp triggers no refresh.
-                                _LastUpdate = DateTime.ParseExact(newupdate, "ddMMyyHHmmss", CultureInfo.CurrentCulture);
+                                nuovoLastUpdate = DateTime.ParseExact(newupdate, "ddMMyyHHmmss", CultureInfo.CurrentCulture);
                             }
                             catch (Exception)
                             {
@@ -175,11 +175,11 @@ namespace DalriBex
                         // Everything below runs only when the server stamp changes. Each of the
                         // three payloads is then compared as raw JSON text and rebuilt only if it
                         // differs from the previous one.
-                        if (_LastUpdate != LastUpdate)
+                        if (nuovoLastUpdate != LastUpdate)
                         {
                             App.mainTabbedPage.orariPage.MessaggioAttesaSet(false);
                             Console.WriteLine("UpdatePrenotazioni <<<<<<<<<<<<<<<<<<<<<<<<<<<<");
-                            LastUpdate = _LastUpdate;
+                            LastUpdate = nuovoLastUpdate;
 
                             prenotazioniNew = dataRead.OrariGet();
                             if (!prenotazioniNew.Equals(prenotazioniOld))
@@ -361,7 +361,7 @@ namespace DalriBex
                 ElencoOrari.Add(items.Pr);
                 FiltraMostraOrariColonna(ElencoOrari.LastOrDefault());
                 
-                bool NonEseguo = false;
+                bool AlCompleto = false;
                 bool OrariPerServizio = false;
 
                 bool NonEseguoServizioSelezioanto = false;
@@ -375,7 +375,7 @@ namespace DalriBex
                 if (!NonEseguoServizioSelezioanto)
                 {
                     //Alcompleto
-                    NonEseguo = ElencoOrari.LastOrDefault().Count == 0 ? true : false;
+                    AlCompleto = ElencoOrari.LastOrDefault().Count == 0 ? true : false;
 
                     //Verifico se alcuni servizi hanno alcuni orari disponibili
                     foreach (CmpPrenotazioni item in ElencoOrari.LastOrDefault())
@@ -391,9 +391,8 @@ namespace DalriBex
                 DateTime Ferie = MyConvert.ConvertiData(items.Dt);
                 DateTime Giorno = MyConvert.ConvertiData(items.Gi);
 
-                // Arguments are positional: NonEseguo goes in as AlCompleto, and
-                // NonEseguoServizioSelezioanto goes in as NonEseguo.
-                AssegnaElencoButtonTop(Ferie, Giorno, items.Pa, NonEseguo, NonEseguoServizioSelezioanto, OrariPerServizio);
+                // Arguments are positional: NonEseguoServizioSelezioanto goes in as NonEseguo.
+                AssegnaElencoButtonTop(Ferie, Giorno, items.Pa, AlCompleto, NonEseguoServizioSelezioanto, OrariPerServizio);
             }
             catch (Exception)
             {
@@ -512,8 +511,7 @@ namespace DalriBex
                                 // end equal the start, so such a slot never enters the check below
                                 // and stays bookable.
                                 DateTime FineServizio = InizioServizio.AddMinutes(OperatoreMinutiGet(cmpPrenotazioni[i].Pa));
-                                double ValidSPan = cmpPrenotazioni[i].Sl;
-                                DateTime IntervalloOrario = InizioServizio.AddMinutes(ValidSPan);
+                                DateTime IntervalloOrario = InizioServizio.AddMinutes(cmpPrenotazioni[i].Sl);
 
                                 // Example: a 45-minute service on a slot with Sl 30 runs 15
                                 // minutes past its span. If the next slot starts right at the
@@ -883,10 +881,10 @@ namespace DalriBex
                             // on the main thread from the captured array.
                             if (ArrayRes[8].Length > 0)
                             {
-                                int li = Convert.ToInt32(ArrayRes[8]);
-                                if (li > 0)
+                                int badgeShop = Convert.ToInt32(ArrayRes[8]);
+                                if (badgeShop > 0)
                                 {
-                                    TabBadge.SetBadgeText(App.mainTabbedPage.shopPage, li.ToString() + "+");
+                                    TabBadge.SetBadgeText(App.mainTabbedPage.shopPage, badgeShop.ToString() + "+");
                                 }
                                 else
                                 {
@@ -958,29 +956,29 @@ namespace DalriBex
                         App.PagamentiInApp = ArrayRes[26] == "1" ? true : false;
                         App.SandBox = ArrayRes[27] == "1" ? true : false;
 
-                        string Uti = DependencyService.Get<IAppVersionAndBuild>().GetPackageName();
+                        string AppId = DependencyService.Get<IAppVersionAndBuild>().GetPackageName();
                         // Merchant ids depend only on the package name, not on the server reply.
-                        if (Uti == "com.jalritra.paddle")
+                        if (AppId == "com.jalritra.paddle")
                         {
                             App.MerchantId_APPLE = "YOUR_APPLE_MERCHANT_ID_1";
                             App.MerchantId_GOOGLE = "YOUR_GOOGLE_MERCHANT_ID_1";
                         }
-                        else if (Uti == "com.zenrolin.barbers")
+                        else if (AppId == "com.zenrolin.barbers")
                         {
                             App.MerchantId_APPLE = "YOUR_APPLE_MERCHANT_ID_2";
                             App.MerchantId_GOOGLE = "YOUR_GOOGLE_MERCHANT_ID_2";
                         }
-                        else if (Uti == "com.barberia.tellerex")
+                        else if (AppId == "com.barberia.tellerex")
                         {
                             App.MerchantId_APPLE = "YOUR_APPLE_MERCHANT_ID_3";
                             App.MerchantId_GOOGLE = "YOUR_GOOGLE_MERCHANT_ID_3";
                         }
-                        else if (Uti == "com.lorratro.barbers")
+                        else if (AppId == "com.lorratro.barbers")
                         {
                             App.MerchantId_APPLE = "";
                             App.MerchantId_GOOGLE = "";
                         }
-                        else if (Uti == "com.dormevia.services")
+                        else if (AppId == "com.dormevia.services")
                         {
                             App.MerchantId_APPLE = "";
                             App.MerchantId_GOOGLE = "";
@@ -1061,7 +1059,7 @@ namespace DalriBex
                     // code defaults to "1" and an unparseable one to 0.
                     if (DataStore.ValoreGet("notifica", "") == "notifica")
                     {
-                        string code = DataStore.ValoreGet("code", "1");
+                        string code = DataStore.ValoreGet("code", ((int)CodiceNotifica_.Notifica).ToString());
                         int li_code = 0;
                         int.TryParse(code,out li_code);
                         CodiceNotifica_ codicenotifica = (CodiceNotifica_)li_code;
@@ -1165,23 +1163,23 @@ namespace DalriBex
                     for (int i = 0; i < 50; i++)
                     {
                         CmpServiziFoto foto = new CmpServiziFoto();
-                        string tt = "";
+                        string flagPrezzoEsposto = "";
                         if (CmpServizi.ServiziPrezzoEsposto != null)
                         {
                             // Flags are right-aligned to 50 characters, so a short string marks
                             // the last services: "101" gives '1' at positions 47 and 49.
-                            tt = CmpServizi.ServiziPrezzoEsposto.PadLeft(50, '0');
+                            flagPrezzoEsposto = CmpServizi.ServiziPrezzoEsposto.PadLeft(50, '0');
                         }
                         else
                         {
-                            tt = tt.PadLeft(50, '0');
+                            flagPrezzoEsposto = flagPrezzoEsposto.PadLeft(50, '0');
                         }
                         foto.ID = i;
                         foto.Nome = CmpServizi.Nome[i];
                         foto.Descrizione = CmpServizi.Descrizione[i];
                         foto.Pos = CmpServizi.Pos[i];
                         foto.Prezzo = CmpServizi.Prezzo[i];
-                        foto.PrezzoEsposto = tt.Substring(i, 1) == "1" ? true : false;
+                        foto.PrezzoEsposto = flagPrezzoEsposto.Substring(i, 1) == "1" ? true : false;
                         // Image files are numbered from 1 while ID starts at 0, so ID 0 uses
                         // Servizio_1.jpg.
                         foto.ImgPath = App.ServerFoto + "/servizi/" + App.Prefisso + "/Servizio_" + (i + 1).ToString() + ".jpg";
